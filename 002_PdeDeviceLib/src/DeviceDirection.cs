@@ -1,0 +1,8 @@
+using System;
+
+namespace PdeDeviceLib {
+    [Serializable]
+    public enum DeviceDirection {
+        Regular, Forward, Reverse, Invalid
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace PdeDeviceLib {
+    [Serializable]
+    public enum PciCapabilityType {
+        Pci, PcieExtended, Invalid
+    }
+
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace PdeDeviceLib {
+    [Serializable]
+    public struct PdeCsrEepromAddrPair {
+        public uint csrAddr;
+        public uint eepromAddr;
+    }
+}

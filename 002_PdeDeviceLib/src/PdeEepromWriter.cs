@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+
+using PdeReg;
+using PdeUtilities;
+using TorraZo;
+
+namespace PdeDeviceLib
+{
+    /// <summary>
+    /// This implements teh IDeviceWriter interface to write EEPROM
+    /// to a device
+    /// </summary>
+    public class PdeEepromWriter : IDeviceWriter
+    {
+        PdeDeviceProxy deviceProxy;
+
+        public PdeEepromWriter(PdeDeviceProxy deviceProxy)
+        {
+            this.deviceProxy = deviceProxy;
+        }
+
+        #region IDeviceWriter Members
+
+        /// <summary>
+        /// This opens the device for writing
+        /// register values are updated to the values in the specified
+        /// list.
+        /// It is assume the register list, contains the specified SERDES registers
+        /// </summary>
+        /// <param name="registerList">Register list used to update device</param>
+        /// <param name="header">Header to be written</param>
+        /// <returns></returns>
+        public PdeDeviceAccessStatus OpenDevice(PdeDevice dev, List<PdeDevRegister> registerList, Byte[] header)
+        {
+            return PdeDeviceAccessStatus.INVALID;
+        }
+
+        /// <summary>
+        /// This opens the device for writing
+        /// This updates the internal header and registers with the 
+        /// contents of the EEPROM IMAGE
+        /// It is assume the register list, contains the specified SERDES registers
+        /// </summary>
+        /// <param name="deviceFamily">Device family</param>
+        /// <param name="registerList">Register list used to update device</param>
+        /// <param name="header">Header to be written</param>
+        /// <returns></returns>
+        public PdeDeviceAccessStatus OpenDevice(PdeDeviceFamily deviceFamily, List<PdeDevRegister> registerList, Byte[] header, int NTPort)
+        {
+            return PdeDeviceAccessStatus.INVALID;
+        }
+
+        /// <summary>
+        /// This opens the device for writing
+        /// object list is used to write the device
+        /// </summary>
+        /// <param name="data"></param>
+        /// <param name="header"></param>
+        /// <returns></returns>
+        public PdeDeviceAccessStatus OpenDevice(PdeDevice dev, List<object> data)
+        {
+            return PdeDeviceAccessStatus.INVALID;
+        }
+
+        /// <summary>
+        /// This opens the device for writing
+        /// object list is used to write the device
+        /// </summary>
+        /// <param name="data"></param>
+        /// <param name="header"></param>
+        /// <returns></returns>
+        public PdeDeviceAccessStatus OpenDevice(List<object> data, Byte[] header)
+        {
+            return PdeDeviceAccessStatus.INVALID;
+        }
+
+        public PdeDeviceAccessStatus CloseDevice()
+        {
+            return PdeDeviceAccessStatus.INVALID;
+        }
+
+        /// <summary>
+        /// Write device information
+        /// </summary>
+        /// <param name="worker">thread worker to use</param>
+        public void WriteDevice(BackgroundWorker worker)
+        {
+            PdeDevice dev = this.deviceProxy.Device;
+            PdeRemDevice rDevice = (PdeRemDevice)this.deviceProxy;
+            bool isEepromPresent = rDevice.EepromPresent;
+
+
+            UInt32 data = 0;
+            int crcAddress = dev.AddressMap.CheckSumAddress;
+
+            PdeEepromCrcCalculator crcCalc = new PdeEepromCrcCalculator();
+
+            //This is the initial calculated EEPROM Address used to 
+            //update the progress bar.  Start this address at 1/10th of the way 
+            //from full eeprom width and do this in ten percent increments
+            //Start with 1/10th so operator feels like something is happening after
+            //progress bar reaches 10%.
+            int count = 1;
+            int divisor = 10;
+            int calculatedAddress = crcAddress / divisor;
+
+            for (int i = 0; i < crcAddress; i++)
+            {
+                PdeDevRegister reg = dev.GetRegisterAtEepromAddress((UInt32)i);
+
+                if (reg != null)
+                {
+                    data = reg.GetValue();
+                    crcCalc.AddToCalculation(data);
+
+                    ((PdeRemDevice)this.deviceProxy).WriteEeprom(reg);
+                }
+
+                if (i > calculatedAddress)
+                {
+                    worker.ReportProgress(divisor * count);
+                    ++count;
+
+                    calculatedAddress = (crcAddress / divisor) * count;
+                }
+            }
+
+            data = crcCalc.CrcValue;
+            dev.CrcRegister.SetValue(data);
+            ((PdeRemDevice)this.deviceProxy).WriteEeprom(dev.CrcRegister);
+            if (deviceProxy.Device.Key.ChipDeviceId == 0x8114)
+            {
+                ((PdeRemDevice)this.deviceProxy).WriteEepromRaw(dev.CrcRegister.EepromAddress + 0x0001, 0x0);
+            }
+            if (!deviceProxy.Key.IsI2cDevice)
+            {
+                deviceProxy.EepromCrcUpdate(true);
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,81 @@
+using System;
+
+namespace PdeDeviceLib
+{
+    [Serializable]
+    public class PdePciCapability2
+    {
+        private string name;
+        private uint id;
+        private uint size;
+        private uint rangeLow;
+        private uint rangeHigh;
+        private bool variableSize;
+        private PciCapabilityType capType;
+        private ConfigHeaderType headerType = ConfigHeaderType.Invalid;
+
+        public PdePciCapability2() { }
+
+        //Get/set methods
+        public string Name
+        {
+            get { return name; }
+            set { name = value; }
+        }
+
+        public uint Id
+        {
+            get { return id; }
+            set { id = value; }
+        }
+
+        public uint Size
+        {
+            get { return size; }
+            set { size = value; }
+        }
+
+        public uint RangeLow
+        {
+            get { return rangeLow; }
+        }
+
+        public uint RangeHigh
+        {
+            get { return rangeHigh; }
+        }
+
+        public bool VariableSize
+        {
+            get { return variableSize; }
+            set { variableSize = value; }
+        }
+
+        public PciCapabilityType CapType
+        {
+            get { return capType; }
+            set
+            {
+                capType = value;
+
+                switch (capType)
+                {
+                    case PciCapabilityType.Pci:
+                        rangeLow = 0x40;
+                        rangeHigh = 0xFF;
+                        break;
+                    case PciCapabilityType.PcieExtended:
+                        rangeLow = 0x100;
+                        rangeHigh = 0xFFF;
+                        break;
+                }
+            }
+        }
+
+        public ConfigHeaderType HeaderType
+        {
+            get { return headerType; }
+            set { headerType = value; }
+        }
+    }
+}

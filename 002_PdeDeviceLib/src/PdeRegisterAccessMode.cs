@@ -1,0 +1,5 @@
+namespace PdeDeviceLib {
+    public enum PdeRegisterAccessMode {
+        MEMORY_MAP, CONFIGURATION, EEPROM, INVALID
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace PdeManager
+{
+	public class DeviceNotSupportedException : Exception
+	{
+		public DeviceNotSupportedException(string msg) : base(msg)
+		{
+		}
+	}
+}
