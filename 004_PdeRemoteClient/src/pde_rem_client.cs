@@ -281,7 +281,7 @@ namespace PdeRemoteClient
 				RETURN_CODE RetVal = RemoteLib.GetDeviceInfo( iDev, ref Key );
 
 				String SelDev = (iDev == SelectedDevice) ? "*" : " ";
-				if(RetVal == RETURN_CODE.BRITETOR_STATUS_OK)
+				if(RetVal == RETURN_CODE.BRITETOR_SUCCESS)
 				{
 					String Str = "| {0} |  {1} |  {2} |   {3} | {4} |  {5} |  {6} |  {7} | {8} |";
 
@@ -350,7 +350,7 @@ namespace PdeRemoteClient
 			{
 				RETURN_CODE RetVal = RemoteLib.MemRead( SelectedDevice, CurrentMemoryOffset+Address, ref Data  );
 
-				if( RetVal != RETURN_CODE.BRITETOR_STATUS_OK )
+				if( RetVal != RETURN_CODE.BRITETOR_SUCCESS )
 				{
 					Console.WriteLine("PCI Configuration Read failed on device number {0}, Offset {1}", SelectedDevice, CurrentMemoryOffset+Address);
 					return;
@@ -380,7 +380,7 @@ namespace PdeRemoteClient
 			{
 				RETURN_CODE RetVal = RemoteLib.ConfigRead( SelectedDevice, Offset, ref Data  );
 
-				if( RetVal != RETURN_CODE.BRITETOR_STATUS_OK )
+				if( RetVal != RETURN_CODE.BRITETOR_SUCCESS )
 				{
 					Console.WriteLine("PCI Configuration Read failed on device number {0}, Offset {1}", SelectedDevice, Offset);
 					return;
@@ -524,7 +524,7 @@ namespace PdeRemoteClient
 			RETURN_CODE RetVal = RemoteLib.GetNumberOfDevices( ref NumberOfDevicesFound );
 
 
-			if(  RetVal == RETURN_CODE.BRITETOR_STATUS_OK )
+			if(  RetVal == RETURN_CODE.BRITETOR_SUCCESS )
 			{
 				if( NumberOfDevicesFound > 0 )
 				{
@@ -583,6 +583,7 @@ namespace PdeRemoteClient
 		private static String remObjectType = null;
 		private static String remObjectName = null;
 		private static String configFile = "Xml/pde_rem_client.config";
+		private static bool useConfigFile = false;
 		private static ushort port = 0;
 		private static IPAddress ipAddress = null;
 		private static int[] argCountList;
@@ -763,6 +764,11 @@ namespace PdeRemoteClient
 
 							case CMDLINE_OPTION.CONFIG:
 								configFile = arr[1];
+								useConfigFile = true;
+								break;
+
+							case CMDLINE_OPTION.HELP:
+								Parsed = false;
 								break;
 
 							case CMDLINE_OPTION.IP:
@@ -803,18 +809,24 @@ namespace PdeRemoteClient
 			port = 10020;
 			remObjectType = "PdeRemCmnApi";
 
-			RemoteLib = GetRemoteLib();
+			if( !ParseCmdArgs( args ) )
+			{
+				PrintHelp();
+				return;
+			}
+
+			RemoteLib = useConfigFile ? GetRemoteLibConfig() : GetRemoteLib();
 
 			Console.WriteLine("Scan for PCI Devices");
 
 			UInt32 NumberOfDevicesFound = 0;
-			RETURN_CODE RetVal = RETURN_CODE.BRITETOR_STATUS_OK;
+			RETURN_CODE RetVal = RETURN_CODE.BRITETOR_SUCCESS;
 			if( RemoteLib != null )
 			{
 				RetVal = RemoteLib.GetNumberOfDevices( ref NumberOfDevicesFound );
 			}
 
-			if(  RetVal != RETURN_CODE.BRITETOR_STATUS_OK )
+			if(  RetVal != RETURN_CODE.BRITETOR_SUCCESS )
 			{
 				Console.WriteLine("No devices returned.");
 			}
@@ -891,11 +903,11 @@ namespace PdeRemoteClient
 					props["name"] = myChannelName;
 					props["timeout"] = 8000;
 
-					Console.Out.WriteLine( "Processing", "Openning channel: " + myChannelName );
+					Console.Out.WriteLine( "Processing: {0}", "Openning channel: " + myChannelName );
 					HttpClientChannel chan = new HttpClientChannel( props, new BinaryClientFormatterSinkProvider() );
-					ChannelServices.RegisterChannel( chan, true );
+					ChannelServices.RegisterChannel( chan, false );
 
-					Console.Out.WriteLine( "Processing", "Linking to: " + objectUrl );
+					Console.Out.WriteLine( "Processing: {0}", "Linking to: " + objectUrl );
 					string url;
 					chan.CreateMessageSink( objectUrl, null, out url );
 				}
@@ -904,7 +916,7 @@ namespace PdeRemoteClient
 				// GetObject (vs. new) which uses a WellKnown
 				// server activation type.
 
-				Console.Out.WriteLine( "Processing", "Loading remote object at " + objectUrl );
+				Console.Out.WriteLine( "Processing: {0}", "Loading remote object at " + objectUrl );
 
 
 				if( remObjectType != null && remObjectType == "PdeRemCmnApi" )
@@ -923,7 +935,7 @@ namespace PdeRemoteClient
 				}
 				catch( Exception e )
 				{
-					Console.Out.WriteLine("Remote communication exception:", objectUrl + e.Message );
+					Console.Out.WriteLine("Remote communication exception: {0}", objectUrl + e.Message );
 					rpam = null;
 				}
 
