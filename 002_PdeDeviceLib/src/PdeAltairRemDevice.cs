@@ -25,7 +25,7 @@ namespace PdeDeviceLib
             int NT_STAT_EN_OFFSET   = 6;
             uint res                = 0;
 
-            RETURN_CODE rc      = RETURN_CODE.RC_GENERAL_ERROR;
+            RETURN_CODE rc      = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
             uint ntStatId       = 0x1DC;
             uint ntStatIdmask   = 0x0300_0000;
 
@@ -47,7 +47,7 @@ namespace PdeDeviceLib
 
             // if we couldn't read the register or if we're reading a device with NT not active
             // just return and leave initialized state
-            if ((rc == RETURN_CODE.RC_OK) && (ntRegValue != 0xFFFF_FFFF))
+            if ((rc == RETURN_CODE.BRITETOR_SUCCESS) && (ntRegValue != 0xFFFF_FFFF))
             {
                 // mask off state bits
                 res = ((ntRegValue & NT_STAT_PORT_MASK) >> NT_STAT_PORT_OFFSET);
@@ -68,7 +68,7 @@ namespace PdeDeviceLib
 
         public override void SyncEepromFromDevice()
         {
-            if (AccessMode == PdeDeviceAccessMode.LOCAL)
+            if (AccessMode == PdeDeviceAccessMode.OFFLINE)
             {
                 base.SyncEepromFromDevice();
                 return;
@@ -79,7 +79,7 @@ namespace PdeDeviceLib
                 return;
             }
 
-            if (AccessMode == PdeDeviceAccessMode.LOCAL)
+            if (AccessMode == PdeDeviceAccessMode.OFFLINE)
             {
                 base.SyncDeviceFromEeprom();
                 return;
@@ -107,7 +107,8 @@ namespace PdeDeviceLib
 
         public override void SyncDeviceFromEeprom()
         {
-            if (AccessMode == PdeDeviceAccessMode.LOCAL)
+            string errMsg;
+            if (AccessMode == PdeDeviceAccessMode.OFFLINE)
             {
                 base.SyncDeviceFromEeprom();
                 return;
@@ -118,7 +119,7 @@ namespace PdeDeviceLib
                 return;
             }
 
-            if (AccessMode == PdeDeviceAccessMode.LOCAL)
+            if (AccessMode == PdeDeviceAccessMode.OFFLINE)
             {
                 base.SyncDeviceFromEeprom();
                 return;
@@ -142,7 +143,7 @@ namespace PdeDeviceLib
                         PDE_EEPROM_STATUS eepromStatus = RemoteLib.EepromPresent(devHandle);
 
                         // return for if device access was, strap pulled device, and access denied device.
-                        if (eepromStatus == PDE_EEPROM_STATUS.PDE_EEPROM_STATUS_MISSING
+                        if (eepromStatus == PDE_EEPROM_STATUS.PDE_EEPROM_STATUS_NOT_PRESENT
                             || eepromStatus == PDE_EEPROM_STATUS.PDE_EEPROM_STATUS_ACCESS_DENIED)
                         {
                             return;
@@ -297,16 +298,16 @@ namespace PdeDeviceLib
 
             if (eepromSize > 0)
             {
-                RETURN_CODE eepromStatus    = RETURN_CODE.RC_OK;
+                RETURN_CODE eepromStatus    = RETURN_CODE.BRITETOR_SUCCESS;
                 eepromSize += (eepromSize % 4);
                 eepromImage = new byte[eepromSize];
 
-                for (uint i = 0; (i < eepromSize / 4) && (eepromStatus == RETURN_CODE.RC_OK); i++)
+                for (uint i = 0; (i < eepromSize / 4) && (eepromStatus == RETURN_CODE.BRITETOR_SUCCESS); i++)
                 {
                     uint eepromReadData = 0xFFFF_FFFF;
                     eepromStatus = RemoteLib.EepromRead(devHandle, i, ref eepromReadData);
 
-                    if (eepromStatus == RETURN_CODE.RC_OK)
+                    if (eepromStatus == RETURN_CODE.BRITETOR_SUCCESS)
                     {
                         eepromImage[i * 4]          = (byte)(eepromReadData & 0xFF);
                         eepromImage[(i * 4) + 1]    = (byte)(((eepromReadData & 0xFF00) >> 8) & 0xFF);
@@ -320,7 +321,7 @@ namespace PdeDeviceLib
 
         private uint DetermineEepromImageSize(PdeDeviceFamily family)
         {
-            RETURN_CODE eepromStatus    = RETURN_CODE.RC_GENERAL_ERROR;
+            RETURN_CODE eepromStatus    = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
             uint eepromReadData         = 0xFFFF_FFFF;
             uint eepromSize             = 0;
             uint index                  = 0;
@@ -355,7 +356,7 @@ namespace PdeDeviceLib
             }
 
             eepromStatus = RemoteLib.EepromRead(this.devHandle, index, ref eepromReadData);
-            if (eepromStatus != RETURN_CODE.RC_OK)
+            if (eepromStatus != RETURN_CODE.BRITETOR_SUCCESS)
             {
                 throw new PdeDeviceEepromException("EepromRead Failed.  Try again or abort.");
             }
@@ -393,7 +394,7 @@ namespace PdeDeviceLib
             if (shfSizeExists)
             {
                 eepromStatus = RemoteLib.EepromRead(this.devHandle, index, ref eepromReadData);
-                if (eepromStatus != RETURN_CODE.RC_OK)
+                if (eepromStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
                     return eepromSize;
                 }
@@ -428,21 +429,21 @@ namespace PdeDeviceLib
             {
                 uint baseEepromAddr     = reg.EepromAddress;
                 uint baseEepromValAddr  = baseEepromAddr / 4;
-                RETURN_CODE rc = RETURN_CODE.RC_GENERAL_ERROR;
+                RETURN_CODE rc = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 uint eepromVal = 0;
 
                 if ((baseEepromAddr % 4) == 2)
                 {
                     rc = this.remoteLib.EepromRead(devHandle, baseEepromValAddr, ref eepromVal);
-                    if (rc == RETURN_CODE.RC_OK)
+                    if (rc == RETURN_CODE.BRITETOR_SUCCESS)
                     {
                         eepromVal &= 0xFFFF;
                         eepromVal |= ((reg.GetValue() & (uint)0xFFFF) << 16);
                         rc = this.remoteLib.EepromWrite(devHandle, baseEepromValAddr, eepromVal);
-                        if (rc == RETURN_CODE.RC_OK)
+                        if (rc == RETURN_CODE.BRITETOR_SUCCESS)
                         {
                             rc = this.remoteLib.EepromRead(devHandle, baseEepromValAddr + 1, ref eepromVal);
-                            if (rc == RETURN_CODE.RC_OK)
+                            if (rc == RETURN_CODE.BRITETOR_SUCCESS)
                             {
                                 eepromVal &= 0xFFFF_0000;
                                 eepromVal |= ((reg.GetValue() & (uint)0xFFFF_0000) >> 16);

@@ -53,13 +53,13 @@ namespace PdeDeviceLib
             uint oOriginalRegisteredPort            = 856;
             uint oAvailablePortVector               = 788;
 
-            RETURN_CODE rc  = RETURN_CODE.RC_GENERAL_ERROR;
+            RETURN_CODE rc  = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
             uint res        = 0;
             uint ntRegValue = 0;
 
             // Determine Switch Mode
             rc = remoteLib.MemRead(this.devHandle, oNtPortStatus, ref ntRegValue);
-            if ((rc == RETURN_CODE.RC_OK) && (ntRegValue != 0xFFFF_FFFF))
+            if ((rc == RETURN_CODE.BRITETOR_SUCCESS) && (ntRegValue != 0xFFFF_FFFF))
             {
                 // Capture whether switch mode is enabled or not and the current DAWN Port
                 res = ((ntRegValue & PEX9700_NT_STAT_PORT_MASK) >> PEX9700_NT_STAT_PORT_OFFSET);
@@ -72,7 +72,7 @@ namespace PdeDeviceLib
 
             // Determine whether NT P2P is enabled
             rc = remoteLib.MemRead(this.devHandle, oNtStatus, ref ntRegValue);
-            if ((rc == RETURN_CODE.RC_OK) && (ntRegValue != 0xFFFF_FFFF))
+            if ((rc == RETURN_CODE.BRITETOR_SUCCESS) && (ntRegValue != 0xFFFF_FFFF))
             {
                 res = ((ntRegValue & PEX9700_NT_STAT_EN_MASK) >> PEX9700_NT_STAT_EN_OFFSET);
                 if (res == 0x1)
@@ -84,7 +84,7 @@ namespace PdeDeviceLib
 
             // Determine whether the active management port is enabled or not
             rc = remoteLib.MemRead(this.devHandle, oNtMgmtStatus, ref ntRegValue);
-            if ((rc == RETURN_CODE.RC_OK) && (ntRegValue != 0xFFFF_FFFF))
+            if ((rc == RETURN_CODE.BRITETOR_SUCCESS) && (ntRegValue != 0xFFFF_FFFF))
             {
                 // Capture whether operational mode is enabled or not and the current management port
                 res = ((ntRegValue & PEX9700_NT_MGMT_EN_MASK) >> PEX9700_NT_MGMT_EN_OFFSET);
@@ -254,7 +254,7 @@ namespace PdeDeviceLib
                         isMgmtPortActiveFlag = true;
                     }
 
-                    if (portInfo.PortType == PORT_TYPE.PORT_TYPE_NT_VIRTUAL)
+                    if (portInfo.PortType == PORT_TYPE.BRITETOR_NON_TRANS)
                     {
                         PdeDeviceKey key = this.PortDeviceKeyMap[portInfo.PortNumber];
                         if (key.NTPortType != PdeNtPortType.NT_Port_Secondary ||
@@ -309,7 +309,7 @@ namespace PdeDeviceLib
                         isMgmtPortActiveFlag = true;
                     }
 
-                    if (portInfo.PortType == PORT_TYPE.PORT_TYPE_NT_VIRTUAL)
+                    if (portInfo.PortType == PORT_TYPE.BRITETOR_NON_TRANS)
                     {
                         PdeDeviceKey key = this.PortDeviceKeyMap[portInfo.PortNumber];
                         if (key.NTPortType != PdeNtPortType.NT_Port_Secondary ||

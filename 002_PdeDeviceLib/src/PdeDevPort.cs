@@ -1,6 +1,5 @@
 using System;
 using PdeUtilities;
-using PdeReg;
 
 
 namespace PdeDeviceLib

@@ -37,6 +37,14 @@ namespace PdeDeviceLib
 
         protected uint regIndex;
 
+        protected const int REGISTER_SIZE = 4;
+
+        public enum DEVICE_PORT
+        {
+            ALL_PORTS = -1, DENEB_ALL_PORTS = -1, MIRA_ALL_PORTS = -1,
+            DENEB_DMA_PORT = 65, DENEB_PLL_PORT = 66, MIRA_PLL_PORT = 66
+        }
+
         protected int portMask;
         protected bool continueWalkOnTimeOut;
 

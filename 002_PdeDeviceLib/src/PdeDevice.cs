@@ -15,6 +15,12 @@ namespace PdeDeviceLib
         // list of p.m.registers and shadow registers...
         List<PdeDevRegister> pmRegisterList;
         List<PdeDevRegister> shadowRegisterList;
+        ArrayList devRegisterGroupList;
+        Dictionary<int, ArrayList> devRegisterGroupMap;
+        SortedDictionary<int, PdeDevPort> devPortMap;
+        Dictionary<uint, uint> registerAbsoluteOffsetIndexMap;
+        Dictionary<uint, uint> pmRegisterEepromAddressToIndexMap;
+        Dictionary<uint, uint> shadowRegisterEepromAddressToIndexMap;
 
         public PdeDevice(String Name, String Function, String Rev, int Identifier, uint numReg)
             : base(Name, Identifier)

@@ -56,6 +56,11 @@ namespace PdeDeviceLib
             return (PdeDeviceProxy)this.MemberwiseClone();
         }
 
+        public uint PrgRegionSize
+        {
+            get { return PdeCommons.PORT_WIDTH; }
+        }
+
         public PdeDevice Device
         {
             get
@@ -568,7 +573,7 @@ namespace PdeDeviceLib
                 if (reg.AbsoluteAddress < Device.SharedMemoryBase)
                 {
                     eepromAddr = 0;
-                    if (device.Key.DeviceFamily >= PdeDeviceFamily.Vanc3Family)
+                    if (device.Key.DeviceFamily >= PdeDeviceFamily.CygnusDeviceFamily)
                     {
                        eepromAddr = PdeDeviceUtil.GetEepromAddressForCsrAddr(device.Key.DeviceFamily, reg.AbsoluteAddress, false);
                     }

@@ -134,7 +134,7 @@ namespace PdeDeviceLib
 				case PdeDeviceTypes.Pex87D0:
 					break;
 				default:
-					if( deviceKey.BritetorKey.headerType == PCI_HEADER_TYPE.PCI_HEADER_TYPE_0 )
+					if( deviceKey.BritetorKey.headerType == PCI_HEADER_TYPE.HEADER_TYPE0 )
 					{
 						devType = PdeDeviceTypes.PexPciType0;
 					}

@@ -62,10 +62,10 @@ namespace PdeDeviceLib
             UInt32 mask_active_mgmt_port_num = 0x1F;
             int shift_active_mgmt_port_enable = 5;
 
-            RETURN_CODE rc = RETURN_CODE.Failure;
+            RETURN_CODE rc = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
             UInt32 regValue = 0;
             rc = this.remoteLib.MemRead(this.devHandle, 0x360, ref regValue);
-            if (rc == RETURN_CODE.Success && regValue != 0xFFFFFFFF)
+            if (rc == RETURN_CODE.BRITETOR_SUCCESS && regValue != 0xFFFFFFFF)
             {
                 UInt32 enableNT = (UInt32)((regValue & mask_NtPort0_enable) >> shift_NtPort0_enable);
                 if (enableNT == 1)
@@ -86,7 +86,7 @@ namespace PdeDeviceLib
             this.ntP2PEnabled = true;
             rc = this.remoteLib.MemRead(this.devHandle, 0x354, ref regValue);
 
-            if (rc == RETURN_CODE.Success && regValue != 0xFFFFFFFF)
+            if (rc == RETURN_CODE.BRITETOR_SUCCESS && regValue != 0xFFFFFFFF)
             {
                 UInt32 activeMgmt = (UInt32)((regValue & mask_active_mgmt_port_enable) >> shift_active_mgmt_port_enable);
                 if (activeMgmt == 1)
@@ -178,7 +178,7 @@ namespace PdeDeviceLib
                         if (portInfo.PortNumber == this.activeMgmtPort)
                             mgmtPort = true;
                     }
-                    if (portInfo.PortType == PORT_TYPE.BRITETOR_TYPE_NT)
+                    if (portInfo.PortType == PORT_TYPE.BRITETOR_NON_TRANS)
                     {
                         key = PortDeviceKeyMap[(int)portInfo.PortNumber];
                         if ((key.NTPortType == PdeNtPortType.NT_Port_Primary) || (key.NTPortType == PdeNtPortType.NT_Port_Primary))
@@ -275,7 +275,7 @@ namespace PdeDeviceLib
                         if (portInfo.PortNumber == this.activeMgmtPort)
                             mgmtPort = true;
                     }
-                    if (portInfo.PortType == PORT_TYPE.BRITETOR_TYPE_NT)
+                    if (portInfo.PortType == PORT_TYPE.BRITETOR_NON_TRANS)
                     {
                         key = PortDeviceKeyMap[(int)portInfo.PortNumber];
                         if ((key.NTPortType == PdeNtPortType.NT_Port_Primary) || (key.NTPortType == PdeNtPortType.NT_Port_Primary))

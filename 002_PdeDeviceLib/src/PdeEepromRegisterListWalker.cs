@@ -103,7 +103,7 @@ namespace PdeDeviceLib
                 else
                 {
                     rc = this.PdeDevRegisterList[index];
-                    if ((device.Key.DeviceFamily < PdePlatform.PDE_DEV_PEX8500_BASE) &&
+                    if ((device.Key.DeviceFamily < PdeDeviceFamily.AltairDeviceFamily) &&
                         (rc.Port == device.NTPort))
                     {
                         PdeDevRegister adjReg;

@@ -1,5 +1,4 @@
 using System;
-using PdeRemLib;
 using PdeUtilities;
 
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 
-using PdeReg;
 using PdeUtilities;
 using TorraZo;
 
@@ -89,7 +88,7 @@ namespace PdeDeviceLib
         {
             PdeDevice dev = this.deviceProxy.Device;
             PdeRemDevice rDevice = (PdeRemDevice)this.deviceProxy;
-            bool isEepromPresent = rDevice.EepromPresent;
+            bool isEepromPresent = rDevice.EepromPresent == PDE_EEPROM_STATUS.PDE_EEPROM_STATUS_PRESENT_VALID;
 
 
             UInt32 data = 0;

@@ -1,4 +1,3 @@
-using PdeReg;
 using PdeUtilities;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Formatters.Binary;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PdeRemLib;
 using PdeUtilities;
 
 namespace PdeDeviceLib 
@@ -248,24 +247,24 @@ namespace PdeDeviceLib
 		    PdeDevRegister[] updatedCapRegList = new PdeDevRegister[0];
             switch ( capability.CapType )
             {
-                case PdeCapType.Standard : 
+                case PciCapabilityType.Pci : 
                                             // currently handling vendor capability is the only requirement for us its 
                                             // overriding by 5,10 caps. But can be extended for all capabilities.	 
                                            switch ( (PdeUtilities.PdeCommons.PCI_EXPRESS_CAP_ID)capability.Id) 
                                            {
-                                               case PdeUtilities.PdeCommons.PCI_EXPRESS_CAP_ID.PCI_CAP_ID_VNDR :
+                                               case PdeUtilities.PdeCommons.PCI_EXPRESS_CAP_ID.CAP_ID_VENDOR_SPECIFIC :
                                                     capabiltyBuildingFunction = new BuildCapabilityList ( BuildVendorCapabilityList ) ;
                                                     capabiltyBuildingFunction ( capability, basePointer, 
                                                                                 controlValue, capRegList, updatedRegList );
                                                     updatedCapRegList = updatedRegList.ToArray () ;
                                                     break; 
-                                               case PdeUtilities.PdeCommons.PCI_EXPRESS_CAP_ID.PCI_CAP_ID_EXP :
+                                               case PdeUtilities.PdeCommons.PCI_EXPRESS_CAP_ID.CAP_ID_PCI_EXPRESS :
                                                     capabiltyBuildingFunction = new BuildCapabilityList ( BuildCapabilityList_10 ) ;
                                                     capabiltyBuildingFunction ( capability, basePointer, 
                                                                                 controlValue, capRegList, updatedRegList );
                                                     updatedCapRegList = updatedRegList.ToArray () ;
                                                     break;
-                                               case PdeUtilities.PdeCommons.PCI_EXPRESS_CAP_ID.PCI_CAP_ID_MSI :
+                                               case PdeUtilities.PdeCommons.PCI_EXPRESS_CAP_ID.CAP_ID_MSI :
                                                     capabiltyBuildingFunction = new BuildCapabilityList ( BuildCapabilityList_05 ) ;
                                                     capabiltyBuildingFunction ( capability, basePointer, 
                                                                                 controlValue, capRegList, updatedRegList );
@@ -278,14 +277,14 @@ namespace PdeDeviceLib
                 
                 default:                     switch ( (PdeUtilities.PdeCommons.PCI_EXPRESS_EXT_CAP_ID)capability.Id) 
                                              {
-                                                case PdeUtilities.PdeCommons.PCI_EXPRESS_EXT_CAP_ID.PCI_EXT_CAP_ID_ERR :
+                                                case PdeUtilities.PdeCommons.PCI_EXPRESS_EXT_CAP_ID.PCIE_CAP_ID_ADV_ERROR_REPORTING :
                                                     capabiltyBuildingFunction = new BuildCapabilityList ( BuildCapabilityListExt_01 ) ;
                                                     capabiltyBuildingFunction ( capability, basePointer, 
                                                                                  controlValue, capRegList, updatedRegList );
                                                     updatedCapRegList = updatedRegList.ToArray () ;
                                                     break ;
 
-                                                case PdeUtilities.PdeCommons.PCI_EXPRESS_EXT_CAP_ID.PCI_EXT_CAP_ID_VNDR://11            
+                                                case PdeUtilities.PdeCommons.PCI_EXPRESS_EXT_CAP_ID.PCIE_CAP_ID_VENDOR_SPECIFIC://11            
                                                     controlValue = device.ReadCfgRegisterDirect ( basePointer + 4 );
                                                     capabiltyBuildingFunction = new BuildCapabilityList ( BuildVendorCapabilityList_Ext ) ;
                                                     capabiltyBuildingFunction ( capability, basePointer, 
@@ -442,7 +441,7 @@ namespace PdeDeviceLib
 					capabilitiesList.Add ( curReg );
 				}
 				
-				if ( capability.CapType == PdeCapType.Standard ) //Standard PCI
+				if ( capability.CapType == PciCapabilityType.Pci ) //Standard PCI
 				{
 					baseOffset = pdeRegToAdd.GetValue () & PdeUtilities.PdeCommons.PciConfigHeaderNextCapMask ; 
 					baseOffset = baseOffset >> ( int ) PdeUtilities.PdeCommons.PciConfigHeaderNextShift; 

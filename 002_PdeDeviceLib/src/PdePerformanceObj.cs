@@ -7,11 +7,11 @@ namespace PdeDeviceLib
     /// </summary>
     public class PdePerformanceObj
     {
-        PDE_BRITETOR_PERFORMANCE_OBJ perfObj;
+        PELLATRA_BRITETOR_PERFORMANCE_OBJ perfObj;
 
-        public PdePerformanceObj(PDE_BRITETOR_PERFORMANCE_OBJ obj)
+        public PdePerformanceObj(PELLATRA_BRITETOR_PERFORMANCE_OBJ obj)
         {
-            perfObj = new PDE_BRITETOR_PERFORMANCE_OBJ();
+            perfObj = new PELLATRA_BRITETOR_PERFORMANCE_OBJ();
 
             perfObj.portNumber = obj.portNumber;
             perfObj.linkWidth = obj.linkWidth;
@@ -40,7 +40,7 @@ namespace PdeDeviceLib
         }
         public PdePerformanceObj()
         {
-            perfObj = new PDE_BRITETOR_PERFORMANCE_OBJ();
+            perfObj = new PELLATRA_BRITETOR_PERFORMANCE_OBJ();
 
             perfObj.portNumber = 0;
             perfObj.linkWidth = 0;
@@ -69,7 +69,7 @@ namespace PdeDeviceLib
 
         }
 
-        public PDE_BRITETOR_PERFORMANCE_OBJ GetPdeBritetorPerformanceObj()
+        public PELLATRA_BRITETOR_PERFORMANCE_OBJ GetPdeBritetorPerformanceObj()
         {
             return perfObj;
         }

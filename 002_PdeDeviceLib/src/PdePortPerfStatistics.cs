@@ -4,12 +4,12 @@ namespace PdeDeviceLib
 {
     public class PdePortPerfStatistics
     {
-        private PDE_BRITETOR_PORT_PERF_STATS stat;
+        private PELLATRA_BRITETOR_PORT_PERF_STATS stat;
         public uint port;
 
-        public PdePortPerfStatistics(uint port, PDE_BRITETOR_PORT_PERF_STATS s)
+        public PdePortPerfStatistics(uint port, PELLATRA_BRITETOR_PORT_PERF_STATS s)
         {
-            stat = new PDE_BRITETOR_PORT_PERF_STATS();
+            stat = new PELLATRA_BRITETOR_PORT_PERF_STATS();
 
             this.port = port;
             stat.inputLinkUtilization = s.inputLinkUtilization;
@@ -27,7 +27,7 @@ namespace PdeDeviceLib
 
         public PdePortPerfStatistics(uint port)
         {
-            stat = new PDE_BRITETOR_PORT_PERF_STATS();
+            stat = new PELLATRA_BRITETOR_PORT_PERF_STATS();
             this.port = port;
             stat.inputLinkUtilization = 0;
             stat.inputPayloadByteRate = 0;
@@ -42,7 +42,7 @@ namespace PdeDeviceLib
             stat.outputByteRate = 0;
         }
 
-        public PDE_BRITETOR_PORT_PERF_STATS GetPdeBritetorPortPerfStats()
+        public PELLATRA_BRITETOR_PORT_PERF_STATS GetPdeBritetorPortPerfStats()
         {
             return stat;
         }

@@ -75,7 +75,7 @@ namespace PdeDeviceLib
             {
                 if (!walkOver)
                 {
-                    return device.DeviceHandle.GetRegister(registerList[regIndex]);
+                    return device.Device.GetRegister(registerList[regIndex]);
                 }
                 else
                     return null;

@@ -129,7 +129,7 @@ namespace PdeDeviceLib
         {
             PdePortInfo info = null;
             BRITETOR_PORT_INFO remoteInfo = new BRITETOR_PORT_INFO();
-            RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+            RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
             portInfoMap = new Dictionary<int, PdePortInfo>();
             BRITETOR_DEVICE_KEY[] subKeys = null;
             UInt32 numSubKeys = 0;
@@ -137,7 +137,7 @@ namespace PdeDeviceLib
             // Get values from local port to build port info
             //
             errorStatus = remoteLib.GetPortInfo((UInt32)deviceKey.DeviceHandle, refresh, ref remoteInfo);
-            if (errorStatus == RETURN_CODE.Success)
+            if (errorStatus == RETURN_CODE.BRITETOR_SUCCESS)
             {
                 info = new PdePortInfo(remoteInfo);
                 info.PortDeviceHandle = (UInt32)deviceKey.DeviceHandle;
@@ -147,13 +147,13 @@ namespace PdeDeviceLib
             // Get subordinate device keys
             //
             errorStatus = remoteLib.GetSubordianteDeviceKeys(devHandle, ref subKeys, ref numSubKeys);
-            if (errorStatus == RETURN_CODE.Success)
+            if (errorStatus == RETURN_CODE.BRITETOR_SUCCESS)
             {
                 for (int i = 0; i < numSubKeys; i++)
                 {
-                    errorStatus = RETURN_CODE.ErrorUnknown;
+                    errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                     errorStatus = remoteLib.GetPortInfo(subKeys[i].deviceHandle, refresh, ref remoteInfo);
-                    if (errorStatus == RETURN_CODE.Success)
+                    if (errorStatus == RETURN_CODE.BRITETOR_SUCCESS)
                     {
                         info = new PdePortInfo(remoteInfo);
                         info.PortDeviceHandle = subKeys[i].deviceHandle;
@@ -170,12 +170,12 @@ namespace PdeDeviceLib
         {
             PdePortInfo info = null;
             BRITETOR_PORT_INFO remoteInfo = new BRITETOR_PORT_INFO();
-            RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+            RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
             //
             // Get values from local port to build port info
             //
             errorStatus = remoteLib.GetPortInfo(handle, refresh, ref remoteInfo);
-            if (errorStatus == RETURN_CODE.Success)
+            if (errorStatus == RETURN_CODE.BRITETOR_SUCCESS)
             {
                 info = new PdePortInfo(remoteInfo);
             }
@@ -187,10 +187,10 @@ namespace PdeDeviceLib
             List<UInt32> activePorts = new List<UInt32>();
             UInt32[] ports = new UInt32[0];
             UInt32 numPorts = 0;
-            RETURN_CODE errCode = RETURN_CODE.ErrorUnknown;
+            RETURN_CODE errCode = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
 
             errCode = remoteLib.GetPorts((UInt32)Key.PciDeviceId, ref ports, ref numPorts);
-            if (errCode == RETURN_CODE.Success)
+            if (errCode == RETURN_CODE.BRITETOR_SUCCESS)
             {
                 if (numPorts > 0)
                 {
@@ -227,7 +227,7 @@ namespace PdeDeviceLib
             {
                 if (info.PortNumber != NtLinkPortNum)
                 {
-                    if (info.PortType == PORT_TYPE.PORT_TYPE_NT)
+                    if (info.PortType == PORT_TYPE.BRITETOR_NON_TRANS)
                     {
                         PdeDeviceKey key = PortDeviceKeyMap[(Int32)info.PortNumber];
 
@@ -281,7 +281,7 @@ namespace PdeDeviceLib
             {
                 if (info.PortNumber != NtLinkPortNum)
                 {
-                    if (info.PortType == PORT_TYPE.PORT_TYPE_NT)
+                    if (info.PortType == PORT_TYPE.BRITETOR_NON_TRANS)
                     {
                         PdeDeviceKey key = PortDeviceKeyMap[(Int32)info.PortNumber];
 
@@ -360,7 +360,7 @@ namespace PdeDeviceLib
             ValidateDevice();
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 errorStatus = remoteLib.MemWrite(devHandle, reg.AbsoluteAddress, reg.SharedRegister);
             }
         }
@@ -370,7 +370,7 @@ namespace PdeDeviceLib
             ValidateDevice();
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 errorStatus = remoteLib.MemWrite(devHandle, address, value);
             }
         }
@@ -380,9 +380,9 @@ namespace PdeDeviceLib
             ValidateDevice();
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 errorStatus = remoteLib.ConfigWrite(devHandle, reg.AbsoluteAddress, reg.SharedRegister);
-                if (errorStatus != RETURN_CODE.Success)
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
                 }
             }
@@ -393,9 +393,9 @@ namespace PdeDeviceLib
             ValidateDevice();
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 errorStatus = remoteLib.PortConfigWrite(portInfoMap[reg.Port].PortDeviceHandle, reg.PortAddress, reg.SharedRegister);
-                if (errorStatus != RETURN_CODE.Success)
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
                 }
             }
@@ -406,9 +406,9 @@ namespace PdeDeviceLib
             ValidateDevice();
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 errorStatus = remoteLib.PortConfigWrite(portDevHandle, portAddr, value);
-                if (errorStatus != RETURN_CODE.Success)
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
                     throw new PdeRegisterAccessException(Key.PciDeviceId, portAddr, String.Format("Port [{0}] Config. write failed. ", portDevHandle.ToString("X")));
                 }
@@ -433,7 +433,7 @@ namespace PdeDeviceLib
 
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 errorStatus = remoteLib.PortConfigWrite((UInt32)DKey.DeviceHandle, address, value);
             }
         }
@@ -457,7 +457,7 @@ namespace PdeDeviceLib
         {
             ValidateDevice();
             BRITETOR_DEVICE_KEY chipInfo = new BRITETOR_DEVICE_KEY();
-            RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+            RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
                 if (devType == PdeDeviceTypes.PexInvalid)
@@ -475,7 +475,7 @@ namespace PdeDeviceLib
 
                 errorStatus = remoteLib.SetDeviceType(devHandle, ref chipInfo);
             }
-            return (errorStatus == RETURN_CODE.Success);
+            return (errorStatus == RETURN_CODE.BRITETOR_SUCCESS);
         }
 
         public override PdeDevRegister ReadMmapRegister(UInt32 absoluteMemoryMappedOffset)
@@ -488,11 +488,11 @@ namespace PdeDeviceLib
                 register = device.GetRegister(absoluteMemoryMappedOffset);
                 if(register != null)
                 {
-                    RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                    RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                     UInt32 value = 0;
 
                     errorStatus = remoteLib.MemRead(devHandle, absoluteMemoryMappedOffset, ref value);
-                    if (errorStatus != RETURN_CODE.Success)
+                    if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                     {
                         throw new PdeRegisterAccessException(Key.PciDeviceId, register.AbsoluteAddress, String.Format("Memory mapped read failed."));
                     }
@@ -513,9 +513,9 @@ namespace PdeDeviceLib
             ValidateDevice();
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 errorStatus = remoteLib.MemRead(devHandle, absoluteMemoryMappedOffset, ref value);
-                if (errorStatus != RETURN_CODE.Success)
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
                     throw new PdeRegisterAccessException(Key.PciDeviceId, absoluteMemoryMappedOffset, String.Format("Memory mapped read failed."));
                 }
@@ -532,7 +532,7 @@ namespace PdeDeviceLib
             {
                 UInt32[] rdBk = null;
                 UInt32[] failOffset = null;
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
 
                 errorStatus = remoteLib.MemBlockRead(devHandle, actualOffset, num, ref rdBk, ref failOffset);
                 if (failOffset != null && failOffset.Length > 0)
@@ -591,7 +591,7 @@ namespace PdeDeviceLib
             UInt32 num = (port.PortAddressHigh - port.PortAddressLow + 1) / 0x04 + 1;
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 Boolean readAll = !checkValidHeader;
                 UInt32 hdrNum = 0;
                 UInt32 counter = 0;
@@ -679,7 +679,7 @@ namespace PdeDeviceLib
         {
             ValidateDevice();
             UInt32 value = UInt32.MaxValue;
-            RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+            RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
             errorStatus = remoteLib.MemRead(devHandle, 0, ref value);
             return (value != UInt32.MaxValue);
         }
@@ -703,7 +703,7 @@ namespace PdeDeviceLib
                 {
                     relativeOffset = Key.IsI2cDevice ? (uint)1024 * 3 * 4 : 0;
                 }
-                else if (portInfoMap[port.Number].PortType == PORT_TYPE.PORT_TYPE_UPSTREAM)
+                else if (portInfoMap[port.Number].PortType == PORT_TYPE.BRITETOR_UPSTREAM)
                 {
                     relativeOffset = Key.IsI2cDevice ? (uint)1024 * 3 * 4 : 0;
                 }
@@ -716,9 +716,9 @@ namespace PdeDeviceLib
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
                 UInt32[] failOffsetList = null;
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 errorStatus = remoteLib.MemBlockRead(devHandle, relativeOffset, numRegisters, ref buf, ref failOffsetList);
-                if (errorStatus != RETURN_CODE.Success || (failOffsetList != null && failOffsetList.Length > 0))
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS || (failOffsetList != null && failOffsetList.Length > 0))
                 {
                     bRetVal = false;
                 }
@@ -740,11 +740,11 @@ namespace PdeDeviceLib
                 register = device.GetRegister(regAddr);
                 if (register != null)
                 {
-                    RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                    RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                     UInt32 value = 0;
 
                     errorStatus = remoteLib.ConfigRead(devHandle, regAddr, ref value);
-                    if (errorStatus != RETURN_CODE.Success)
+                    if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                     {
                         throw new PdeRegisterAccessException(Key.PciDeviceId, regAddr, String.Format("Config. read failed. "));
                     }
@@ -766,9 +766,9 @@ namespace PdeDeviceLib
             ValidateDevice();
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 errorStatus = remoteLib.ConfigRead(devHandle, regAddr, ref value);
-                if (errorStatus != RETURN_CODE.Success)
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
                     throw new PdeRegisterAccessException(Key.PciDeviceId, regAddr, String.Format("Config. Read failed. ", regAddr.ToString("X")));
                 }
@@ -805,10 +805,10 @@ namespace PdeDeviceLib
                     PdeDevRegister mataRegister = device.GetRegisterAtPort(regAddr, metaPort);
                     register.Name = mataRegister.Name;
                 }
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 UInt32 value = UInt32.MaxValue;
                 errorStatus = remoteLib.PortConfigRead(portDevHandle, regAddr, ref value);
-                if (errorStatus != RETURN_CODE.Success)
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
                     throw new PdeRegisterAccessException(Key.PciDeviceId, regAddr, String.Format("Port [{0}] config. Read failed. ", port.ToString("X")));
                 }
@@ -825,7 +825,7 @@ namespace PdeDeviceLib
         {
             PdeDevRegister register = null;
             PdeDevRegister devRegister = null;
-            RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+            RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
             UInt32 value = UInt32.MaxValue;
             ValidateDevice();
 
@@ -885,7 +885,7 @@ namespace PdeDeviceLib
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
                 errorStatus = remoteLib.PortConfigRead(portDevHandle, regAddr, ref value);
-                if (errorStatus != RETURN_CODE.Success)
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
                     throw new PdeRegisterAccessException(Key.PciDeviceId, regAddr, String.Format("Port [{0}] config. Read failed. ", port.ToString("X")));
                 }
@@ -904,9 +904,9 @@ namespace PdeDeviceLib
             ValidateDevice();
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 errorStatus = remoteLib.PortConfigRead(portDevHandle, regAddr, ref value);
-                if (errorStatus != RETURN_CODE.Success)
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
                     throw new PdeRegisterAccessException(Key.PciDeviceId, regAddr, String.Format("Port [{0}] config. Read failed. ", port.ToString("X")));
                 }
@@ -921,11 +921,11 @@ namespace PdeDeviceLib
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
                 register = device.GetRegisterAtIndex(regIndex);
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 UInt32 value = 0;
 
                 errorStatus = remoteLib.MemRead(devHandle, register.AbsoluteAddress, ref value);
-                if (errorStatus != RETURN_CODE.Success)
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
                     throw new PdeRegisterAccessException(Key.PciDeviceId, register.AbsoluteAddress, String.Format("Register read failed."));
                 }
@@ -944,7 +944,7 @@ namespace PdeDeviceLib
         {
             get
             {
-                PDE_EEPROM_STATUS rFlag = PDE_EEPROM_STATUS.EEPROM_STATUS_UNKNOWN;
+                PDE_EEPROM_STATUS rFlag = PDE_EEPROM_STATUS.PDE_EEPROM_STATUS_INVALID;
                 ValidateDevice();
                 if (accessMode == PdeDeviceAccessMode.REMOTE)
                 {
@@ -981,11 +981,11 @@ namespace PdeDeviceLib
                 ValidateDevice();
                 if (accessMode == PdeDeviceAccessMode.REMOTE)
                 {
-                    RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                    RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                     UInt32 retVal = 0;
 
                     errorStatus = remoteLib.EepromRead(devHandle, 0, ref retVal);
-                    if (errorStatus == RETURN_CODE.Success)
+                    if (errorStatus == RETURN_CODE.BRITETOR_SUCCESS)
                     {
                         Device.EepromHeader[0] = (Byte)(retVal & 0xFF);
                         Device.EepromHeader[1] = (Byte)((retVal >> 8) & 0xFF);
@@ -1002,18 +1002,18 @@ namespace PdeDeviceLib
                 ValidateDevice();
                 if (accessMode == PdeDeviceAccessMode.REMOTE)
                 {
-                    RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                    RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
 
                     UInt32 retVal = 0;
 
                     errorStatus = remoteLib.EepromRead(devHandle, 0, ref retVal);
-                    if (errorStatus == RETURN_CODE.Success)
+                    if (errorStatus == RETURN_CODE.BRITETOR_SUCCESS)
                     {
                         retVal &= 0xFFFF00FF;
                         retVal |= ((UInt32)value[1] << 8);
 
                         errorStatus = remoteLib.EepromWrite(devHandle, 0, retVal);
-                        if (errorStatus == RETURN_CODE.Success)
+                        if (errorStatus == RETURN_CODE.BRITETOR_SUCCESS)
                         {
                             Device.EepromHeader[1] = value[1];
                         }
@@ -1028,9 +1028,9 @@ namespace PdeDeviceLib
             ValidateDevice();
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 errorStatus = remoteLib.EepromBlockRead(devHandle, offset, num, ref rdBk);
-                if (errorStatus != RETURN_CODE.Success)
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
                     throw new PdeRegisterAccessException(Key.PciDeviceId, offset, String.Format("EEPROM block Read failed. "));
                 }
@@ -1065,11 +1065,11 @@ namespace PdeDeviceLib
                 register = base.ReadEeprom(regIndex);
 
                 UInt32 offset = register.EepromAddress;
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 UInt32 retVal = 0;
 
                 errorStatus = remoteLib.EepromRead(devHandle, offset, ref retVal);
-                if (errorStatus != RETURN_CODE.Success)
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
                     return null;
                 }
@@ -1090,11 +1090,11 @@ namespace PdeDeviceLib
             {
                 UInt32 address = register.EepromAddress;
                 UInt32 offset = address / 4;
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 UInt32 retVal = 0;
 
                 errorStatus = remoteLib.EepromRead(devHandle, offset, ref retVal);
-                if (errorStatus != RETURN_CODE.Success)
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
                     return null;
                 }
@@ -1103,7 +1103,7 @@ namespace PdeDeviceLib
                 {
                     UInt32 retVal2 = UInt32.MaxValue;
                     errorStatus = remoteLib.EepromRead(devHandle, offset + 1, ref retVal2);
-                    if (errorStatus != RETURN_CODE.Success)
+                    if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                     {
                         return null;
                     }
@@ -1123,9 +1123,9 @@ namespace PdeDeviceLib
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
                 UInt32 offset = reg.EepromAddress;
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 errorStatus = remoteLib.EepromWrite(devHandle, offset, reg.SharedRegister);
-                if (errorStatus != RETURN_CODE.Success)
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
                     ;
                 }
@@ -1137,9 +1137,9 @@ namespace PdeDeviceLib
             ValidateDevice();
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 errorStatus = remoteLib.EepromWrite(devHandle, eepromOffset, value);
-                if (errorStatus != RETURN_CODE.Success)
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
                     ;
                 }
@@ -1155,7 +1155,7 @@ namespace PdeDeviceLib
 
                 UInt32 crcValue = 0;
                 RETURN_CODE errorStatus = remoteLib.EepromCrcUpdate(devHandle, ref crcValue, bUpdateEeprom);
-                if (errorStatus == RETURN_CODE.Success)
+                if (errorStatus == RETURN_CODE.BRITETOR_SUCCESS)
                 {
                     device.CrcRegister.SetValue(crcValue);
                 }
@@ -1185,10 +1185,10 @@ namespace PdeDeviceLib
             const UInt32 NtPrimaryPortBitMask = 0xF << 24;
             const Int32 NtPrimaryPortBitShift = 24;
 
-            RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+            RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
             UInt32 value = 0;
             errorStatus = remoteLib.MemRead(devHandle, 0x1DC, ref value);
-            if (errorStatus == RETURN_CODE.Success && value != 0xFFFFFFFF)
+            if (errorStatus == RETURN_CODE.BRITETOR_SUCCESS && value != 0xFFFFFFFF)
             {
                 UInt32 NTPortType = (value & NtPortBitMask) >> NtPortBitShift;
                 if (NTPortType == (UInt32)PdeNtPortType.NT_Port_Primary ||
@@ -1210,9 +1210,9 @@ namespace PdeDeviceLib
             PdeBarProperties property = null;
             BRITETOR_BAR_PROPERTIES propertyTmp = new BRITETOR_BAR_PROPERTIES();
 
-            RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+            RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
             errorStatus = remoteLib.GetBarProperties(portDevHandle, barIndex, ref propertyTmp);
-            if (errorStatus == RETURN_CODE.Success)
+            if (errorStatus == RETURN_CODE.BRITETOR_SUCCESS)
             {
                 property = new PdeBarProperties(propertyTmp);
             }
@@ -1228,9 +1228,9 @@ namespace PdeDeviceLib
             PdeBarProperties property = null;
             BRITETOR_BAR_PROPERTIES propertyTmp = new BRITETOR_BAR_PROPERTIES();
 
-            RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+            RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
             errorStatus = remoteLib.GetBarProperties(devHandle, barIndex, ref propertyTmp);
-            if (errorStatus == RETURN_CODE.Success)
+            if (errorStatus == RETURN_CODE.BRITETOR_SUCCESS)
             {
                 property = new PdeBarProperties(propertyTmp);
             }
@@ -1303,16 +1303,16 @@ namespace PdeDeviceLib
             cmdReg |= (register << 8);     //register
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 errorStatus = remoteLib.MemWrite(devHandle, stationBaseAddr + PdeCommons.AHB_ACCESS_CONTROL_REG, cmdReg);
-                if (errorStatus != RETURN_CODE.Success)
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
                     return UInt32.MaxValue;
                 }
 
-                errorStatus = RETURN_CODE.ErrorUnknown;
+                errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 errorStatus = remoteLib.MemRead(devHandle, stationBaseAddr + PdeCommons.AHB_ACCESS_CONTROL_REG, ref value);
-                if (errorStatus != RETURN_CODE.Success)
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
                     throw new PdeRegisterAccessException(Key.PciDeviceId, PdeCommons.AHB_ACCESS_CONTROL_REG, String.Format("Memory mapped read failed."));
                 }
@@ -1338,9 +1338,9 @@ namespace PdeDeviceLib
 
             if (accessMode == PdeDeviceAccessMode.REMOTE)
             {
-                RETURN_CODE errorStatus = RETURN_CODE.ErrorUnknown;
+                RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
                 errorStatus = remoteLib.MemWrite(devHandle, stationBaseAddr + PdeCommons.AHB_ACCESS_CONTROL_REG, cmdReg);
-                if (errorStatus != RETURN_CODE.Success)
+                if (errorStatus != RETURN_CODE.BRITETOR_SUCCESS)
                 {
 
                 }
