@@ -37,23 +37,23 @@ namespace PdeManager
             
             switch(this.family) 
             {
-                case PdeDeviceFamily.Altair:
-                case PdeDeviceFamily.Altair2:
+                case PdeDeviceFamily.AltairDeviceFamily:
+                case PdeDeviceFamily.AltairXLDeviceFamily:
                     overwriteFunction=new OverwriteHandler(OverwriteAltair);
                     break;
-                case PdeDeviceFamily.Deneb:
+                case PdeDeviceFamily.DenebDeviceFamily:
                     overwriteFunction=new OverwriteHandler(OverwriteDeneb);
                     break;
-                case PdeDeviceFamily.Sirius:
+                case PdeDeviceFamily.SiriusDeviceFamily:
                     overwriteFunction=new OverwriteHandler(OverwriteSirius);
                     break;
-                case PdeDeviceFamily.Cygnus:
+                case PdeDeviceFamily.CygnusDeviceFamily:
                     overwriteFunction=new OverwriteHandler(OverwriteCygnus);
                     break;
-                case PdeDeviceFamily.Draco:
+                case PdeDeviceFamily.DracoDeviceFamily:
                     overwriteFunction=new OverwriteHandler(OverwriteDraco);
                     break;
-                case PdeDeviceFamily.Mira:
+                case PdeDeviceFamily.MiraDeviceFamily:
                     if (isSpecialDevice) {
                         overwriteFunction=new OverwriteHandler(OverwriteMiraSpecial);
                     }

@@ -40,11 +40,11 @@ namespace PdeManager
 
             switch (family)
             {
-                case PdeDeviceFamily.SCH_PART1:
+                case PdeDeviceFamily.DenebDeviceFamily:
                     outSetupMapFile = "Db/pde_den_probe_cfg.db";
                     setupMapFile = "Db/pde_probe_mode_cfg.db";
                     break;
-                case PdeDeviceFamily.SIR_PART:
+                case PdeDeviceFamily.SiriusDeviceFamily:
                     setupMapFile = "Db/pde_probe_mode_cfg.db";
                     switch(deviceId)
                     {
@@ -59,16 +59,16 @@ namespace PdeManager
                     }
                        
                     break;
-                case PdeDeviceFamily.CYGNUS_PART:
+                case PdeDeviceFamily.CygnusDeviceFamily:
                     setupMapFile = "Db/pde_cyg_trigger_cfg.db";
                     outSetupMapFile = "Db/pde_cyg_probe_cfg.db";
                     break;
-                case PdeDeviceFamily.DRACO_PART:
-                case PdeDeviceFamily.TAURUS_PART:
+                case PdeDeviceFamily.DracoDeviceFamily:
+                case PdeDeviceFamily.Draco2DeviceFamily:
                     setupMapFile = "Db/pde_cyg_trigger_cfg.db";
                     outSetupMapFile = "Db/pde_draco_probe_cfg.db";
                     break;
-                case PdeDeviceFamily.MIRA_PART:
+                case PdeDeviceFamily.MiraDeviceFamily:
                     setupMapFile = "Db/pde_probe_mode_cfg.db";
                     outSetupMapFile = "Db/pde_mira_probe_cfg.db";
                     break;
