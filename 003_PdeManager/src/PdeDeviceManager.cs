@@ -130,7 +130,7 @@ namespace PdeManager
                 IDictionary props = new Hashtable();
                 props["name"] = channelName;
                 props["timeout"] = 8000;
-                ChannelServices.RegisterChannel(new HttpClientChannel(props, new BinaryClientFormatterSinkProvider()), false);
+                ChannelServices.RegisterChannel(new HttpClientChannel(props, PdeRemClientSinkProvider.CreateFormatterSinkProvider()), false);
             }
             string url = string.Format("http://{0}:{1}/PdeCmnApiObject.rem", ip, RemotePort);
             PdeRemLib remLib = (PdeRemCmnApi)Activator.GetObject(typeof(PdeRemCmnApi), url);

@@ -904,7 +904,7 @@ namespace PdeRemoteClient
 					props["timeout"] = 8000;
 
 					Console.Out.WriteLine( "Processing: {0}", "Openning channel: " + myChannelName );
-					HttpClientChannel chan = new HttpClientChannel( props, new BinaryClientFormatterSinkProvider() );
+					HttpClientChannel chan = new HttpClientChannel( props, PdeRemClientSinkProvider.CreateFormatterSinkProvider() );
 					ChannelServices.RegisterChannel( chan, false );
 
 					Console.Out.WriteLine( "Processing: {0}", "Linking to: " + objectUrl );
