@@ -51,7 +51,7 @@ namespace PexDeviceEditor.Tests
 		[Fact]
 		public void CrcOfAnEepromImage()
 		{
-			// the PEX 8532 image of the device stand-in: header and four [address, value] pairs
+			// a small image: header and four [address, value] pairs (cross-checked with the C port of the stand-in)
 			uint[] image = { 0x0018005A, 0x8001001B, 0x041F0000, 0x00080000, 0x0000081F, 0x0C1F0010, 0x00180000 };
 			PdeEepromCrcCalculator crc = new PdeEepromCrcCalculator();
 			foreach (uint value in image)

@@ -26,6 +26,7 @@ namespace PexDeviceEditor.Tests
 			server = Mono("PdeRemoteServer.exe", Port.ToString());
 			string line = server.StandardOutput.ReadLine();
 			Assert.Contains("listening", line);
+			PdeManager.PdeDeviceManager.RemotePort = Port;
 		}
 
 		public static Process Mono(string program, string arguments)

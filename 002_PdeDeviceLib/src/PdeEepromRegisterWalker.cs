@@ -46,8 +46,12 @@ namespace PdeDeviceLib
 				startAddress += blockDividend;
 			}
 						
-			// read remained registers.
-			device.BlockReadEepromRegisters ( startAddress, blockRemained );
+			// read remained registers (none when the size is a multiple of readMaxCount:
+			// an empty block read fails).
+			if ( blockRemained > 0 )
+			{
+			    device.BlockReadEepromRegisters ( startAddress, blockRemained );
+			}
 			
 		}
 		

@@ -21,10 +21,11 @@
  *             blocks of absent ports are plain memory reading 0xFFFFFFFF until written.
  *             Offset 0xBFC of a block is the AHB command register (bit 23 = write,
  *             bits 22:8 select the AHB register, bits 7:0 the data read back).
- *   EEPROM:   1024 DWORDs per chip, by DWORD index: DWORD 0 = 0x5A | byte count << 16,
- *             then [addr16, val32] pairs (Slot Capabilities of the downstream ports and
- *             Device Capabilities of port 0, loaded into the registers at start), then
- *             on the PEX 8532 the CRC DWORD; the rest reads 0xFFFFFFFF.
+ *   EEPROM:   1024 DWORDs per chip, by DWORD index.  PEX 8532 (fixed addresses): DWORD
+ *             0x40 * k + n holds register 4n of port k, the CRC DWORD is at 0x100.
+ *             PEX 8624: DWORD 0 = 0x5A | byte count << 16, then [addr16, val32] pairs
+ *             (Slot Capabilities of the downstream ports and Device Capabilities of
+ *             port 0, loaded into the registers at start); the rest reads 0xFFFFFFFF.
  */
 #include <stddef.h>
 #include <stdint.h>
@@ -130,14 +131,11 @@ static uint16_t ee_addr(const chip_def_t *d, uint32_t csr)
 	return (uint16_t)(((csr >> 2) & 0x3FF) | (port % d->ports_per_station) << 10 | station << 13);
 }
 
-/* the CRC DWORD follows the image; returns its index, or -1 if the image is not valid */
+/* the CRC DWORD of a fixed-address image (the chips with a CRC) follows the four 256-byte port headers */
 static int ee_crc_index(const chip_t *c)
 {
-	uint32_t n = (4 + (c->ee[0] >> 16) + 3) / 4;
-
-	if ((c->ee[0] & 0xFF) != 0x5A || n >= EE_DWORDS)
-		return -1;
-	return (int)n;
+	(void)c;
+	return 0x100;
 }
 
 static uint32_t ee_crc(const chip_t *c, int n)
@@ -194,6 +192,16 @@ static void build_eeprom(int ci)
 	uint8_t img[EE_DWORDS * 4];
 	uint32_t n = 4;
 
+	if (d->crc) {
+		/* fixed-address image: DWORD 0x40 * k + n is register 4n of port k, then the CRC */
+		for (int k = 0; k < NPORTS; k++)
+			for (int i = 0; i < 0x40; i++)
+				c->ee[0x40 * k + i] = CFG(ci, k)[i];
+		for (int i = 0x101; i < EE_DWORDS; i++)
+			c->ee[i] = 0xFFFFFFFFu;
+		c->ee[ee_crc_index(c)] = ee_crc(c, ee_crc_index(c));
+		return;
+	}
 	memset(img, 0xFF, sizeof img);
 	for (int k = 0; k < NPORTS; k++) {
 		uint32_t csr = d->port[k].num * 0x1000u + (k == 0 ? 0x6C : 0x7C);
@@ -212,8 +220,6 @@ static void build_eeprom(int ci)
 	img[3] = (n - 4) >> 8;
 	for (int i = 0; i < EE_DWORDS; i++)
 		c->ee[i] = img[4 * i] | img[4 * i + 1] << 8 | img[4 * i + 2] << 16 | (uint32_t)img[4 * i + 3] << 24;
-	if (d->crc)
-		c->ee[ee_crc_index(c)] = ee_crc(c, ee_crc_index(c));
 }
 
 __attribute__((constructor)) static void init_system(void)
@@ -419,7 +425,10 @@ EXPORT int32_t pdecam_eeprom_present(uint32_t handle, int32_t *rc)
 	if (f == NULL)
 		return EE_INVALID;
 	pthread_mutex_lock(&lock);
-	status = (chips[f->chip].ee[0] & 0xFF) == 0x5A ? EE_PRESENT_VALID : EE_PRESENT_INVALID_DATA;
+	if (defs[f->chip].crc)
+		status = chips[f->chip].ee[0] != 0xFFFFFFFFu ? EE_PRESENT_VALID : EE_PRESENT_INVALID_DATA;
+	else
+		status = (chips[f->chip].ee[0] & 0xFF) == 0x5A ? EE_PRESENT_VALID : EE_PRESENT_INVALID_DATA;
 	pthread_mutex_unlock(&lock);
 	return status;
 }
