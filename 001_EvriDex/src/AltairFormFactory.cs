@@ -34,9 +34,9 @@ namespace EvriDex
 
             switch (operation)
             {
-                case DeviceOperations.PdeButReadEeprom:
+                case DeviceOperations.EepromEditor:
                     {
-                        if (mode == PdeDeviceAccessMode.PdaOffline)
+                        if (mode == PdeDeviceAccessMode.OFFLINE)
                         {
                             object[,] dataForm = ((PecDeviceSelector)PecBarCmdManager.Singleton.OfflineDevicesToolWindow.Controls[0]).OfflineData;
 
@@ -47,7 +47,7 @@ namespace EvriDex
                             }
                             formControl = new PecVarAddrMmapEditorForm(deviceKey,
                                                                        mode,
-                                                                       PdeRegisterAccessMode.PraEepromRead,
+                                                                       PdeRegisterAccessMode.EEPROM,
                                                                        dataForm,
                                                                        regNames);
                         }
@@ -55,15 +55,16 @@ namespace EvriDex
                         {
                             formControl = new PecVarAddrMmapEditorForm(deviceKey,
                                                                        mode,
-                                                                       PdeRegisterAccessMode.PraEepromRead,
+                                                                       PdeRegisterAccessMode.EEPROM,
                                                                        true);
                         }
                         ((PecVarAddrMmapEditorForm)formControl).InitializeTableInForm(operation);
                         break;
                     }
-                case DeviceOperations.PdeButReadCommandBar:
+                case DeviceOperations.RegistersPciConfiguration:
+                case DeviceOperations.RegistersMemoryMapped:
                     {
-                        if (mode == PdeDeviceAccessMode.PdaOffline)
+                        if (mode == PdeDeviceAccessMode.OFFLINE)
                         {
                             object[,] dataForm = ((PecDeviceSelector)PecBarCmdManager.Singleton.OfflineDevicesToolWindow.Controls[0]).OfflineData;
 
@@ -74,7 +75,7 @@ namespace EvriDex
                             }
                             formControl = new PecVarAddrMmapEditorForm(deviceKey,
                                                                        mode,
-                                                                       PdeRegisterAccessMode.PraCommandBarRead,
+                                                                       (operation == DeviceOperations.RegistersPciConfiguration ? PdeRegisterAccessMode.CONFIGURATION : PdeRegisterAccessMode.MEMORY_MAP),
                                                                        dataForm,
                                                                        regNames);
                         }
@@ -82,24 +83,24 @@ namespace EvriDex
                         {
                             formControl = new PecVarAddrMmapEditorForm(deviceKey,
                                                                        mode,
-                                                                       PdeRegisterAccessMode.PraCommandBarRead,
+                                                                       (operation == DeviceOperations.RegistersPciConfiguration ? PdeRegisterAccessMode.CONFIGURATION : PdeRegisterAccessMode.MEMORY_MAP),
                                                                        false);
                         }
                         ((PecVarAddrMmapEditorForm)formControl).InitializeTableInForm(operation);
                         break;
                     }
-                case DeviceOperations.PdeButViewRegisters:
+                case DeviceOperations.EepromConfiguration:
                     {
                         deviceListWalker = new PdeEepromRegisterListWalker();
                         PecVarAddrEepromEditor eepromEditor = new PecVarAddrEepromEditor();
-                        eepromEditor.InitializeForm(deviceKey, mode, PdeRegisterAccessMode.PraShadow, deviceListWalker);
+                        eepromEditor.InitializeForm(deviceKey, mode, PdeRegisterAccessMode.EEPROM, deviceListWalker);
                         deviceListWalker.PdeDevRegisterList = eepromEditor.GetEepromRegisterList();
                         formControl = eepromEditor;
                         break;
                     }
-                case DeviceOperations.PdeButDeviceProbeModeSettings:
+                case DeviceOperations.ConfigureProbeMode:
                     {
-                        if (mode == PdeDeviceAccessMode.PdaOffline)
+                        if (mode == PdeDeviceAccessMode.OFFLINE)
                         {
                             formControl = new PecProbeModeSettings(deviceKey, mode, (Dictionary<string,object>)offlineData);
                             if (offlineData != null)
@@ -113,11 +114,11 @@ namespace EvriDex
                         }
                         break;
                     }
-                case DeviceOperations.PdeButSerdesEye:
+                case DeviceOperations.SerdesEyeWidth:
                     {
-                        if (mode == PdeDeviceAccessMode.PdaOffline)
+                        if (mode == PdeDeviceAccessMode.OFFLINE)
                         {
-                            if (deviceKey.DeviceFamily == PdeDeviceFamily.PdfScorpio || deviceKey.DeviceFamily == PdeDeviceFamily.PdfManhattan)
+                            if (deviceKey.DeviceFamily == PdeDeviceFamily.CygnusDeviceFamily || deviceKey.DeviceFamily == PdeDeviceFamily.Draco2DeviceFamily)
                             {
                                 formControl = new PecScoutSerdesEyeForm(deviceKey, mode, (List<object>)offlineData);
                                 if (offlineData != null && ((List<object>)offlineData).Count > 0)
@@ -125,7 +126,7 @@ namespace EvriDex
                                     ((PecScoutSerdesEyeForm)formControl).OpenEyeDiagram();
                                 }
                             }
-                            else if (deviceKey.DeviceFamily == PdeDeviceFamily.PdfSirius)
+                            else if (deviceKey.DeviceFamily == PdeDeviceFamily.SiriusDeviceFamily)
                             {
                                 formControl = new PecSiriusSerDesEyePatternControl(deviceKey, mode, (List<object>)offlineData);
                                 if (offlineData != null && ((List<object>)offlineData).Count > 0)
@@ -145,11 +146,11 @@ namespace EvriDex
                         }
                         else
                         {
-                            if (deviceKey.DeviceFamily == PdeDeviceFamily.PdfSirius)
+                            if (deviceKey.DeviceFamily == PdeDeviceFamily.SiriusDeviceFamily)
                             {
                                 formControl = new PecSiriusSerDesEyePatternControl(deviceKey, mode, null);
                             }
-                            else if (deviceKey.DeviceFamily == PdeDeviceFamily.PdfScorpio || deviceKey.DeviceFamily == PdeDeviceFamily.PdfManhattan)
+                            else if (deviceKey.DeviceFamily == PdeDeviceFamily.CygnusDeviceFamily || deviceKey.DeviceFamily == PdeDeviceFamily.Draco2DeviceFamily)
                             {
                                 formControl = new PecScoutSerdesEyeForm(deviceKey, mode, null);
                             }
@@ -161,12 +162,12 @@ namespace EvriDex
 
                         break;
                     }
-                case DeviceOperations.PdeButEqData:
+                case DeviceOperations.EqStatus:
                     {
                         formControl = new PecEqDataMainTab(deviceKey);
                         break;
                     }
-                case DeviceOperations.PdeButAHBMmapWrite:
+                case DeviceOperations.AHBMemoryMappedInterface:
                     {
                         formControl = new PecAHBMmapWriteForm(deviceKey);
                         break;

@@ -32,9 +32,9 @@ namespace EvriDex
             PecUserFormControl formControl = null;
             switch (operation)
             {
-                case DeviceOperations.PdeButReadEeprom:
+                case DeviceOperations.EepromEditor:
                 {
-                    if (mode == PdeDeviceAccessMode.PdaOffline)
+                    if (mode == PdeDeviceAccessMode.OFFLINE)
                     {
                         object[,] dataForm = ((PecDeviceSelector)PecBarCmdManager.Singleton.OfflineDevicesToolWindow.Controls[0]).OfflineData;
 
@@ -43,18 +43,19 @@ namespace EvriDex
                         {
                             regNames[i] = (string)dataForm[12,i];
                         }
-                        formControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.PraEepromRead, dataForm, regNames);
+                        formControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.EEPROM, dataForm, regNames);
                     }
                     else
                     {
-                        formControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.PraEepromRead, true);
+                        formControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.EEPROM, true);
                     }
                     ((PecDeviceEditorForm)formControl).InitializeTableInForm(operation, HidableColumnTypeMask.Invalid);
                     break;
                 }
-                case DeviceOperations.PdeButReadCommandBar:
+                case DeviceOperations.RegistersPciConfiguration:
+                case DeviceOperations.RegistersMemoryMapped:
                 {
-                    if (mode == PdeDeviceAccessMode.PdaOffline)
+                    if (mode == PdeDeviceAccessMode.OFFLINE)
                     {
                         object[,] dataForm = ((PecDeviceSelector)PecBarCmdManager.Singleton.OfflineDevicesToolWindow.Controls[0]).OfflineData;
 
@@ -63,18 +64,18 @@ namespace EvriDex
                         {
                             regNames[i] = (string)dataForm[12, i];
                         }
-                        formControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.PraCommandBarRead, dataForm, regNames);
+                        formControl = new PecDeviceEditorForm(deviceKey, mode, (operation == DeviceOperations.RegistersPciConfiguration ? PdeRegisterAccessMode.CONFIGURATION : PdeRegisterAccessMode.MEMORY_MAP), dataForm, regNames);
                     }
                     else
                     {
-                        formControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.PraCommandBarRead, false);
+                        formControl = new PecDeviceEditorForm(deviceKey, mode, (operation == DeviceOperations.RegistersPciConfiguration ? PdeRegisterAccessMode.CONFIGURATION : PdeRegisterAccessMode.MEMORY_MAP), false);
                     }
                     ((PecDeviceEditorForm)formControl).InitializeTableInForm(operation, HidableColumnTypeMask.Invalid);
                     break;
                 }
-                case DeviceOperations.PdeButViewRegisters:
+                case DeviceOperations.EepromConfiguration:
                 {                   
-                    formControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.PraShadow, false);
+                    formControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.EEPROM, false);
                     ((PecDeviceEditorForm)formControl).InitializeTableInForm(operation, HidableColumnTypeMask.Invalid);
                     break;
                 }

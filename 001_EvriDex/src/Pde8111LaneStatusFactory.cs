@@ -25,7 +25,7 @@ namespace EvriDex
 
             PdeDeviceManager devMgr = PdeMgrFactory.GetFactory().DeviceManager;
 
-            PdeDeviceProxy currDevice = devMgr.GetDevice(deviceKey, PdeDeviceAccessMode.DEVMGMT_ONLY);
+            PdeDeviceProxy currDevice = devMgr.GetDevice(deviceKey, PdeDeviceAccessMode.REMOTE);
 
             uint getRegContent = currDevice.ReadCfgRegisterDirect(LINK_CAPABILITY_REG_ADDR_8111);
             uint laneStatReg = currDevice.ReadCfgRegisterDirect(LINK_STATUS_REG_ADDR_8111);

@@ -30,7 +30,7 @@ namespace EvriDex
 
             PdeDeviceManager devMgr = PdeMgrFactory.GetFactory().DeviceManager;
 
-            PdeDeviceProxy currDevice = devMgr.GetDevice(deviceKey, PdeDeviceAccessMode.DEVMGMT_ONLY);
+            PdeDeviceProxy currDevice = devMgr.GetDevice(deviceKey, PdeDeviceAccessMode.REMOTE);
 
             PdeLaneStatusProperties laneStatusProps = devMgr.GetLaneStatusProperties((int)deviceKey.ChipDeviceId);
             scratchReg = currDevice.ReadMmapRegisterDirect((uint)laneStatusProps.RegisterAddress);

@@ -21,7 +21,7 @@ namespace EvriDex
         public override ArrayList getLaneStatusFields(PdeDeviceKey deviceKey)
         {
             PdeDeviceManager deviceMgr = PdeMgrFactory.GetFactory().DeviceManager;
-            PdeDeviceProxy device = deviceMgr.GetDevice(deviceKey, PdeDeviceAccessMode.VIRTUAL_REG_ACCESS);
+            PdeDeviceProxy device = deviceMgr.GetDevice(deviceKey, PdeDeviceAccessMode.REMOTE);
 
             PdeLaneStatusProperties allProps = deviceMgr.GetLaneStatusProperties((int)deviceKey.ChipDeviceId);
             uint linkStatusReg = device.ReadMmapRegisterDirect((uint)allProps.RegisterAddress);

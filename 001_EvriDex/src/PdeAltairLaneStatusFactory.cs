@@ -27,7 +27,7 @@ namespace EvriDex
 
             PdeDeviceManager deviceManager = PdeMgrFactory.GetFactory().DeviceManager;
 
-            PdeDeviceProxy device = deviceManager.GetDevice(deviceKey, PdeDeviceAccessMode.NoLock);
+            PdeDeviceProxy device = deviceManager.GetDevice(deviceKey, PdeDeviceAccessMode.REMOTE);
             Dictionary<int, int>.Enumerator keyEnum = DevPortWidthMap.GetEnumerator();
             if (DevPortWidthMap != null)
             {
@@ -68,9 +68,9 @@ namespace EvriDex
             }
             switch (deviceNum)
             {
-                case PdeDeviceTypes.PEX8525:
-                case PdeDeviceTypes.PEX8533:
-                case PdeDeviceTypes.PEX8548:
+                case PdeDeviceTypes.Pex8525:
+                case PdeDeviceTypes.Pex8533:
+                case PdeDeviceTypes.Pex8548:
                     if (station == STATIONS.STATION2)
                     {
                         index = 12;
@@ -102,7 +102,7 @@ namespace EvriDex
                             throw new PdeUnknownPortConfigException("Unknwon port configuration {" + ((uint)portConfigInt).ToString() + "} for this device.");
                     }
                     break;
-                case PdeDeviceTypes.PEX8547:
+                case PdeDeviceTypes.Pex8547:
                     if (station == STATIONS.STATION2)
                     {
                         index = 12;

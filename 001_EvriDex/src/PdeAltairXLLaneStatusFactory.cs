@@ -18,7 +18,7 @@ namespace EvriDex
             int nextIndex = 0;
             switch(deviceNum)
             {
-                case PdeDeviceTypes.PES12T3G2:
+                case PdeDeviceTypes.Pex8505:
                     switch(portConfigInt)
                     {
                         case PecTypes.PecAltairPortConfig.PortCfg0x844:
@@ -47,7 +47,7 @@ namespace EvriDex
                     }
                     break;
 
-                case PdeDeviceTypes.PES16T4G2:
+                case PdeDeviceTypes.Pex8509:
                     switch(portConfigInt)
                     {
                         case PecTypes.PecAltairPortConfig.PortCfg0x844:

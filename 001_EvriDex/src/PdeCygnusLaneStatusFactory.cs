@@ -31,7 +31,7 @@ namespace EvriDex
 
             PdeDeviceManager deviceManager = PdeMgrFactory.GetFactory().DeviceManager;
 
-            PdeDeviceProxy device = deviceManager.GetDevice(deviceKey, PdeDeviceAccessMode.NoLock);
+            PdeDeviceProxy device = deviceManager.GetDevice(deviceKey, PdeDeviceAccessMode.REMOTE);
             if (((PdeCygnusRemDevice)device).ActiveMgmtPortEnabled || ((PdeCygnusRemDevice)device).BaseMode)
             {
                 Dictionary<int, int>.Enumerator keyEnum = DevPortWidthMap.GetEnumerator();

@@ -27,7 +27,7 @@ namespace EvriDex
 
             PdeDeviceManager deviceManager = PdeMgrFactory.GetFactory().DeviceManager;
 
-            PdeDeviceProxy device = deviceManager.GetDevice(deviceKey, PdeDeviceAccessMode.NoLock);
+            PdeDeviceProxy device = deviceManager.GetDevice(deviceKey, PdeDeviceAccessMode.REMOTE);
             Dictionary<int, int>.Enumerator keyEnum = DevPortWidthMap.GetEnumerator();
             if (DevPortWidthMap != null)
             {
@@ -64,7 +64,7 @@ namespace EvriDex
             int portIndex = 0;
             switch (deviceNum)
             {
-                case PdeDeviceTypes.PEX8612:
+                case PdeDeviceTypes.Pex8612:
                         if (station == STATIONS.STATION1)
                         {
                             portIndex = 5;
@@ -93,7 +93,7 @@ namespace EvriDex
                             }
                         }
                         break;
-                case PdeDeviceTypes.PEX8624:
+                case PdeDeviceTypes.Pex8624:
                         if (station == STATIONS.STATION1)
                         {
                             portIndex = 5;
@@ -116,7 +116,7 @@ namespace EvriDex
                                 throw new PdeUnknownPortConfigException("Unknwon port configuration {" + ((uint)portConfigInt).ToString() + "} for this device.");
                         }
                         break;
-                case PdeDeviceTypes.PEX8632:
+                case PdeDeviceTypes.Pex8632:
                         if (portMode == 1)
                         {
                             if (station == STATIONS.STATION1)
@@ -193,7 +193,7 @@ namespace EvriDex
                             }
                         }
                         break;
-                case PdeDeviceTypes.PEX8616:
+                case PdeDeviceTypes.Pex8616:
                         if (station == STATIONS.STATION1)
                         {
                             portIndex = 5;
@@ -212,7 +212,7 @@ namespace EvriDex
                                 throw new PdeUnknownPortConfigException("Unknwon port configuration {" + ((uint)portConfigInt).ToString() + "} for this device.");
                         }   
                     break;
-                case PdeDeviceTypes.PEX8647:
+                case PdeDeviceTypes.Pex8647:
                     if (station == STATIONS.STATION1)
                     {
                         portIndex = 4;
@@ -231,7 +231,7 @@ namespace EvriDex
                             throw new PdeUnknownPortConfigException("Unknwon port configuration {" + ((uint)portConfigInt).ToString() + "} for this device.");
                     }
                     break;
-                case PdeDeviceTypes.PEX8648:
+                case PdeDeviceTypes.Pex8648:
                     if (station == STATIONS.STATION1)
                     {
                         portIndex = 4;

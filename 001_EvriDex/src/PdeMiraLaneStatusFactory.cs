@@ -31,10 +31,10 @@ namespace EvriDex
             
             PdeDeviceManager deviceManager = PdeMgrFactory.GetFactory().DeviceManager;
 
-			PdeDeviceProxy device = deviceManager.GetDevice(deviceKey, PdeDeviceAccessMode.NoLock);
+			PdeDeviceProxy device = deviceManager.GetDevice(deviceKey, PdeDeviceAccessMode.REMOTE);
             Dictionary<int, int>.Enumerator keyEnum = DevPortWidthMap.GetEnumerator();
 
-            if (device.Key.BritetorKey.DeviceMode == PORT_TYPE.PCIE_ADAPTIVE_PORT)
+            if (device.Key.BritetorKey.DeviceMode == PORT_TYPE.BRITETOR_LEGACY_ENDPOINT)
             {
                 PdePortInfo portInfo = device.GetPortInfo((uint)device.Key.DeviceHandle, true);
                 int numUnused = portInfo.MaxLinkWidth - portInfo.LinkWidth;

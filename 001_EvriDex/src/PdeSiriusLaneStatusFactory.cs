@@ -30,7 +30,7 @@ namespace EvriDex
 
             PdeDeviceManager deviceManager = PdeMgrFactory.GetFactory().DeviceManager;
 
-            PdeDeviceProxy device = deviceManager.GetDevice(deviceKey, PdeDeviceAccessMode.NoLock);
+            PdeDeviceProxy device = deviceManager.GetDevice(deviceKey, PdeDeviceAccessMode.REMOTE);
             Dictionary<int, int>.Enumerator keyEnum = DevPortWidthMap.GetEnumerator();
             if (DevPortWidthMap != null)
             {

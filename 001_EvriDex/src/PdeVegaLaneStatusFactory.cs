@@ -25,7 +25,7 @@ namespace EvriDex
         public override ArrayList getLaneStatusFields(PdeDeviceKey deviceKey)
         {
             PdeDeviceManager virtDevMgr = PdeMgrFactory.GetFactory().DeviceManager;
-            PdeDeviceProxy device = virtDevMgr.GetDevice(deviceKey, PdeDeviceAccessMode.VIRTUAL_REG_ACCESS);
+            PdeDeviceProxy device = virtDevMgr.GetDevice(deviceKey, PdeDeviceAccessMode.REMOTE);
             PdeLaneStatusProperties propList = virtDevMgr.GetLaneStatusProperties((int)deviceKey.ChipDeviceId);
 
             uint linkStatusReg = device.ReadMmapRegisterDirect((uint)propList.RegisterAddress);
@@ -49,7 +49,7 @@ namespace EvriDex
                         int numUp = 0;
                         for (int j = 0; j < configWidth; linkStatusReg = linkStatusReg >> 1, currentPosition++, j++)   //Number of lanes connected. Amount to shift to get near the status register for next lane
                         {
-                            if ((int)deviceKey.PdeDevType == (int)PdeDeviceTypes.PES32NT8DB2 && currentPosition == 8)
+                            if ((int)deviceKey.PdeDevType == (int)PdeDeviceTypes.Pex8532 && currentPosition == 8)
                             {
                                 linkStatusReg = linkStatusReg >> 8;
                                 currentPosition = currentPosition + 8;
@@ -102,7 +102,7 @@ namespace EvriDex
             int nextIndex;
             switch(deviceNum)
             {
-                case PdeDeviceTypes.PES8T5V2:
+                case PdeDeviceTypes.Pex8516:
                     if (station == STATIONS.NONE)
                     {
                         nextIndex = 0;
@@ -159,7 +159,7 @@ namespace EvriDex
                             throw new PdeUnknownPortConfigException("Unknwon port configuration {" + ((uint)portConfigInt).ToString() + "} for this device.");
                     }
                     break;
-                case PdeDeviceTypes.PES32NT8DB2:
+                case PdeDeviceTypes.Pex8532:
                     if (station == STATIONS.NONE)
                     {
                         nextIndex = 0;
@@ -232,7 +232,7 @@ namespace EvriDex
                             throw new PdeUnknownPortConfigException("Unknwon port configuration {" + ((uint)portConfigInt).ToString() + "} for this device.");
                     }
                     break;
-                case PdeDeviceTypes.PES32H8G2:
+                case PdeDeviceTypes.Pex8524:
                     nextIndex = 0;
                     switch (portConfigInt)
                     {

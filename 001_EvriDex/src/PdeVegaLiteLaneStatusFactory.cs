@@ -23,7 +23,7 @@ namespace EvriDex
         public override ArrayList getLaneStatusFields(PdeDeviceKey deviceKey)
         {
             PdeDeviceManager devMgr = PdeMgrFactory.GetFactory().DeviceManager;
-            PdeDeviceProxy currDevice = devMgr.GetDevice(deviceKey, PdeDeviceAccessMode.DEVMGMT_ONLY);
+            PdeDeviceProxy currDevice = devMgr.GetDevice(deviceKey, PdeDeviceAccessMode.REMOTE);
 
             PdeLaneStatusProperties laneStatusProps = devMgr.GetLaneStatusProperties((int)deviceKey.ChipDeviceId);
 
@@ -59,7 +59,7 @@ namespace EvriDex
                         for (int i = 0; i < linkStatusReg; regContent >>= 1, laneStatusBitMask++, i++)
                         {
                             // We want to step over the rate indicator lane
-                            if ((int)deviceKey.PdeDevType == (int)PdeDeviceTypes.VEGA_LITE)
+                            if ((int)deviceKey.PdeDevType == (int)PdeDeviceTypes.Pex8518)
                             {
                                 if (laneStatusBitMask == 5 || laneStatusBitMask == 7 || laneStatusBitMask == 9)
                                 {
@@ -90,7 +90,7 @@ namespace EvriDex
 
 
                         int leftOvers = portLaneLength - (int) linkStatusReg;
-                        if ((int)deviceKey.PdeDevType == (int)PdeDeviceTypes.VEGA_LITE)
+                        if ((int)deviceKey.PdeDevType == (int)PdeDeviceTypes.Pex8518)
                         {
                             for (int i = 0; i < leftOvers; regContent >>= 1, laneStatusBitMask++, i++)
                             {
@@ -123,8 +123,8 @@ namespace EvriDex
 
             switch (deviceNum)
             {
-                case PdeDeviceTypes.ATLAS_A0:
-                case PdeDeviceTypes.ATLAS_A1:
+                case PdeDeviceTypes.Pex8517:
+                case PdeDeviceTypes.Pex8508:
 
                     switch (portConfigInt)
                     {
@@ -195,7 +195,7 @@ namespace EvriDex
                     }
                     break;
 
-                case PdeDeviceTypes.VEGA_LITE:
+                case PdeDeviceTypes.Pex8518:
 
                     switch (portConfigInt)
                     {

@@ -76,7 +76,7 @@ namespace EvriDex
         {
             pecAHBProgramInterface.InitializeForm(
                 this,
-                PdeManager.DeviceOperations.OP_AHB_MMAP_WRITE,
+                PdeManager.DeviceOperations.AHBMemoryMappedInterface,
                 deviceProxy);
         }
     }

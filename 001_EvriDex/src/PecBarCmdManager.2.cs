@@ -58,7 +58,7 @@ namespace EvriDex
 			{
 				string fileName = openFileDlg.FileName;
 				int fileIndex = openFileDlg.FilterIndex;
-				PdeDeviceAccessType deviceFileType = PdeDeviceAccessType.DAT_BIN_FILE;
+				PdeDeviceAccessType deviceFileType = PdeDeviceAccessType.BIN;
 				try
 				{
                     PecFormManager.Mgr.OpenDevice(fileName, deviceFileType);
@@ -121,7 +121,7 @@ namespace EvriDex
                             if (File.Exists(openFileDlg.FileName.Trim()))
                             {
                                 PecDeviceSelector fileSelector = (PecDeviceSelector)PecBarCmdManager.Singleton.OfflineDevicesToolWindow.Controls[0];
-                                fileSelector.OpenOfflineFile(PdeManager.DeviceOperations.DUT_DVTCURVE_IMPORT, openFileDlg.FileName);
+                                fileSelector.OpenOfflineFile(PdeManager.DeviceOperations.ConfigureProbeMode, openFileDlg.FileName);
                             }
                             else
                             {
@@ -132,7 +132,7 @@ namespace EvriDex
                             if (File.Exists(openFileDlg.FileName.Trim()))
                             {
                                 PecDeviceSelector fileSelector = (PecDeviceSelector)PecBarCmdManager.Singleton.OfflineDevicesToolWindow.Controls[0];
-                                fileSelector.OpenOfflineFile(PdeManager.DeviceOperations.DUT_FLASHPARAM_IMPORT, openFileDlg.FileName);
+                                fileSelector.OpenOfflineFile(PdeManager.DeviceOperations.SerdesEyeWidth, openFileDlg.FileName);
                             }
                             else
                             {
@@ -144,7 +144,7 @@ namespace EvriDex
                             if (File.Exists(openFileDlg.FileName.Trim()))
                             {
                                 PdeDeviceKey deviceKey = new PdeDeviceKey(65533, -1);
-                                deviceKey.DeviceFamily = PdeDeviceFamily.DVT_DEVICE_FAMILY_DUT;
+                                deviceKey.DeviceFamily = PdeDeviceFamily.GenericDeviceFamily;
 
                                 PecDeviceSelector deviceSelector = (PecDeviceSelector)PecBarCmdManager.Singleton.OfflineDevicesToolWindow.Controls[0];
                                 deviceSelector.OpenTxtFile(deviceKey, openFileDlg.FileName);
@@ -185,7 +185,7 @@ namespace EvriDex
                 {
 					//If offline , Return
 					//  Eye data has no values when offline.
-					if(currentControl .DeviceAccessMode == PdeDeviceAccessMode.PDE_MODE_OFFLINE)
+					if(currentControl .DeviceAccessMode == PdeDeviceAccessMode.OFFLINE)
 					{
 						PdeLogHandler.logger.logInfo("Cannot save file","Please make sure this file is not in offline mode.");
 						return;
@@ -201,33 +201,33 @@ namespace EvriDex
 				{
 					switch(accessType) 
 					{
-						case PdeDeviceAccessType.DAT_USB_DVT :
+						case PdeDeviceAccessType.BIN :
 							if(currentControl is PecDeviceEditorForm)
 							{
-								if(currentControl.RegisterAccessMode != PdeRegisterAccessMode.EEPROM_BYTE_MODE) continue;
+								if(currentControl.RegisterAccessMode != PdeRegisterAccessMode.EEPROM) continue;
 							}
 							else if(currentControl is PecVarAddrEepromEditor)
 							{
-								if(PdeRegisterAccessMode.EEPROM_BYTE_MODE != PdeRegisterAccessMode.EEPROM_BYTE_MODE) continue;
+								if(PdeRegisterAccessMode.EEPROM != PdeRegisterAccessMode.EEPROM) continue;
 							}
 							else continue;
 							filter += "bin files (*.bin)|*.bin|";
 							accessTypes[accessTypeCt++] = accessType;
 							break;
-						case PdeDeviceAccessType.DAT_USB_CONF_FILE :
+						case PdeDeviceAccessType.CFG_PROBE_MODE :
 							filter += "Probe mode config files (*.prb)|*.prb|";
 							accessTypes[accessTypeCt++] = accessType;
 							break;
-                        case PdeDeviceAccessType.DAT_DVTEYE_FILE:
+                        case PdeDeviceAccessType.EYE_DIAGRAM:
                             filter += "Eye Diagram (*.eye)|*.eye|";
                             accessTypes[accessTypeCt++] = accessType;
                             break;
 
-						case PdeDeviceAccessType.DAT_TEXT_FILE :
+						case PdeDeviceAccessType.TXT :
                             if (currentControl is PecDeviceEditorForm || currentControl is PecVarAddrMmapEditorForm)
 							{
 								// Only show Text files for these modules
-                                if (currentControl.RegisterAccessMode == PdeRegisterAccessMode.WORD_MODE || currentControl.RegisterAccessMode == PdeRegisterAccessMode.ADDRESS_MODE)
+                                if (currentControl.RegisterAccessMode == PdeRegisterAccessMode.MEMORY_MAP || currentControl.RegisterAccessMode == PdeRegisterAccessMode.MEMORY_MAP)
 								{
 									filter += "txt file (*.txt)|*.txt|";
 									accessTypes[accessTypeCt++] = accessType;
@@ -310,7 +310,7 @@ namespace EvriDex
 				{
 					//If offline , Return
 					//  Eye data has no values when offline.
-					if(currentControl .DeviceAccessMode == PdeDeviceAccessMode.PDE_MODE_OFFLINE)
+					if(currentControl .DeviceAccessMode == PdeDeviceAccessMode.OFFLINE)
 					{
 						PdeLogHandler.logger.logInfo("Cannot save file","Please make sure this file is not in offline mode.");
 						return;
@@ -326,33 +326,33 @@ namespace EvriDex
 			{
 				switch(accessType) 
 				{
-					case PdeDeviceAccessType.DAT_USB_DVT :
+					case PdeDeviceAccessType.BIN :
 						if(currentControl is PecDeviceEditorForm)
 						{
-							if(currentControl.RegisterAccessMode != PdeRegisterAccessMode.EEPROM_BYTE_MODE) continue;
+							if(currentControl.RegisterAccessMode != PdeRegisterAccessMode.EEPROM) continue;
 						}
 						else if(currentControl is PecVarAddrEepromEditor)
 						{
-							if(PdeRegisterAccessMode.EEPROM_BYTE_MODE != PdeRegisterAccessMode.EEPROM_BYTE_MODE) continue;
+							if(PdeRegisterAccessMode.EEPROM != PdeRegisterAccessMode.EEPROM) continue;
 						}
 						else continue;
 						filter += "bin files (*.bin)|*.bin|";
 						accessTypes[accessTypeCt++] = accessType;
 						break;
-					case PdeDeviceAccessType.DAT_USB_CONF_FILE :
+					case PdeDeviceAccessType.CFG_PROBE_MODE :
 						filter += "Probe mode config files (*.prb)|*.prb|";
 						accessTypes[accessTypeCt++] = accessType;
 						break;
-					case PdeDeviceAccessType.DAT_DVTEYE_FILE :
+					case PdeDeviceAccessType.EYE_DIAGRAM :
 						filter += "Eye Diagram (*.eye)|*.eye|";
 						accessTypes[accessTypeCt++] = accessType;
 						break;
 
-					case PdeDeviceAccessType.DAT_TEXT_FILE :
+					case PdeDeviceAccessType.TXT :
 						if(currentControl is PecDeviceEditorForm || currentControl is PecVarAddrMmapEditorForm)
 						{
 							// Only show Text files for these modules
-                            if (currentControl.RegisterAccessMode == PdeRegisterAccessMode.WORD_MODE || currentControl.RegisterAccessMode == PdeRegisterAccessMode.ADDRESS_MODE)
+                            if (currentControl.RegisterAccessMode == PdeRegisterAccessMode.MEMORY_MAP || currentControl.RegisterAccessMode == PdeRegisterAccessMode.MEMORY_MAP)
 							{
 								filter += "txt file (*.txt)|*.txt|";
 								accessTypes[accessTypeCt++] = accessType;
@@ -437,15 +437,15 @@ namespace EvriDex
 		}
         protected override void OnClick(BarCommandLinkEventArgs e) 
         {
-            DeviceOperations deviceOperation = DeviceOperations.DUT_USB_ALTAIR_DEVICE_CONSOLE;
+            DeviceOperations deviceOperation = DeviceOperations.SearchRemoteDevices;
                                                                                             
             PdeDeviceKey deviceKey = new PdeDeviceKey(0xFFFD, -1);
-            deviceKey.PdeDevType = PdeDeviceTypes.PDE_DEVICE_USB_ALTAIR_DEVICE;
-            deviceKey.DeviceFamily = PdeDeviceFamily.DVT_DEVICE_FAMILY_DUT;
+            deviceKey.PdeDevType = PdeDeviceTypes.PexGeneric;
+            deviceKey.DeviceFamily = PdeDeviceFamily.GenericDeviceFamily;
             deviceKey.PciDeviceId = -1;
             try
             {
-                PecFormManager.Mgr.DeviceOperationSelected(deviceKey, deviceOperation,PdeManager.DeviceOperationUtil.GetOperationString(deviceOperation), PdeDeviceAccessMode.PDE_MODE_ONLINE, null);
+                PecFormManager.Mgr.DeviceOperationSelected(deviceKey, deviceOperation,PdeManager.DeviceOperationUtil.GetOperationString(deviceOperation), PdeDeviceAccessMode.REMOTE, null);
             }
             catch(Exception exp) 
             {
@@ -463,15 +463,15 @@ namespace EvriDex
 		}
         protected override void OnClick(BarCommandLinkEventArgs e) 
         {
-			DeviceOperations deviceOperation = DeviceOperations.DUT_USB_DEVICE_CONSOLE;
+			DeviceOperations deviceOperation = DeviceOperations.DeviceConsole;
                                                      
             PdeDeviceKey deviceKey = new PdeDeviceKey(0xFFFD, -1);
-            deviceKey.PdeDevType = PdeDeviceTypes.PDE_DEVICE_USB_ALTAIR_DEVICE;
-            deviceKey.DeviceFamily = PdeDeviceFamily.DVT_DEVICE_FAMILY_DUT;
+            deviceKey.PdeDevType = PdeDeviceTypes.PexGeneric;
+            deviceKey.DeviceFamily = PdeDeviceFamily.GenericDeviceFamily;
             deviceKey.PciDeviceId = -1;
             try
             {
-                PecFormManager.Mgr.DeviceOperationSelected(deviceKey, deviceOperation, PdeManager.DeviceOperationUtil.GetOperationString(deviceOperation), PdeDeviceAccessMode.PDE_MODE_ONLINE, null);
+                PecFormManager.Mgr.DeviceOperationSelected(deviceKey, deviceOperation, PdeManager.DeviceOperationUtil.GetOperationString(deviceOperation), PdeDeviceAccessMode.REMOTE, null);
 
             }
             catch(Exception exp) 
@@ -722,7 +722,7 @@ namespace EvriDex
 		{
 			string[] toks = name.Split(new char []{'.'});
 			bool hasError = false;
-			PdeDeviceAccessType accessType = PdeDeviceAccessType.DAT_USB_DVT;
+			PdeDeviceAccessType accessType = PdeDeviceAccessType.BIN;
 			if(toks.Length == 1)
 			{
 				hasError = true;
@@ -735,9 +735,7 @@ namespace EvriDex
 					accessType = (PdeDeviceAccessType)Enum.Parse(typeof(PdeDeviceAccessType), sName);
 					switch(accessType)
 					{
-						case PdeDeviceAccessType.DAT_USB_DVT :
-						case PdeDeviceAccessType.DAT_BIN_FILE :
-						case PdeDeviceAccessType.DAT_USB_PDM :
+						case PdeDeviceAccessType.BIN :
 							break;
 						default :
 							hasError = true;

@@ -61,7 +61,7 @@ namespace EvriDex
 			this.FindDeviceEnabled		= true;
 			this.UpdateBarCommands();
 
-			PdeDeviceManager	remDevMgr;
+			PecRemoteDeviceList	remDevMgr;
 
 			remDevMgr = PecFormManager.Mgr.DeviceExplorer.RemoteDeviceList;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
-using PdeUtils;
 using PdeManager;
 using PdeDeviceLib;
 
@@ -150,7 +149,7 @@ namespace EvriDex
             consoleInput.PreviewKeyDown += new PreviewKeyDownEventHandler(consoleInput_PreviewKeyDown);
 
             // Initialize the device console controller.
-            consoleMgr = new PdeDeviceConsoleMgr(PdeDeviceAccessMode.offlineMode, false, true, null);
+            consoleMgr = new PdeDeviceConsoleMgr(PdeDeviceAccessMode.OFFLINE, false, true, null);
             consoleOutput.Text += consoleMgr.OutputData;
 
             // Initialize the command history list.

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 
 using PdeManager;
-using PdeComm;
 using PdeDeviceLib;
 using PdeUtilities;
 
@@ -71,24 +70,24 @@ namespace EvriDex
             
             switch (dev.DevType)
             {
-                case PdeDevObjectType.PdeObjRegister:
+                case PdeDevObjectType.Register:
 
                     CreateRegisterRow();
                     break;
 
 
-                case PdeDevObjectType.PdeObjBitFeild:
+                case PdeDevObjectType.BitFeild:
 
                     CreateBitFeildRow();
                     break;
-                case PdeDevObjectType.PdeObjDevice:
-                case PdeDevObjectType.PdeObjBlock:
-                case PdeDevObjectType.PdeObjMarker:
-                case PdeDevObjectType.PdeObjUnknown:
+                case PdeDevObjectType.Device:
+                case PdeDevObjectType.RegisterGroup:
+                case PdeDevObjectType.Port:
+                case PdeDevObjectType.Invalid:
                     throw new Exception("Invalid Device object.");
 
-                case PdeDevObjectType.PdeObjEnum:
-                case PdeDevObjectType.PdeObjEnumConst:
+                case PdeDevObjectType.IllegalRegister:
+                case PdeDevObjectType.MiraSpecialRegister:
                     break;
             }
         }

@@ -104,12 +104,12 @@ namespace EvriDex
                         string strVal="";
                         switch(deviceKey.Direction)
                         {
-                            case DeviceDirection.Source:
-                            case DeviceDirection.Target:
+                            case DeviceDirection.Forward:
+                            case DeviceDirection.Reverse:
                                 strVal=deviceKey.Direction.ToString();
                                 break;
 
-                            case DeviceDirection.Any:
+                            case DeviceDirection.Regular:
                                 strVal=(deviceKey.IsI2cDevice?"I2C":"PCIe");
                                 break;
 

@@ -26,14 +26,14 @@ namespace EvriDex
 			try
 			{
 				Console.WriteLine("Opening Device A...{0}",binFileA);
-				deviceAkey = OpenDevice(binFileA, PdeDeviceAccessType.Register);
+				deviceAkey = OpenDevice(binFileA, PdeDeviceAccessType.BIN);
 				if (deviceAkey == null)
 				{
 					throw new Exception("Failed to open file: " + fileA);
 				}
 
 				Console.WriteLine("Opening Device B...{0}",binFileB);
-				deviceBkey = OpenDevice(binFileB, PdeDeviceAccessType.Register);
+				deviceBkey = OpenDevice(binFileB, PdeDeviceAccessType.BIN);
 				if (deviceBkey == null)
 				{
 					throw new Exception("Failed to open file: " + fileB);
@@ -54,13 +54,13 @@ namespace EvriDex
 
 			try
 			{
-				if(accessType == PdeDeviceAccessType.Register)
+				if(accessType == PdeDeviceAccessType.BIN)
 				{
-					dp		= PdeMgrFactory.GetFactory().DeviceManager.GetDevice(deviceReader.GetDeviceKey(), PdeDeviceAccessMode.Offline);
+					dp		= PdeMgrFactory.GetFactory().DeviceManager.GetDevice(deviceReader.GetDeviceKey(), PdeDeviceAccessMode.OFFLINE);
 					device	= dp.Device;
 				}
 				
-				if (deviceReader.OpenDevice(ref device) == PdeDeviceAccessStatus.Success)
+				if (deviceReader.OpenDevice(ref device) == PdeDeviceAccessStatus.SUCESS)
 				{
 					deviceReader.CloseDevice();
 

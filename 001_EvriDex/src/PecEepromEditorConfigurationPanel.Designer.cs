@@ -104,15 +104,15 @@ namespace EvriDex
                 {
                     if (value.Device != null)
                     {
-                        if (value.Device.DeviceHandle.EepromHasVariableAddressing)
+                        if (value.Device.Device.EepromHasVariableAddressing)
                         {
                             FormatByteEnabled = PdeDeviceUtil.EepromHeaderContainsByteFormatForDevice(value.Device.Key.DeviceFamily);
-                            Header = value.Device.DeviceHandle.EepromHeader;
+                            Header = value.Device.Device.EepromHeader;
                         }
                     }
                 }
 
-                deviceRegList.EditorForm = value;
+                deviceRegList.EditorForm = (PecEepromEditorForm)value;
             }
 
             get

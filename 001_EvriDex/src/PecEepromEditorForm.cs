@@ -249,7 +249,7 @@ namespace EvriDex
         /// </summary>
         public void RefreshForm(bool reloadDevice)
         {
-            if (reloadDevice == true && this.deviceProxy.AccessMode == PdeDeviceAccessMode.Offline)
+            if (reloadDevice == true && this.deviceProxy.AccessMode == PdeDeviceAccessMode.OFFLINE)
             {
                 this.deviceProxy.Device = PdeMgrFactory.GetFactory().DeviceManager.LoadOfflineDevice(this.deviceProxy.Key, this.deviceProxy, this.deviceProxy.NTPort);
                 PdeMgrFactory.GetFactory().DeviceManager.AddOfflineDevice(this.deviceProxy.Key, this.deviceProxy, false, true);
@@ -319,7 +319,7 @@ namespace EvriDex
                                 PecEepromEditorRow rRow = new PecEepromEditorRow(register, serialNum++, DocRetriever.IsDocEnabled());
                                 this.GridTable.Rows.Add(rRow);
                                 numRegisters++;
-                                if (register.DevType == PdeDevObjectType.Illegal)
+                                if (register.DevType == PdeDevObjectType.IllegalRegister)
                                 {
                                     dupeCount++;
                                 }
@@ -382,7 +382,7 @@ namespace EvriDex
                         PecEepromEditorRow rRow = new PecEepromEditorRow(reg, numRegisters+1, DocRetriever.IsDocEnabled());
                         numRegisters++;
                         this.GridTable.Rows.Insert(rIndex, rRow);
-                        if (reg.DevType == PdeDevObjectType.Illegal)
+                        if (reg.DevType == PdeDevObjectType.IllegalRegister)
                         {
                             isDupe = true;
                         }
@@ -940,7 +940,7 @@ namespace EvriDex
         /// <returns>False if the user chooses not to proceed. Otherwise, returns true.</returns>
         public bool SaveRegisterList()
         {
-            if (this.devMode != PdeDeviceAccessMode.Offline &&
+            if (this.devMode != PdeDeviceAccessMode.OFFLINE &&
                 regWalker.PdeDevRegisterList != null && regWalker.PdeDevRegisterList.Count != GridTable.Rows.Count)
             {
                 DialogResult result = System.Windows.Forms.MessageBox.Show("There is unsaved data in the editor. " +
@@ -970,7 +970,7 @@ namespace EvriDex
         /// </summary>
         public override void FormClosingAction()
         {
-            if (devMode == PdeDeviceAccessMode.Offline)
+            if (devMode == PdeDeviceAccessMode.OFFLINE)
             {
                 writeEeprom = false;
             }

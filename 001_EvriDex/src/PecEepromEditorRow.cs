@@ -38,14 +38,14 @@ namespace EvriDex
 
 			switch ( devObject.DevType )
 			{
-				case PdeDevObjectType.PDE_DEV_OBJ_CHANNEL:
-				case PdeDevObjectType.PDE_DEV_OBJ_REGISTER:
-				case PdeDevObjectType.PDE_DEV_OBJ_STATUS_CONTROL:
+				case PdeDevObjectType.MiraSpecialRegister:
+				case PdeDevObjectType.Register:
+				case PdeDevObjectType.IllegalRegister:
 					isRegisterRow = true;
 					CreateRegisterRow();
 					break;
 
-				case PdeDevObjectType.PDE_DEV_OBJ_BIT_FEILD:
+				case PdeDevObjectType.BitFeild:
 					isRegisterRow = false;
 					this.CreateBitFeildRow();
 					break;
@@ -266,7 +266,7 @@ namespace EvriDex
 				( ( DataGridViewTextBoxCell ) this.Cells[ 10 ] ).Value = dReg.Name;
 			}
 
-			if ( ( ( PdeDevObject ) dReg ).DevType == PdeDevObjectType.PDE_DEV_OBJ_CHANNEL )
+			if ( ( ( PdeDevObject ) dReg ).DevType == PdeDevObjectType.MiraSpecialRegister )
 			{
 				this.DefaultCellStyle.BackColor = Color.Tan;
 			}

@@ -9,10 +9,8 @@ namespace EvriDex
     using ActiproSoftware.UIStudio.Bar.Serialization;
 
     using PdeDeviceLib;
-    using PdeDevice;
     using PdeManager;
     using PdeUtilities;
-    using SerDesDll;
 
     // Generic device block
     public class PexGenericFormFactory : PecFormFactory
@@ -35,37 +33,37 @@ namespace EvriDex
 
             switch (operation)
             {
-                case DeviceOperations.PDE_CONSOLE:
+                case DeviceOperations.DeviceConsole:
                     opControl = new PecDeviceConsole();
                     break;
-                case DeviceOperations.PDE_REMOTE:
+                case DeviceOperations.SearchRemoteDevices:
                     opControl = new PecRemoteSearchForm();
                     break;
-                case DeviceOperations.PDE_PROGRAM:
+                case DeviceOperations.ProgramEeprom:
                     opControl = new PecProgramEeprom();
                     break;
-                case DeviceOperations.PDE_OPENBIN:
+                case DeviceOperations.OpenBinFile:
                     opControl = new PecOpenBinForm();
                     break;
-                case DeviceOperations.PDE_SETCHIPTYPE:
+                case DeviceOperations.SetChipType:
                     opControl = new PecSetChipTypeForm();
                     break;
-                case DeviceOperations.PDE_TREEVIEW:
+                case DeviceOperations.TreeView:
                     opControl = new PecTreeViewForm();
                     break;
-                case DeviceOperations.PDE_GLOBAL_ERRORS:
+                case DeviceOperations.GlobalErrorMon:
                     opControl = new PecGlobalErrorsForm();
                     break;
-                case DeviceOperations.PDE_PROBE_MODE:
+                case DeviceOperations.ConfigureProbeMode:
                     opControl = new PecProbeModeSettings(deviceKey, mode);
                     break;
-                case DeviceOperations.PDE_SERDESEYE:
-                    if (deviceKey.DeviceFamily == PdeDeviceFamily.PDE_SCOUT ||
-                        deviceKey.DeviceFamily == PdeDeviceFamily.PDE_VEGA2)
+                case DeviceOperations.SerdesEyeWidth:
+                    if (deviceKey.DeviceFamily == PdeDeviceFamily.CygnusDeviceFamily ||
+                        deviceKey.DeviceFamily == PdeDeviceFamily.Draco2DeviceFamily)
                     {
                         opControl = new PecScoutSerdesEyeForm(deviceKey, mode, null);
                     }
-                    else if (deviceKey.DeviceFamily == PdeDeviceFamily.PDE_SIRIUS)
+                    else if (deviceKey.DeviceFamily == PdeDeviceFamily.SiriusDeviceFamily)
                     {
                         opControl = new PecSiriusSerDesEyePatternControl(deviceKey, mode, null);
                     }
@@ -74,7 +72,7 @@ namespace EvriDex
                         opControl = new PecSerDesEyePatternControl(deviceKey, mode, null);
                     }
                     break;
-                case DeviceOperations.PDE_ROW_OUTPUT:
+                case DeviceOperations.ProbeOutputTrace:
                     opControl = new PecProbeRamOutput(offlineData);
                     break;
                 default:
@@ -111,8 +109,9 @@ namespace EvriDex
 
             switch (operation)
             {
-                case DeviceOperations.PDE_CSR_REGISTER:
-                    if (mode == PdeDeviceAccessMode.PDE_DEVICE_MODE_OFFLINE)
+                case DeviceOperations.RegistersPciConfiguration:
+                case DeviceOperations.RegistersMemoryMapped:
+                    if (mode == PdeDeviceAccessMode.OFFLINE)
                     {
                         PecDeviceSelector selector = (PecDeviceSelector)((Control)PecBarCmdManager.Singleton.OfflineDevicesToolWindow).Controls[0];
                         object[,] DevData = selector.OfflineData;
@@ -120,17 +119,17 @@ namespace EvriDex
                         for (int i = 0; i < devKeys.Length; i++)
                             devKeys[i] = (string)DevData[12, i];
                         
-                        opControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.PDE_CSR_ACCESS, DevData, devKeys);
+                        opControl = new PecDeviceEditorForm(deviceKey, mode, (operation == DeviceOperations.RegistersPciConfiguration ? PdeRegisterAccessMode.CONFIGURATION : PdeRegisterAccessMode.MEMORY_MAP), DevData, devKeys);
                     }
                     else
                     {
-                      opControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.PDE_CSR_ACCESS, true);
+                      opControl = new PecDeviceEditorForm(deviceKey, mode, (operation == DeviceOperations.RegistersPciConfiguration ? PdeRegisterAccessMode.CONFIGURATION : PdeRegisterAccessMode.MEMORY_MAP), true);
                     }
                     ((PecDeviceEditorForm)opControl).InitializeTableInForm(operation, HidableColumnTypeMask.Invalid);
                     break;
 
-                case DeviceOperations.PDE_EEPROM:
-                    if (mode == PdeDeviceAccessMode.PDE_DEVICE_MODE_OFFLINE)
+                case DeviceOperations.EepromEditor:
+                    if (mode == PdeDeviceAccessMode.OFFLINE)
                     {
                         PecDeviceSelector selector = (PecDeviceSelector)((Control)PecBarCmdManager.Singleton.OfflineDevicesToolWindow).Controls[0];
                         object[,] DevData = selector.OfflineData;
@@ -138,18 +137,18 @@ namespace EvriDex
                         for (int i = 0; i < devKeys.Length; i++)
                             devKeys[i] = (string)DevData[12, i];
 
-                        opControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.PDE_EEPROM_ACCESS, DevData, devKeys);
+                        opControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.EEPROM, DevData, devKeys);
                     }
                     else
                     {
-                        opControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.PDE_EEPROM_ACCESS, false);
+                        opControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.EEPROM, false);
             
                     }
                     ((PecDeviceEditorForm)opControl).InitializeTableInForm(operation, HidableColumnTypeMask.Invalid);
                     break;
 
-                case DeviceOperations.PDE_FILE_APPEND:
-                    opControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.PDE_REGISTER_READ_ONLY, false);
+                case DeviceOperations.EepromConfiguration:
+                    opControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.MEMORY_MAP, false);
                     ((PecDeviceEditorForm)opControl).InitializeTableInForm(operation, HidableColumnTypeMask.Invalid);
                     break;
 
@@ -192,39 +191,39 @@ namespace EvriDex
             PdeDeviceFamily Device_Family = deviceKey.DeviceFamily;
             switch (Device_Family)
             {
-                case PdeDeviceFamily.PDE_ATHENA:
-                case PdeDeviceFamily.PDE_DAPHNE:
-                case PdeDeviceFamily.PDE_ARTEMIS:
-                case PdeDeviceFamily.PDE_SIRIUS:
-                case PdeDeviceFamily.PDE_ARTEMISLITE:
-                case PdeDeviceFamily.PDE_SCOUT:
-                case PdeDeviceFamily.PDE_SCOUT_BEAST2:
-                case PdeDeviceFamily.PDE_VEGA2:
+                case PdeDeviceFamily.AltairDeviceFamily:
+                case PdeDeviceFamily.AltairXLDeviceFamily:
+                case PdeDeviceFamily.DenebDeviceFamily:
+                case PdeDeviceFamily.SiriusDeviceFamily:
+                case PdeDeviceFamily.MiraDeviceFamily:
+                case PdeDeviceFamily.CygnusDeviceFamily:
+                case PdeDeviceFamily.DracoDeviceFamily:
+                case PdeDeviceFamily.Draco2DeviceFamily:
                 pecFormFactory = AltairFormFactory.SingletonInstance;
                 break;
 
-                case PdeDeviceFamily.PDE_PEX:
+                case PdeDeviceFamily.GenericDeviceFamily:
                 pecFormFactory = PexGenericFormFactory.SingletonInstance;
                 break;
 
-                case PdeDeviceFamily.PDE_VEGA3:
+                case PdeDeviceFamily.VegaDeviceFamily:
                 pecFormFactory=VegaFormFactory.SingletonInstance;
                 break;
 
-                case PdeDeviceFamily.PDE_VEGA3LITE:
+                case PdeDeviceFamily.VegaLiteDeviceFamily:
                 pecFormFactory = VegaLiteFormFactory.SingletonInstance;
                 break;
 
-                case PdeDeviceFamily.PDE_PBRIDGE:
+                case PdeDeviceFamily.PbridgeDeviceFamily:
                 pecFormFactory = PbridgeFormFactory.SingletonInstance;
                 break;
 
-                case PdeDeviceFamily.PDE_PEX8111:
+                case PdeDeviceFamily.SlcBridgeDeviceFamily:
                 pecFormFactory = Pex8111FormFactory.SingletonInstance;
                 break;
 
-                case PdeDeviceFamily.PDE_NON_BRITETOR_PCIE_PBRIDGE:
-                case PdeDeviceFamily.PDE_NON_BRITETOR_PCIE_SWITCH:
+                case PdeDeviceFamily.PciType1DeviceFamily:
+                case PdeDeviceFamily.PciType0DeviceFamily:
                 pecFormFactory = PciNonBritetorFormFactory.SingletonInstance;
                 break;
 

@@ -244,7 +244,7 @@ namespace EvriDex
 					barMgr.SaveEnabled = false;
 					barMgr.CloseEnabled = false;
 					barMgr.RefreshEnabled = false;
-					barMgr.UpdateToolBarsForActiveDocument(null, DeviceOperations.FILE_OPEN);
+					barMgr.UpdateToolBarsForActiveDocument(null, DeviceOperations.OpenBinFile);
 				}
 			}
 		}
@@ -316,7 +316,7 @@ namespace EvriDex
 		{
 			PecUserFormControl devControl = CurrentControl;
 			IDeviceWriter devWriter = null;
-			PdeDeviceFamily family = PdeDeviceFamily.CFFamilyInvalid;
+			PdeDeviceFamily family = PdeDeviceFamily.InvalidDeviceFamily;
 			//
 			// Get the writer
 			//
@@ -350,15 +350,15 @@ namespace EvriDex
 			List<Object> dataList = new List<Object>();
 			switch(accessType)
 			{
-				case PdeDeviceAccessType.TEXT_FILE:
+				case PdeDeviceAccessType.TXT:
 					//
 					// Save text file
 					//
 					if (devControl is PecDeviceEditorForm)
 					{
 						PecDeviceEditorForm devEditor = (PecDeviceEditorForm)devControl;
-						if ( (devEditor.RegisterAccessMode ==  PdeDeviceLib.PdeRegisterAccessMode.MEMORY_MAPPED_RO)
-							|| (devEditor.RegisterAccessMode ==  PdeDeviceLib.PdeRegisterAccessMode.INDEX) )
+						if ( (devEditor.RegisterAccessMode ==  PdeDeviceLib.PdeRegisterAccessMode.MEMORY_MAP)
+							|| (devEditor.RegisterAccessMode ==  PdeDeviceLib.PdeRegisterAccessMode.MEMORY_MAP) )
 						{
 							dataList = devEditor.DumpData();
 						}
@@ -374,13 +374,13 @@ namespace EvriDex
 					}
 					PdeDeviceAccessStatus stat1;
 					stat1 = devWriter.OpenDevice(null, dataList);
-					if (stat1 == PdeDeviceAccessStatus.SUCCESS)
+					if (stat1 == PdeDeviceAccessStatus.SUCESS)
 					{
 						devWriter.CloseDevice();
 					}
 					break;
-				case PdeDeviceAccessType.EYE_DIAGRAM_FILE:
-					if (devControl.DeviceProxy.Key.DeviceFamily == PdeDeviceFamily.CFFamilyPixie)
+				case PdeDeviceAccessType.EYE_DIAGRAM:
+					if (devControl.DeviceProxy.Key.DeviceFamily == PdeDeviceFamily.AltairDeviceFamily)
 					{
 						PecSerDesEyePatternControl tmp6G =
 							(PecSerDesEyePatternControl)devControl;
@@ -391,7 +391,7 @@ namespace EvriDex
 						}
 						dataList = tmp6G.DumpData();
 					}
-					else if (devControl.DeviceProxy.Key.DeviceFamily == PdeDeviceFamily.CFFamilyApache3)
+					else if (devControl.DeviceProxy.Key.DeviceFamily == PdeDeviceFamily.SiriusDeviceFamily)
 					{
 						PecSiriusSerDesEyePatternControl tmpSirius =
 							(PecSiriusSerDesEyePatternControl)devControl;
@@ -417,12 +417,12 @@ namespace EvriDex
 
 					PdeDeviceAccessStatus stat2;
 					stat2 = devWriter.OpenDevice(devControl.DeviceProxy.Device, dataList);
-					if (stat2 == PdeDeviceAccessStatus.SUCCESS)
+					if (stat2 == PdeDeviceAccessStatus.SUCESS)
 					{
 						devWriter.CloseDevice();
 					}
 					break;
-				case PdeDeviceAccessType.PROBE_FILE:
+				case PdeDeviceAccessType.CFG_PROBE_MODE:
 					PecProbeModeSettings ctl = (PecProbeModeSettings)devControl;
 					ctl.SaveProbeConfig(fileName);
 					break;
@@ -430,13 +430,13 @@ namespace EvriDex
 					List<PdeDevRegister> writeList =
 						devControl.RegWalkerList;
 					byte[] header = null;
-					PdeDeviceAccessStatus accessStatus2 = PdeDeviceAccessStatus.FAILURE_INVALID_ACCESS;
+					PdeDeviceAccessStatus accessStatus2 = PdeDeviceAccessStatus.INVALID;
 					switch (family)
 					{
-						case PdeDeviceFamily.CFFamilySirius:
-						case PdeDeviceFamily.CFFamilyScout:
-						case PdeDeviceFamily.CFFamilyMako:
-						case PdeDeviceFamily.CFFamilyShiloh:
+						case PdeDeviceFamily.MiraDeviceFamily:
+						case PdeDeviceFamily.CygnusDeviceFamily:
+						case PdeDeviceFamily.DracoDeviceFamily:
+						case PdeDeviceFamily.Draco2DeviceFamily:
 							PecVarAddrEepromEditor tmp =
 								(PecVarAddrEepromEditor)devControl;
 							header = tmp.Header;
@@ -456,11 +456,11 @@ namespace EvriDex
 							dataList2.Add(devControl.DeviceProxy.NTP2PEnabled);
 							accessStatus2 = devWriter.OpenDevice(dataList2, header);
 							break;
-						case PdeDeviceFamily.CFFamilyMitria:
-						case PdeDeviceFamily.CFFamilySidewinder:
-						case PdeDeviceFamily.CFFamily8111:
-						case PdeDeviceFamily.CFFamilyPixie:
-						case PdeDeviceFamily.CFFamilyApache3:
+						case PdeDeviceFamily.DenebDeviceFamily:
+						case PdeDeviceFamily.AltairXLDeviceFamily:
+						case PdeDeviceFamily.SlcBridgeDeviceFamily:
+						case PdeDeviceFamily.AltairDeviceFamily:
+						case PdeDeviceFamily.SiriusDeviceFamily:
 							PecVarAddrEepromEditor scout =
 								(PecVarAddrEepromEditor)devControl;
 							header = scout.Header;
@@ -488,7 +488,7 @@ namespace EvriDex
 								writeList, null);
 							break;
 					}
-					if (accessStatus2 == PdeDeviceAccessStatus.SUCCESS)
+					if (accessStatus2 == PdeDeviceAccessStatus.SUCESS)
 					{
 						devWriter.CloseDevice();
 					}
@@ -516,7 +516,7 @@ namespace EvriDex
 			PecEepromBrowseDialog fileDialog =
 				new PecEepromBrowseDialog();
 			fileDialog.Title = "Select Target Device for File : " + Path.GetFileName(fileName);
-			fileDialog.DevAccessType = PdeDeviceAccessType.EEPROM_ACCESS;
+			fileDialog.DevAccessType = PdeDeviceAccessType.BIN;
 			fileDialog.ShowOfflineDevices = true;
 			DialogResult result = fileDialog.ShowEepromDailog();
 			if (result == DialogResult.OK)
@@ -534,7 +534,7 @@ namespace EvriDex
 			PdeDeviceKey returnKey = null;
 			try
 			{
-				if (accessType == PdeDeviceAccessType.EEPROM_ACCESS)
+				if (accessType == PdeDeviceAccessType.BIN)
 				{
 					if (UseFileHeader == false)
 					{
@@ -562,7 +562,7 @@ namespace EvriDex
 			try
 			{
 				PdeDeviceProxy devProxy =
-					PdeMgrFactory.GetFactory().DeviceManager.LoadDeviceObject(key, PdeDeviceAccessMode.DEVICE_FROM_FILE);
+					PdeMgrFactory.GetFactory().DeviceManager.LoadDeviceObject(key, PdeDeviceAccessMode.OFFLINE);
 				dev = devProxy.Device;
 				// Test parse to ser proper eeprom driver settings below.
 				int temp = Int32.Parse(dev.Name, System.Globalization.NumberStyles.HexNumber);
@@ -629,7 +629,7 @@ namespace EvriDex
 		{
 			string formKey = null;
 			PdeDeviceTypes type = deviceKey.PdeDevType;
-			if (type == PdeDeviceTypes.DEVICE_PDE_FILE)
+			if (type == PdeDeviceTypes.PexGeneric)
 			{
 				formKey = operationText;
 			}
@@ -637,22 +637,18 @@ namespace EvriDex
 			{
 				switch (operation)
 				{
-					case PdeManager.DeviceOperations.EEPROM_OPEN:
-					case PdeManager.DeviceOperations.EEPROM_OPEN_UPD1:
-					case PdeManager.DeviceOperations.MEMORY_MAPPED_GENERATE_UPD1:
-					case PdeManager.DeviceOperations.DEVICE_DETAILS:
-					case PdeManager.DeviceOperations.USR_DB_SHOW:
-					case PdeManager.DeviceOperations.MEMORY_MAPPED_OPEN:
-					case PdeManager.DeviceOperations.MEMORY_MAPPED_OPEN_UPD1:
-					case PdeManager.DeviceOperations.MEMORY_MAPPED_GENERATE:
-					case PdeManager.DeviceOperations.DB_WIZARD:
-					case PdeManager.DeviceOperations.RO_MEMORY_MAPPED_OPEN:
-					case PdeManager.DeviceOperations.RO_MEMORY_MAPPED_OPEN_UPD1:
-					case PdeManager.DeviceOperations.RAW_DEVICE_EEPROM:
-					case PdeManager.DeviceOperations.RAW_DEVICE_MEMORY_MAPPED:
-					case PdeManager.DeviceOperations.LANE_ERROR_COUNTS:
-					case PdeManager.DeviceOperations.PROBE_MODE:
-					case PdeManager.DeviceOperations.BULK_POLL:
+					case PdeManager.DeviceOperations.EepromConfiguration:
+					case PdeManager.DeviceOperations.RegistersMemoryMapped:
+					case PdeManager.DeviceOperations.RegistersPciConfiguration:
+					case PdeManager.DeviceOperations.Documentation:
+					case PdeManager.DeviceOperations.None:
+					case PdeManager.DeviceOperations.EepromEditor:
+					case PdeManager.DeviceOperations.GlobalErrorMon:
+					case PdeManager.DeviceOperations.ConfigureProbeMode:
+					case PdeManager.DeviceOperations.SearchRemoteDevices:
+					case PdeManager.DeviceOperations.SerdesEyeWidth:
+					case PdeManager.DeviceOperations.EqStatus:
+					case PdeManager.DeviceOperations.AHBMemoryMappedInterface:
 
 						formKey = GetFormKey(deviceKey, operation, mode);
 						break;
@@ -708,27 +704,27 @@ namespace EvriDex
 					PdeDeviceUtil.EepromForTargetHasVariableSize(key1))
 				{
 					throw new PdeEepromTypeMismatchException(
-						key0.UserName, mode1==PdeDeviceAccessMode.DEVICE_IN_SLOT ? key1.FullName : key1.UserName,
+						key0.UserName, mode1==PdeDeviceAccessMode.REMOTE ? key1.FullName : key1.UserName,
 						"Cannot diff fixed size versus variable size EEPROMs.");
 				}
 				switch (type0)
 				{
-					case PdeDeviceFamily.CFFamilyMako:
-					case PdeDeviceFamily.CFFamilyPixie:
-					case PdeDeviceFamily.CFFamilyScout:
-					case PdeDeviceFamily.CFFamilySidewinder:
-					case PdeDeviceFamily.CFFamily8111:
-					case PdeDeviceFamily.CFFamilyApache3:
-					case PdeDeviceFamily.CFFamilyMitria:
-					case PdeDeviceFamily.CFFamilyShiloh:
-					case PdeDeviceFamily.CFFamilySirius:
+					case PdeDeviceFamily.DracoDeviceFamily:
+					case PdeDeviceFamily.AltairDeviceFamily:
+					case PdeDeviceFamily.CygnusDeviceFamily:
+					case PdeDeviceFamily.AltairXLDeviceFamily:
+					case PdeDeviceFamily.SlcBridgeDeviceFamily:
+					case PdeDeviceFamily.SiriusDeviceFamily:
+					case PdeDeviceFamily.DenebDeviceFamily:
+					case PdeDeviceFamily.Draco2DeviceFamily:
+					case PdeDeviceFamily.MiraDeviceFamily:
 						PecAltairEepromDiffForm pdf =
 							new PecAltairEepromDiffForm(key0, mode0, key1, mode1, offlineData);
 						devControl = pdf;
 						break;
-					case PdeDeviceFamily.CFFamilyFoothill:
-					case PdeDeviceFamily.CFFamilyLowell:
-					case PdeDeviceFamily.CFFamilyMichigan:
+					case PdeDeviceFamily.VegaDeviceFamily:
+					case PdeDeviceFamily.VegaLiteDeviceFamily:
+					case PdeDeviceFamily.PbridgeDeviceFamily:
 						PecDeviceDiffForm dForm =
 							new PecDeviceDiffForm(key0, mode0, key1, mode1, offlineData);
 						devControl = dForm;
@@ -834,7 +830,7 @@ namespace EvriDex
 			PdeDeviceTypes type = deviceKey.PdeDevType;
 			string formKey = (Dupilcate_Count++).ToString() + ":" +
 				mode.ToString() + ":";
-			if (type == PdeDeviceTypes.DEVICE_PDE_FILE)
+			if (type == PdeDeviceTypes.PexGeneric)
 			{
 				formKey += System.Enum.GetName(Op.GetType(), Op);
 				formKey = formKey + ":" + deviceKey.PciBus + ":" + deviceKey.DeviceLoacation + ":" + deviceKey.Direction;
@@ -862,7 +858,7 @@ namespace EvriDex
 		{
 			PdeDeviceTypes type = deviceKey.PdeDevType;
 			string formKey = mode.ToString() + ":";
-			if (type == PdeDeviceTypes.DEVICE_PDE_FILE)
+			if (type == PdeDeviceTypes.PexGeneric)
 			{
 				formKey += System.Enum.GetName(Op.GetType(), Op);
 				formKey = formKey + ":" + deviceKey.PciBus + ":" + deviceKey.DeviceLoacation + ":" + deviceKey.Direction;
@@ -903,7 +899,7 @@ namespace EvriDex
 				deviceOperation);
 			if (uControl.DeviceProxy != null)
 			{
-				if (uControl.DeviceProxy.AccessMode == PdeDeviceAccessMode.DEVICE_IN_SLOT)
+				if (uControl.DeviceProxy.AccessMode == PdeDeviceAccessMode.REMOTE)
 				{
 					barMgr.DeviceWindowContainer.SelectedToolWindow = barMgr.DecicesFoundToolWindow;
 				}
@@ -923,36 +919,37 @@ namespace EvriDex
 			PecBarCmdManager barMgr = PecBarCmdManager.Singleton;
 			switch (operation)
 			{
-				case PdeManager.DeviceOperations.EEPROM_OPEN:
-				case PdeManager.DeviceOperations.EEPROM_OPEN_UPD1:
-				case PdeManager.DeviceOperations.RO_MEMORY_MAPPED_OPEN:
-				case PdeManager.DeviceOperations.RO_MEMORY_MAPPED_OPEN_UPD1:
-				case PdeManager.DeviceOperations.LANE_ERROR_COUNTS:
+				case PdeManager.DeviceOperations.EepromConfiguration:
+				case PdeManager.DeviceOperations.RegistersMemoryMapped:
+				case PdeManager.DeviceOperations.GlobalErrorMon:
 					barMgr.SaveEnabled = true;
 					barMgr.CloseEnabled = true;
 					barMgr.RefreshEnabled = true;
 					break;
-				case PdeManager.DeviceOperations.EEPROM_GENERATE:
-				case PdeManager.DeviceOperations.MEMORY_MAPPED_GENERATE:
-				case PdeManager.DeviceOperations.MEMORY_MAPPED_GENERATE_UPD1:
+				case PdeManager.DeviceOperations.ProgramEeprom:
+				case PdeManager.DeviceOperations.SerdesEyeWidth:
 					barMgr.SaveEnabled = true;
 					barMgr.CloseEnabled = true;
 					barMgr.RefreshEnabled = false;
 					break;
-				case PdeManager.DeviceOperations.RAW_DEVICE_EEPROM:
-				case PdeManager.DeviceOperations.RAW_DEVICE_MEMORY_MAPPED:
-				case PdeManager.DeviceOperations.MEMORY_MAPPED_OPEN:
-				case PdeManager.DeviceOperations.MEMORY_MAPPED_OPEN_UPD1:
-				case PdeManager.DeviceOperations.DIFF:
-				case PdeManager.DeviceOperations.DB_WIZARD:
-				case PdeManager.DeviceOperations.PROBE_MODE:
-				case PdeManager.DeviceOperations.BULK_POLL:
+				case PdeManager.DeviceOperations.EepromEditor:
+				case PdeManager.DeviceOperations.EepromDiff:
+				case PdeManager.DeviceOperations.None:
+				case PdeManager.DeviceOperations.ConfigureProbeMode:
+				case PdeManager.DeviceOperations.SearchRemoteDevices:
+				case PdeManager.DeviceOperations.DeviceConsole:
+				case PdeManager.DeviceOperations.OpenBinFile:
+				case PdeManager.DeviceOperations.ProbeOutputTrace:
+				case PdeManager.DeviceOperations.EqStatus:
+				case PdeManager.DeviceOperations.AHBMemoryMappedInterface:
 					barMgr.SaveEnabled = false;
 					barMgr.CloseEnabled = true;
 					barMgr.RefreshEnabled = false;
 					break;
-				case PdeManager.DeviceOperations.DEVICE_DETAILS:
-			  	case PdeManager.DeviceOperations.USR_DB_SHOW:
+				case PdeManager.DeviceOperations.RegistersPciConfiguration:
+			  	case PdeManager.DeviceOperations.Documentation:
+				case PdeManager.DeviceOperations.SetChipType:
+				case PdeManager.DeviceOperations.TreeView:
 					barMgr.SaveEnabled = false;
 					barMgr.CloseEnabled = true;
 					barMgr.RefreshEnabled = true;
@@ -978,43 +975,43 @@ namespace EvriDex
 			IDeviceWriter writer = null;
 			switch (accessType)
 		   {
-			   case PdeDeviceAccessType.EEPROM_ACCESS:
+			   case PdeDeviceAccessType.BIN:
 				switch (family)
 				{
-					case PdeDeviceFamily.CFFamilySidewinder:
-					case PdeDeviceFamily.CFFamilyPixie:
-					case PdeDeviceFamily.CFFamilyApache3:
-					case PdeDeviceFamily.CFFamilyMitria:
+					case PdeDeviceFamily.AltairXLDeviceFamily:
+					case PdeDeviceFamily.AltairDeviceFamily:
+					case PdeDeviceFamily.SiriusDeviceFamily:
+					case PdeDeviceFamily.DenebDeviceFamily:
 						writer = new PdeAltairEepromBinImageWriter(fileName);
 						break;
-					case PdeDeviceFamily.CFFamilyMako:
-					case PdeDeviceFamily.CFFamilySirius:
-					case PdeDeviceFamily.CFFamilyScout:
-					case PdeDeviceFamily.CFFamilyShiloh:
+					case PdeDeviceFamily.DracoDeviceFamily:
+					case PdeDeviceFamily.MiraDeviceFamily:
+					case PdeDeviceFamily.CygnusDeviceFamily:
+					case PdeDeviceFamily.Draco2DeviceFamily:
 						writer = new PdeCygnusEepromBinImageWriter(fileName, family);
 						break;
-					case PdeDeviceFamily.CFFamilyFoothill:
-					case PdeDeviceFamily.CFFamilyLowell:
-					case PdeDeviceFamily.CFFamilyMichigan:
+					case PdeDeviceFamily.VegaDeviceFamily:
+					case PdeDeviceFamily.VegaLiteDeviceFamily:
+					case PdeDeviceFamily.PbridgeDeviceFamily:
 						writer = new PdeEepromBinImageWriter(fileName);
 						break;
-					case PdeDeviceFamily.CFFamily8111:
+					case PdeDeviceFamily.SlcBridgeDeviceFamily:
 						writer = new Pde8111EepromBinImageWriter(fileName);
 						break;
 					default:
 						throw new PdeUnknownDeviceException("Invalid device type.");
 				}
 				break;
-			case PdeDeviceAccessType.TEXT_FILE:
+			case PdeDeviceAccessType.TXT:
 				writer = new PdeTextImageWriter(fileName);
 				break;
-			case PdeDeviceAccessType.EYE_DIAGRAM_FILE:
+			case PdeDeviceAccessType.EYE_DIAGRAM:
 				writer = new PdeEyeDiagramWriter(fileName);
 				break;
-			case PdeDeviceAccessType.DB_FILE:
+			case PdeDeviceAccessType.DB:
 				writer = new PdeDbImageWriter(fileName);
 				break;
-			case PdeDeviceAccessType.PROBE_FILE:
+			case PdeDeviceAccessType.CFG_PROBE_MODE:
 				//
 				// Probe settings are saved by the control itself.
 				//
@@ -1036,13 +1033,13 @@ namespace EvriDex
 			IDeviceReader reader = null;
 			switch (accessType)
 			{
-				case PdeDeviceAccessType.EEPROM_ACCESS:
+				case PdeDeviceAccessType.BIN:
 					reader = new PdeEepromBinImageReader(fileName);
 					break;
-				case PdeDeviceAccessType.DB_FILE:
+				case PdeDeviceAccessType.DB:
 					reader = new PdeDbImageReader(fileName);
 					break;
-				case PdeDeviceAccessType.TEXT_FILE:
+				case PdeDeviceAccessType.TXT:
 					reader = new PdeTxtImageReader(fileName);
 					break;
 				default:
@@ -1071,7 +1068,7 @@ namespace EvriDex
 			//
 			// Select the register w/ the given mm address.
 			//
-			uControl.selectRegisterInGrid((uint)searchKeyInt, (uint)PdeRegisterAccessMode.MEMORY_MAPPED_RO);
+			uControl.selectRegisterInGrid((uint)searchKeyInt, (uint)PdeRegisterAccessMode.MEMORY_MAP);
 		}
 
 		/// <summary>

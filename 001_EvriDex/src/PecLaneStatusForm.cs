@@ -296,7 +296,7 @@ namespace EvriDex
 
                 // Requery for port info in case of port config change
 				PdeDeviceProxy device = PdeMgrFactory.GetFactory().DeviceManager.GetDevice(
-					deviceKey, PdeDeviceAccessMode.PdeDeviceAccessMode_AccessNone);
+					deviceKey, PdeDeviceAccessMode.INVALID);
                 if (doRefresh)
                 {
                     device.BuildPortInfo(doRefresh);
@@ -332,12 +332,12 @@ namespace EvriDex
 
 						cell = new PdeLaneStatusGridCell(
 							(uint)PdeLaneStatusGridCellIndex.CellIndex_Type);
-                        if (subKey.NTPortType == PdeNtPortType.PdeNtPortType_Normal)
+                        if (subKey.NTPortType == PdeNtPortType.NT_Port_None)
 						{
 							uint index = (uint)pInfo.PortType;
 							cell.Value = PdeCommons.PortTypeArr[index];
 						}
-                        else if (subKey.NTPortType == PdeNtPortType.PdeNtPortType_NT_VIRTUAL)
+                        else if (subKey.NTPortType == PdeNtPortType.NT_Port_Virtual)
                         {
                             cell.Value = "NT Virtual";
                         }

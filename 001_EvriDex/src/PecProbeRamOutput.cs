@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using PdeUtilities;
 using EvriDex.PecInfo;
-using PdeLogMgr;
 
 
 namespace EvriDex

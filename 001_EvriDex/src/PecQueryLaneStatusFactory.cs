@@ -28,12 +28,12 @@ namespace EvriDex {
       PdeDeviceManager devMgr = PdeMgrFactory.GetFactory().DeviceManager;
       
       PdeDeviceProxy device = devMgr.GetDevice(deviceKey,
-        PdeDeviceAccessMode.READ_ONLY);
+        PdeDeviceAccessMode.REMOTE);
 
       uint value = UInt32.MaxValue;
 
       switch (deviceKey.PdeDevType) {
-        case PdeDeviceTypes.VEGA_16W_1S:
+        case PdeDeviceTypes.Pex8516:
           PdeVegaLaneStatusFactory vega16lsClass = new PdeVegaLaneStatusFactory();
           try {
             value = device.ReadMmapRegisterDirect(EvriDex.PecQueryLaneStatusFactory.STATION0_PORT_CONFIG_REGISTER_ADDR);
@@ -48,8 +48,8 @@ namespace EvriDex {
           factory = vega16lsClass;
           break;
 
-        case PdeDeviceTypes.VEGA_16W_2S:
-        case PdeDeviceTypes.VEGA_12W_2S:
+        case PdeDeviceTypes.Pex8532:
+        case PdeDeviceTypes.Pex8524:
           PdeVegaLaneStatusFactory vega16lsClass2s = new PdeVegaLaneStatusFactory();
           try {
             value = device.ReadMmapRegisterDirect(EvriDex.PecQueryLaneStatusFactory.STATION0_PORT_CONFIG_REGISTER_ADDR);
@@ -74,9 +74,9 @@ namespace EvriDex {
           factory = vega16lsClass2s;
           break;
 
-        case PdeDeviceTypes.VEGA_LITE:
-        case PdeDeviceTypes.VEGA_LITE_LP:          
-        case PdeDeviceTypes.VEGA_LITE_LP2:
+        case PdeDeviceTypes.Pex8518:
+        case PdeDeviceTypes.Pex8517:          
+        case PdeDeviceTypes.Pex8508:
           PdeVegaLiteLaneStatusFactory vegalite12ls = 
             new PdeVegaLiteLaneStatusFactory();
           try {
@@ -95,7 +95,7 @@ namespace EvriDex {
           factory = vegalite12ls;
           break;
 
-        case PdeDeviceTypes.PCI_8512:
+        case PdeDeviceTypes.Pex8512:
           EvriDex.Pde8512LaneStatusClass pcie8512ls =
             new EvriDex.Pde8512LaneStatusClass();
           try {
@@ -114,13 +114,13 @@ namespace EvriDex {
           factory = pcie8512ls;
           break;
 
-        case PdeDeviceTypes.PCI_8111:
-        case PdeDeviceTypes.PCI_8112:
+        case PdeDeviceTypes.Pex8111:
+        case PdeDeviceTypes.Pex8112:
           factory = new Pde8111LaneStatusFactory();
           break;
 
-        case PdeDeviceTypes.ALTAIR:
-        case PdeDeviceTypes.ALTAIR_20:
+        case PdeDeviceTypes.Pex8533:
+        case PdeDeviceTypes.Pex8525:
           PdeAltairLaneStatusFactory alt1ls = new PdeAltairLaneStatusFactory();
           try {
             value = device.ReadMmapRegisterDirect(
@@ -163,8 +163,8 @@ namespace EvriDex {
           factory = alt1ls;
           break;
 
-        case PdeDeviceTypes.ALTAIR_X2:
-        case PdeDeviceTypes.ALTAIR_X3:
+        case PdeDeviceTypes.Pex8547:
+        case PdeDeviceTypes.Pex8548:
           PdeAltairLaneStatusFactory alt2ls = new PdeAltairLaneStatusFactory();
           try {
             value = device.ReadMmapRegisterDirect(
@@ -195,8 +195,8 @@ namespace EvriDex {
           factory = alt2ls;
           break;
 
-        case PdeDeviceTypes.ALTAIR_XL:
-        case PdeDeviceTypes.POLARIS_1:
+        case PdeDeviceTypes.Pex8509:
+        case PdeDeviceTypes.Pex8505:
           PdeAltairXLLaneStatusFactory alt3ls = new PdeAltairXLLaneStatusFactory();
           try {
             value = device.ReadMmapRegisterDirect(
@@ -213,7 +213,7 @@ namespace EvriDex {
           factory = alt3ls;
           break;
 
-        case PdeDeviceTypes.POLARIS_3:
+        case PdeDeviceTypes.Pex8612:
           PdeDenebLaneStatusFactory deneb1ls = new PdeDenebLaneStatusFactory();
           try {
             value = device.ReadMmapRegisterDirect(EvriDex.PecQueryLaneStatusFactory.DENEB_PORT_CONFIG_REGISTER_ADDR);
@@ -221,7 +221,7 @@ namespace EvriDex {
           catch (PdeUtilities.PdeRegisterAccessException) {
             value = UInt32.MaxValue;
           }
-          if (deviceKey.PdeDevType == PdeDeviceTypes.POLARIS_3) {
+          if (deviceKey.PdeDevType == PdeDeviceTypes.Pex8612) {
             try {
               data = device.ReadMmapRegisterDirect(EvriDex.PecQueryLaneStatusFactory.DENEB_PORT_MODE_REGISTER_ADDR);
               data = ((data & (0x1 << 13)) >> 13);
@@ -258,9 +258,9 @@ namespace EvriDex {
           factory = deneb1ls;
           break;
 
-        case PdeDeviceTypes.POLARIS_5:
-        case PdeDeviceTypes.POLARIS_9:
-        case PdeDeviceTypes.PCI_8648:
+        case PdeDeviceTypes.Pex8616:
+        case PdeDeviceTypes.Pex8632:
+        case PdeDeviceTypes.Pex8648:
           PdeDenebLaneStatusFactory deneb2pts = new PdeDenebLaneStatusFactory();
           try {
             value = device.ReadMmapRegisterDirect(EvriDex.PecQueryLaneStatusFactory.DENEB_PORT_CONFIG_REGISTER_ADDR);
@@ -268,7 +268,7 @@ namespace EvriDex {
           catch (PdeUtilities.PdeRegisterAccessException) {
             value = UInt32.MaxValue;
           }
-          if (deviceKey.PdeDevType == PdeDeviceTypes.POLARIS_3) {
+          if (deviceKey.PdeDevType == PdeDeviceTypes.Pex8612) {
             try {
               data = device.ReadMmapRegisterDirect(EvriDex.PecQueryLaneStatusFactory.DENEB_PORT_MODE_REGISTER_ADDR);
               data = ((data & (0x1 << 13)) >> 13);
@@ -303,8 +303,8 @@ namespace EvriDex {
           factory = deneb2pts;
           break;
 
-        case PdeDeviceTypes.POLARIS_7:
-        case PdeDeviceTypes.POLARIS_10:
+        case PdeDeviceTypes.Pex8624:
+        case PdeDeviceTypes.Pex8647:
           PdeDenebLaneStatusFactory deneb1pts = new PdeDenebLaneStatusFactory();
           try {
             value = device.ReadMmapRegisterDirect(EvriDex.PecQueryLaneStatusFactory.DENEB_PORT_CONFIG_REGISTER_ADDR);
@@ -331,14 +331,14 @@ namespace EvriDex {
           factory = deneb1pts;
           break;
 
-        case PdeDeviceTypes.PCI_8114:
+        case PdeDeviceTypes.Pex8114:
           factory = new Pde8114LaneStatusFactory();
           break;
 
-        case PdeDeviceTypes.SIRIUS_16L:
-        case PdeDeviceTypes.PCI_8606:
-        case PdeDeviceTypes.PCI_8608:
-        case PdeDeviceTypes.PCI_8609:
+        case PdeDeviceTypes.Pex8613:
+        case PdeDeviceTypes.Pex8606:
+        case PdeDeviceTypes.Pex8608:
+        case PdeDeviceTypes.Pex8609:
           if (deviceKey.PciFunction == 1) {
             throw new PdeUnsupportedException("Lane Status unsupported for DMA device");
           }
@@ -361,12 +361,12 @@ namespace EvriDex {
           factory = sirius16LsClass;
           break;
 
-        case PdeDeviceTypes.SIRIUS_8L:
-        case PdeDeviceTypes.PCI_8614:
-        case PdeDeviceTypes.PCI_8615:
-        case PdeDeviceTypes.PCI_8617:
-        case PdeDeviceTypes.PCI_8618:
-        case PdeDeviceTypes.PCI_8619:
+        case PdeDeviceTypes.Pex8604:
+        case PdeDeviceTypes.Pex8614:
+        case PdeDeviceTypes.Pex8615:
+        case PdeDeviceTypes.Pex8617:
+        case PdeDeviceTypes.Pex8618:
+        case PdeDeviceTypes.Pex8619:
 
           if (deviceKey.PciFunction == 1) {
             throw new PdeUnsupportedException("Lane Status unsupported for DMA device");
@@ -390,10 +390,10 @@ namespace EvriDex {
           factory = sirius8LsClass;
           break;
 
-        case PdeDeviceTypes.CYGNUS_24L_P2:
-        case PdeDeviceTypes.CYGNUS_48L:
-        case PdeDeviceTypes.CYGNUS2_48L:
-        case PdeDeviceTypes.CYGNUS_48L_P2:
+        case PdeDeviceTypes.Pex8625:
+        case PdeDeviceTypes.Pex8649:
+        case PdeDeviceTypes.Pex8664:
+        case PdeDeviceTypes.Pex8680:
 
           PdeCygnusLaneStatusFactory cygnus1 =
             new PdeCygnusLaneStatusFactory();
@@ -411,13 +411,13 @@ namespace EvriDex {
             if (value != UInt32.MaxValue) {
               List<uint> stationIds = new List<uint>();
               stationIds.Add(0);
-              if (deviceKey.PdeDevType > PdeDeviceTypes.CYGNUS_24L_P2) {
+              if (deviceKey.PdeDevType > PdeDeviceTypes.Pex8625) {
                 stationIds.Add(1);
               }
-              if (deviceKey.PdeDevType > PdeDeviceTypes.CYGNUS_48L) {
+              if (deviceKey.PdeDevType > PdeDeviceTypes.Pex8649) {
                 stationIds.Add(2);
               }
-              if (deviceKey.PdeDevType == PdeDeviceTypes.CYGNUS_48L_P2 ){
+              if (deviceKey.PdeDevType == PdeDeviceTypes.Pex8680 ){
                 stationIds.Add(3);
               }
               stationIds.Add(4);
@@ -437,8 +437,8 @@ namespace EvriDex {
           factory = cygnus1;
           break;
 
-        case PdeDeviceTypes.CYGNUS_PHASE2:
-        case PdeDeviceTypes.CYGNUS_PHASE1:
+        case PdeDeviceTypes.Pex8696:
+        case PdeDeviceTypes.Pex8636:
           PdeCygnusLaneStatusFactory cygnus4 =
             new PdeCygnusLaneStatusFactory();
 
@@ -473,7 +473,6 @@ namespace EvriDex {
           factory = cygnus4;
           break;
          
-        case PdeDeviceTypes.CYGNUS_1L:
           PdeCygnusLaneStatusFactory cygnus4l =
             new PdeCygnusLaneStatusFactory();
 
@@ -499,8 +498,8 @@ namespace EvriDex {
           factory = cygnus4l;
           break;
 
-        case PdeDeviceTypes.DRACO_PHASE1_12L:
-        case PdeDeviceTypes.DRACO_PHASE1_24L:
+        case PdeDeviceTypes.Pex8408:
+        case PdeDeviceTypes.Pex8416:
             if (deviceKey.PciFunction >= 1) {
                 throw new PdeUnsupportedException("Lane Status unsupported for DMA device");
             }
@@ -525,7 +524,7 @@ namespace EvriDex {
               draco1.ConstructPortWidthMap(deviceKey.PdeDevType,
                 (PecDracoPortConfig)data, 0);
 
-              if (deviceKey.PdeDevType == PdeDeviceTypes.DRACO_PHASE1_24L) {
+              if (deviceKey.PdeDevType == PdeDeviceTypes.Pex8416) {
                 data = (value & (baseAddr << 3)) >> 3;
                 draco1.ConstructPortWidthMap(deviceKey.PdeDevType,
                   (PecDracoPortConfig)data, 1);
@@ -537,12 +536,12 @@ namespace EvriDex {
 
           break;
 
-        case PdeDeviceTypes.PCI_8712:
-        case PdeDeviceTypes.PCI_8716:
-        case PdeDeviceTypes.DRACO_PHASE1A_48L:
-        case PdeDeviceTypes.PCI_8732:
-        case PdeDeviceTypes.DRACO_PHASE1B_48L:
-        case PdeDeviceTypes.DRACO_PHASE1C_48L:
+        case PdeDeviceTypes.Pex8712:
+        case PdeDeviceTypes.Pex8716:
+        case PdeDeviceTypes.Pex8724:
+        case PdeDeviceTypes.Pex8732:
+        case PdeDeviceTypes.Pex8747:
+        case PdeDeviceTypes.Pex8748:
             if (deviceKey.PciFunction >= 1) {
                 throw new PdeUnsupportedException("Lane Status unsupported for DMA device");
             }
@@ -567,13 +566,13 @@ namespace EvriDex {
               draco2.ConstructPortWidthMap(deviceKey.PdeDevType,
                 (PecDracoPortConfig)data, 0);
 
-              if (deviceKey.PdeDevType >= PdeDeviceTypes.DRACO_PHASE1A_48L) {
+              if (deviceKey.PdeDevType >= PdeDeviceTypes.Pex8724) {
                 data = (value & (baseAddr << 3)) >> 3;
                 draco2.ConstructPortWidthMap(deviceKey.PdeDevType,
                   (PecDracoPortConfig)data, 1);
               }
 
-              if (deviceKey.PdeDevType >= PdeDeviceTypes.DRACO_PHASE1B_48L) {
+              if (deviceKey.PdeDevType >= PdeDeviceTypes.Pex8747) {
                 data = (value & (baseAddr << 6)) >> 6;
                 draco2.ConstructPortWidthMap(deviceKey.PdeDevType,
                   (PecDracoPortConfig)data, 2);
@@ -583,12 +582,12 @@ namespace EvriDex {
 
           factory = draco2;
           break;
-        case PdeDeviceTypes.DRACO_PHASE2_12L:
-        case PdeDeviceTypes.DRACO_PHASE2_24L:
-        case PdeDeviceTypes.PCI_8725:
-        case PdeDeviceTypes.DRACO_PHASE2_48L:
-        case PdeDeviceTypes.PCI_8749:
-        case PdeDeviceTypes.DRACO_PHASE2B_96L:
+        case PdeDeviceTypes.Pex8713:
+        case PdeDeviceTypes.Pex8717:
+        case PdeDeviceTypes.Pex8725:
+        case PdeDeviceTypes.Pex8733:
+        case PdeDeviceTypes.Pex8749:
+        case PdeDeviceTypes.Pex87D0:
             if (deviceKey.PciFunction >= 1) {
                 throw new PdeUnsupportedException("Lane Status unsupported for DMA device");
             }
@@ -616,7 +615,7 @@ namespace EvriDex {
               dracop2.ConstructPortWidthMap(deviceKey.PdeDevType,
                 (PecDracoPortConfig)data, 1);
 
-              if (deviceKey.PdeDevType >= PdeDeviceTypes.DRACO_PHASE2_48L) {
+              if (deviceKey.PdeDevType >= PdeDeviceTypes.Pex8733) {
                 data = (value & (baseAddr << 6)) >> 6;
                 dracop2.ConstructPortWidthMap(deviceKey.PdeDevType,
                   (PecDracoPortConfig)data, 2);
@@ -628,11 +627,11 @@ namespace EvriDex {
 
           break;
 
-        case PdeDeviceTypes.MIRA_P2:
-        case PdeDeviceTypes.MIRA_P1:
-        case PdeDeviceTypes.PCI_2380:
-        case PdeDeviceTypes.PCI_3382:
-        case PdeDeviceTypes.PCI_8605:
+        case PdeDeviceTypes.Pex3380:
+        case PdeDeviceTypes.Pex8603:
+        case PdeDeviceTypes.Pex2380:
+        case PdeDeviceTypes.Pex3382:
+        case PdeDeviceTypes.Pex8605:
           PdeMiraLaneStatusFactory mira1ls = new PdeMiraLaneStatusFactory();
           try {
             value = device.ReadMmapRegisterDirect(

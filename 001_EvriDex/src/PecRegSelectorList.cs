@@ -56,9 +56,9 @@ namespace EvriDex
 
             switch (proxy.Key.DeviceFamily)
             {
-                case PdeDeviceFamily.Cygnus:
+                case PdeDeviceFamily.CygnusDeviceFamily:
                     bool stationRegState = true;
-                    if (proxy.AccessMode == PdeDeviceAccessMode.REM)
+                    if (proxy.AccessMode == PdeDeviceAccessMode.REMOTE)
                     {
                         stationRegState = ((PdeCygnusRemDevice)proxy).ActiveMgmtPortEnabled;
                     }
@@ -66,10 +66,10 @@ namespace EvriDex
                     programAHBBtton.Enabled = false;
                     break;
 
-                case PdeDeviceFamily.Kestrel:
-                case PdeDeviceFamily.Deneb:
+                case PdeDeviceFamily.DracoDeviceFamily:
+                case PdeDeviceFamily.Draco2DeviceFamily:
                     bool stationRegEnabled = true;
-                    if (proxy.AccessMode == PdeDeviceAccessMode.REM)
+                    if (proxy.AccessMode == PdeDeviceAccessMode.REMOTE)
                     {
                         stationRegEnabled = ((PdeCygnusRemDevice)proxy).ActiveMgmtPortEnabled;
                     }
@@ -110,7 +110,7 @@ namespace EvriDex
                     PdeDeviceProxy nonDmaDev = PdeMgrFactory.GetFactory().DeviceManager.GetDmaDevice(this.deviceHandle.Key);
                     this.mmapRegWalker = new PdeDenebMMapRegisterWalkerUnFiltered(nonDmaDev);
                 }
-                else if (deviceProxy.Key.DeviceFamily == PdeDeviceFamily.Mira)
+                else if (deviceProxy.Key.DeviceFamily == PdeDeviceFamily.MiraDeviceFamily)
                 {
                     this.mmapRegWalker = new PdeMiraMMapRegisterWalker();
                     ((PdeMiraMMapRegisterWalker)this.mmapRegWalker).MiraSpecialDevice = this.regWalker.Device.SpecialDevice;
@@ -285,9 +285,9 @@ namespace EvriDex
             PecRegSelectorRow regRow = (PecRegSelectorRow)registerTable.Rows[row];
 
 
-            if (deviceHandle.Key.DeviceFamily == PdeDeviceFamily.Cygnus ||
-                deviceHandle.Key.DeviceFamily == PdeDeviceFamily.Kestrel ||
-                deviceHandle.Key.DeviceFamily == PdeDeviceFamily.Deneb)
+            if (deviceHandle.Key.DeviceFamily == PdeDeviceFamily.CygnusDeviceFamily ||
+                deviceHandle.Key.DeviceFamily == PdeDeviceFamily.DracoDeviceFamily ||
+                deviceHandle.Key.DeviceFamily == PdeDeviceFamily.Draco2DeviceFamily)
             {
                 //Validate stationRegister flag for virtual switch mode
                 if (regRow.IsStationRegister)
@@ -313,10 +313,10 @@ namespace EvriDex
             /*
              * If NTVirtual port is 0, then ask the user what the device port is for this device.
              */
-            if (deviceHandle.Key.DeviceFamily != PdeDeviceFamily.Sirius
+            if (deviceHandle.Key.DeviceFamily != PdeDeviceFamily.SiriusDeviceFamily
                 && regRow.RowRegister.Port == this.deviceHandle.NTVirtualPort
                 && regWalker.Device.NTPort == -1
-                && regWalker.Device.Key.DeviceFamily < PdeDeviceFamily.Cygnus)
+                && regWalker.Device.Key.DeviceFamily < PdeDeviceFamily.CygnusDeviceFamily)
             {
                 PecInputDialog dialog = new PecInputDialog();
                 dialog.Title = "";
@@ -343,7 +343,7 @@ namespace EvriDex
             
             PdeDevRegister reg = (PdeDevRegister)regRow.RowRegister.Clone();
             string strPortName = "";
-            if (reg.DevType != PdeDevObjectType.Pdeff)
+            if (reg.DevType != PdeDevObjectType.IllegalRegister)
             {
                 reg.AbsoluteAddress = regRow.AbsoluteAddress;
                 reg.Port = regRow.Port;
@@ -595,6 +595,18 @@ namespace EvriDex
                     this.RegWalker = this.editorForm.RegWalker;
                 }
             get { return this.editorForm; }
+        }
+
+        public Padding TableMargin
+        {
+            get { return this.registerTable.Margin; }
+            set { this.registerTable.Margin = value; }
+        }
+
+        public void RemoveRegister(uint rowIndex)
+        {
+            if (this.editorForm != null)
+                this.editorForm.HandleRemove(new DataGridViewCellEventArgs(0, (int)rowIndex));
         }
 
         public PecBrowserForm BrowserInstance

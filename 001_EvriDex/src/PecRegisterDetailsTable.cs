@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using PdeUtil;
 using PdeDeviceLib;
 
 namespace EvriDex
@@ -170,13 +169,13 @@ namespace EvriDex
                         uint addr           = reg.AbsoluteAddress;
                         uint modAddr        = reg.AbsoluteAddress & 0xFFF;
 
-                        if(parentForm.DeviceProxy.Key.NTPortType == PdeNtPortType.VirtualNT &&
+                        if(parentForm.DeviceProxy.Key.NTPortType == PdeNtPortType.NT_Port_Virtual &&
                             reg.AbsoluteAddress < (parentForm.DeviceProxy.Device.NTVirtualPort * 0x1000))
                         {
                             addr = modAddr + (parentForm.DeviceProxy.Device.NTVirtualPort * 0x1000);
                         }
 
-                        if(parentForm.DeviceProxy.Key.NTPortType == PdeNtPortType.LinkNT   &&
+                        if(parentForm.DeviceProxy.Key.NTPortType == PdeNtPortType.NT_Port_Link   &&
                             reg.AbsoluteAddress < parentForm.DeviceProxy.Device.NTLinkPort * 0x1000)
                         {
                             addr = modAddr + (parentForm.DeviceProxy.Device.NTLinkPort * 0x1000);

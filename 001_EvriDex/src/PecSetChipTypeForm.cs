@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Net;
 
 using PdeManager;
-using PdeUtils;
 using PdeDeviceLib;
 
 namespace EvriDex
@@ -40,7 +39,7 @@ namespace EvriDex
             int j = 0;
             foreach (PdeDeviceKey devKey in deviceKeyList)
             {
-                String sPad = " " + ((devKey.Direction != PdePciDirection.Unknown) ?
+                String sPad = " " + ((devKey.Direction != DeviceDirection.Invalid) ?
                                      devKey.Direction.ToString() : "");
                 deviceTypeCombo.Items.Insert(j, devKey.FullName + sPad);
                 deviceTypeCombo.AutoCompleteCustomSource.Insert(j, devKey.FullName);
@@ -59,7 +58,7 @@ namespace EvriDex
         private void applyButton_Click(object sender, EventArgs e)
         {
             PdeDeviceKey src = remoteDeviceList.SelectedDeviceKey;
-            PdeDeviceTypes dst = PdeDeviceTypes.NON_BRITETOR_DEVICE;
+            PdeDeviceTypes dst = PdeDeviceTypes.PexPciType0;
             PdeDeviceKey selctedDevTyp = null;
 
             String message = String.Format("Warning: Applying SetChipType API on Non-Britetor-Device can cause the system to hang." + Environment.NewLine +
@@ -95,7 +94,7 @@ namespace EvriDex
             }
             else if (deviceTypeCombo.SelectedIndex == nonBritetorIndex)
             {
-                dst = PdeDeviceTypes.NON_BRITETOR_DEVICE;
+                dst = PdeDeviceTypes.PexPciType0;
             }
             else
             {
@@ -109,10 +108,10 @@ namespace EvriDex
 
                 switch (srcDevCls)
                 {
-                    case PdeDeviceUtil.PdeDeviceClass.Class_85xx:
+                    case PdeDeviceUtil.PdeDeviceClass.BritetorPcieSwitchDevice:
                         IsSetChipTypeSupported = ((srcDevCls == dstDevCls) ? true : false);
                         break;
-                    case PdeDeviceUtil.PdeDeviceClass.Class_81xx:
+                    case PdeDeviceUtil.PdeDeviceClass.BritetorPcieBridgeDevice:
                         IsSetChipTypeSupported = ((src.PciDeviceId == selctedDevTyp.PciDeviceId) ? true : false);
                         break;
                     default:

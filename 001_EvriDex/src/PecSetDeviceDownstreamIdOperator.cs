@@ -40,7 +40,7 @@ namespace EvriDex
             targetValue |= (uint)((v & 0xffff) << 16);
 
 
-            foreach (PdeDevPort port in device.Ports.Values)
+            foreach (PdeDevPort port in device.Ports)
             {
                 PecTypes.PecPort portNum = 
                     (PecTypes.PecPort)Enum.Parse (typeof(PecTypes.PecPort),  "Port" + port.Number.ToString());

@@ -22,7 +22,7 @@ namespace EvriDex
 
             Dictionary <int, bool  > allPorts = new Dictionary<int,bool>();
 
-            foreach (PdeDevPort port in device.Ports.Values)
+            foreach (PdeDevPort port in device.Ports)
                 allPorts[port.Number] = false;
 
             int portNum;
@@ -54,7 +54,7 @@ namespace EvriDex
         {
             List<String> implemented = new List<string> () ;
             uint valueMask;
-            foreach (PdeDevPort port in device.Ports.Values)
+            foreach (PdeDevPort port in device.Ports)
             {
                 Port = port.Number;
                 valueMask = GetOperatorValue(device);

@@ -38,7 +38,7 @@ namespace EvriDex
 
             PecTypes.PecPort ntPort = (PecTypes.PecPort)natOperator.Reflect(device);
 
-            foreach (PdeDevPort port in device.Ports.Values)
+            foreach (PdeDevPort port in device.Ports)
             {
                 PecTypes.PecPort portNum =
                     (PecTypes.PecPort)Enum.Parse(typeof(PecTypes.PecPort), "Port" + port.Number.ToString());

@@ -21,10 +21,10 @@ namespace EvriDex
             if (values.Length != 2)
                 throw new Exception("Incorrect paramerter to apply, class : " + this.GetType().ToString());
 
-            PdeDevRegister reg = device.DeviceHandle.GetRegister(RegParams.regAddr);
+            PdeDevRegister reg = device.Device.GetRegister(RegParams.regAddr);
             reg.SetValue((uint)values[1]);
 
-            reg = device.DeviceHandle.GetRegister(RegParams.regAddr + 4);
+            reg = device.Device.GetRegister(RegParams.regAddr + 4);
             reg.SetValue((uint)values[0]);
         }
 
@@ -33,7 +33,7 @@ namespace EvriDex
             UInt32[] result = new UInt32[2];
             result[1] = GetOperatorValue(device);
 
-            PdeDevRegister reg = device.DeviceHandle.GetRegister(RegParams.regAddr + 4);
+            PdeDevRegister reg = device.Device.GetRegister(RegParams.regAddr + 4);
             result[0] = reg.GetValue();
 
             return result;

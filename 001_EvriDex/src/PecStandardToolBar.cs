@@ -495,7 +495,7 @@ namespace EvriDex
                 if (control is PecVarAddrEepromEditor //NT Device Determination
                      && PortSelected == control.DeviceProxy.Device.NTVirtualPort
                      && control.DeviceProxy.NTPort == -1
-                     && (int)control.DeviceProxy.Key.DeviceFamily < (int)PdeDeviceFamily.PEXFAMILY_9000) //PEX9000 and up don't support
+                     && (int)control.DeviceProxy.Key.DeviceFamily < (int)PdeDeviceFamily.GenericDeviceFamily) //PEX9000 and up don't support
                 {
  
                    PecInputDialog dialog = new PecInputDialog();
@@ -523,7 +523,7 @@ namespace EvriDex
                            return;
                        }
                        //641 and 643 are architecturally different, and only device that device kit supports, but not the NT port
-                       if (control.DeviceProxy.Key.DeviceFamily == PdeDeviceFamily.PEXFAMILY_6000  && port > 3)
+                       if (control.DeviceProxy.Key.DeviceFamily == PdeDeviceFamily.SiriusDeviceFamily  && port > 3)
                        {
                           PdeUtilities.PdeLogHandler.logger.logError("Invalid Input", "Only ports numbers 0,1,2 & 3 can be set as the NT port for this device.Please enter a valid port number.");
                            return;
@@ -545,12 +545,11 @@ namespace EvriDex
            bool showPorts = false;
            bool isOwp = false;
            switch (operation) {
-           case PdeManager.DeviceOperations.EditRegisters:
+           case PdeManager.DeviceOperations.RegistersMemoryMapped:
                isOwp = true;
                showPorts = true;
                 break;
-            case PdeManager.DeviceOperations.EditPci:
-            case PdeManager.DeviceOperations.EditPciConfig:
+            case PdeManager.DeviceOperations.RegistersPciConfiguration:
                 showPorts = true;
                 break;
            }
@@ -578,7 +577,7 @@ namespace EvriDex
                         if(eForm.ControlDeviceKey!=null)
                         {
                             PdeDeviceFamily devfam = eForm.ControlDeviceKey.DeviceFamily;
-                            if(devfam>=PdeDeviceFamily.PEXFAMILY_8700)
+                            if(devfam>=PdeDeviceFamily.DracoDeviceFamily)
                             {
                                 toolsSearchType.EnableDisableEepromAddress(false);
                             }
@@ -662,7 +661,7 @@ namespace EvriDex
 
 
                         //Devices used without an EEPROM need knowledge of the special ports.
-                        if (control.DeviceProxy.Key.DeviceFamily == PdeDeviceFamily.PCIE9000 &&
+                        if (control.DeviceProxy.Key.DeviceFamily == PdeDeviceFamily.MiraDeviceFamily &&
                             (control.DeviceProxy.Key.PciDeviceId == 0x3380 ||
                             control.DeviceProxy.Key.PciDeviceId == 0x3382 ||
                             control.DeviceProxy.Key.PciDeviceId == 0x2380)
@@ -683,7 +682,7 @@ namespace EvriDex
                     {
                         List<String> portNames;
                         List<int> portNums;
-                        if (operation == PdeManager.DeviceOperations.EditPci)
+                        if (operation == PdeManager.DeviceOperations.RegistersPciConfiguration)
                         {
                             portNames = control.DeviceProxy.GetActivePortNamesPci();
                             portNums = control.DeviceProxy.GetActivePortNumbersPci();
@@ -697,7 +696,7 @@ namespace EvriDex
 
                         for (int i = 0; i < portNames.Count; i++)
                         {
-                            if (operation != DeviceOperations.EditPciConfig
+                            if (operation != DeviceOperations.RegistersPciConfiguration
                                 || control.DeviceProxy.Key.PciFunction == 1u
                                 || !portNames[i].Contains("DMA"))
                             {
@@ -854,14 +853,14 @@ namespace EvriDex
         protected override void OnClick(BarCommandLinkEventArgs e)
         {
             DeviceOperations op = DeviceOperations.ProgramEeprom;
-            PdeDeviceKey deviceKey = new PdeDeviceKey((int)PdeDeviceTypes.SPECIAL, -1);
-            deviceKey.PdeDevType = PdeDeviceTypes.SPECIAL;
-            deviceKey.DeviceFamily = PdeDeviceFamily.SPECIAL;
+            PdeDeviceKey deviceKey = new PdeDeviceKey((int)PdeDeviceTypes.PexGeneric, -1);
+            deviceKey.PdeDevType = PdeDeviceTypes.PexGeneric;
+            deviceKey.DeviceFamily = PdeDeviceFamily.GenericDeviceFamily;
             deviceKey.PciDeviceId = -1;
 
             try
             {
-                PecFormManager.Mgr.DeviceOperationSelected(deviceKey, op, PdeManager.DeviceOperationUtil.GetOperationString(op), PdeDeviceAccessMode.PdeRegisterMapped, null);
+                PecFormManager.Mgr.DeviceOperationSelected(deviceKey, op, PdeManager.DeviceOperationUtil.GetOperationString(op), PdeDeviceAccessMode.REMOTE, null);
             }
             catch (Exception ex)
             {
@@ -894,14 +893,14 @@ namespace EvriDex
         {
             DeviceOperations op = DeviceOperations.SetChipType;
             
-            PdeDeviceKey deviceKey = new PdeDeviceKey((int)PdeDeviceTypes.SPECIAL, -1);
-            deviceKey.PdeDevType = PdeDeviceTypes.SPECIAL;
-            deviceKey.DeviceFamily = PdeDeviceFamily.SPECIAL;
+            PdeDeviceKey deviceKey = new PdeDeviceKey((int)PdeDeviceTypes.PexGeneric, -1);
+            deviceKey.PdeDevType = PdeDeviceTypes.PexGeneric;
+            deviceKey.DeviceFamily = PdeDeviceFamily.GenericDeviceFamily;
             deviceKey.PciDeviceId = -1;
 
             try
             {
-                PecFormManager.Mgr.DeviceOperationSelected(deviceKey, op, PdeManager.DeviceOperationUtil.GetOperationString(op), PdeDeviceAccessMode.PdeRegisterMapped, null);
+                PecFormManager.Mgr.DeviceOperationSelected(deviceKey, op, PdeManager.DeviceOperationUtil.GetOperationString(op), PdeDeviceAccessMode.REMOTE, null);
             }
             catch (Exception ex)
             {

@@ -188,7 +188,7 @@ namespace EvriDex
         public PecTreeViewForm() 
         {
             InitializeComponent();
-            deviceOp = PdeManager.DeviceOperations.STATION_DIAGNOSTICS;
+            deviceOp = PdeManager.DeviceOperations.TreeView;
             DeviceNodeMap = new Dictionary<string, DeviceNode>();
             DeviceLabelMap = new Dictionary<string, Label>();
             popup = new PdeTreePopup();
@@ -246,7 +246,7 @@ namespace EvriDex
                 PdeDeviceKey key = keys[k];
                 if (!key.IsI2cDevice)
                 {
-                    PdeDeviceProxy proxy = PdeManager.PdeMgrFactory.GetFactory().DeviceManager.GetDevice(key, PdeDeviceAccessMode.POLLING);
+                    PdeDeviceProxy proxy = PdeManager.PdeMgrFactory.GetFactory().DeviceManager.GetDevice(key, PdeDeviceAccessMode.REMOTE);
                     Dictionary<int, PdePortInfo> portInforMap = proxy.PortInforMap;
                     bool isBritetorDevice = PdeDeviceUtil.IsSupportedBritetorDevice(key, false);
                     // Non transparent virtual ports would have been discarded this already
@@ -396,7 +396,7 @@ namespace EvriDex
 
         private uint DetermineSeconaryBus(uint port, uint deviceHandle, uint bus, PdeDeviceFamily family, PdeDeviceProxy proxy, bool isBritetorDevice) {
             uint secBus = uint.MaxValue;
-            if (family != PdeDeviceFamily.BRITETOR_FAMILY_NEPTUNE&& family != PdeDeviceFamily.BRITETOR_FAMILY_LYNX && family != PdeDeviceFamily.BRITETOR_FAMILY_THETIS)
+            if (family != PdeDeviceFamily.PciType0DeviceFamily&& family != PdeDeviceFamily.GenericDeviceFamily && family != PdeDeviceFamily.InvalidDeviceFamily)
             {
                 uint busNumReg = uint.MaxValue;
                 try
@@ -450,11 +450,11 @@ namespace EvriDex
             {
                 string portType = "";
                 uint rid = 0x00;
-                if (key.NTPortType == PdeNtPortType.NONTRANSPARENT)
+                if (key.NTPortType == PdeNtPortType.NT_Port_None)
                 {
                     portType = (PdeCommons.PortTypeArr[(int)portInfo.PortType]);
                 }
-                else if (key.NTPortType == PdeNtPortType.VIRTUAL)
+                else if (key.NTPortType == PdeNtPortType.NT_Port_Virtual)
                 {
                     portType = "NT Virtual";
                     PdeDeviceFamily devFamily = proxy.Key.DeviceFamily;
@@ -465,7 +465,7 @@ namespace EvriDex
                     PdeDeviceFamily devFamily = proxy.Key.DeviceFamily;
                 }
                 
-                if (key.NTPortType != PdeNtPortType.NONTRANSPARENT) {
+                if (key.NTPortType != PdeNtPortType.NT_Port_None) {
                     rid = proxy.FetchRID(proxy.PortInforMap[(int)portInfo.PortNumber].PortDeviceHandle, false);
                 }
 
@@ -473,7 +473,7 @@ namespace EvriDex
                 list.Add(pair);
                 pair = new PdeNameValuePair("Port Type", portType);
                 list.Add(pair);
-                if (key.NTPortType != PdeNtPortType.NONTRANSPARENT)
+                if (key.NTPortType != PdeNtPortType.NT_Port_None)
                 {
                     pair = new PdeNameValuePair("Requester ID", rid.ToString("X").PadLeft(4, '0'));
                     list.Add(pair);
@@ -484,7 +484,7 @@ namespace EvriDex
             value = value & (0x007F0000);
             value = value >> 16;
             ConfigHeaderType type = (ConfigHeaderType)(int)value;
-            if (type == ConfigHeaderType.HeaderNormalDevice) {
+            if (type == ConfigHeaderType.Type0) {
                 pair = new PdeNameValuePair("Header Type", "Type 0");
             } else {
                 pair = new PdeNameValuePair("Header Type", "Type 1");
@@ -510,7 +510,7 @@ namespace EvriDex
             pair = new PdeNameValuePair("BAR1/Size", barProp.BarValue.ToString("X").PadLeft(8, '0') + "/" + barProp.Size.ToString("X"));
             list.Add(pair);
 
-            if (type == ConfigHeaderType.HeaderNormalDevice) 
+            if (type == ConfigHeaderType.Type0) 
             {
                 // BAR2, BAR3
                 if (!node.IsBritetorDevice)
@@ -885,8 +885,8 @@ namespace EvriDex
                 {
                     MmapToolStripMenuItem.Enabled = true;
                 }
-                if (key.DeviceFamily == PdeDeviceFamily.BRITETOR_FAMILY_VEGA ||
-                    key.DeviceFamily == PdeDeviceFamily.BRITETOR_FAMILY_DRACO2)
+                if (key.DeviceFamily == PdeDeviceFamily.VegaDeviceFamily ||
+                    key.DeviceFamily == PdeDeviceFamily.Draco2DeviceFamily)
                 {
                     aHBMemoryMappedInterfaceToolStripMenuItem.Enabled = true;
                 }
@@ -950,7 +950,7 @@ namespace EvriDex
             SelectDevice(key);
             PecRemoteDeviceList remoteDeviceList = PecFormManager.Mgr.DeviceExplorer.RemoteDeviceList;
             key = remoteDeviceList.SelectedDeviceKey;
-            OpenForm(PdeManager.DeviceOperations.CONFIG, key);
+            OpenForm(PdeManager.DeviceOperations.RegistersPciConfiguration, key);
         }
 
         private void MmapToolStripMenuItem_Click(object sender, EventArgs e)
@@ -960,7 +960,7 @@ namespace EvriDex
             SelectDevice(key);
             PecRemoteDeviceList remoteDeviceList = PecFormManager.Mgr.DeviceExplorer.RemoteDeviceList;
             key = remoteDeviceList.SelectedDeviceKey;
-            OpenForm(PdeManager.DeviceOperations.MEMORY_MAPPED_REGISTERS, key);
+            OpenForm(PdeManager.DeviceOperations.RegistersMemoryMapped, key);
         }
 
         private void aHBMemoryMappedInterfaceToolStripMenuItem_Click(object sender, EventArgs e)
@@ -979,22 +979,22 @@ namespace EvriDex
         {
             string buttonLabel = "";
 
-            if(deviceKey.DeviceFamily ==PdeDeviceFamily.BRITETOR_FAMILY_NEPTUNE ||
-                deviceKey.DeviceFamily == PdeDeviceFamily.BRITETOR_FAMILY_CYGNUS) {
+            if(deviceKey.DeviceFamily ==PdeDeviceFamily.PciType0DeviceFamily ||
+                deviceKey.DeviceFamily == PdeDeviceFamily.CygnusDeviceFamily) {
                     buttonLabel = PdeManager.DeviceOperationUtil.GetOperationString(deviceOp) + " {" +
                               deviceKey.PciDeviceId.ToString("X") + "-" +
                               deviceKey.PciVendorId.ToString("X") + "-" +
                               deviceKey.PciRevision.ToString("X") + "}";
             }
             else {
-                string suffix = deviceKey.Direction!=PdeTransparentDir.UPSTREAM? "-" + deviceKey.Direction:"";
+                string suffix = deviceKey.Direction!=DeviceDirection.Regular? "-" + deviceKey.Direction:"";
                 buttonLabel = PdeManager.DeviceOperationUtil.GetOperationString(deviceOp) + " {" +
                                   deviceKey.PciDeviceId.ToString("X") + "-" +
                                   deviceKey.PciRevision.ToString("X") + suffix + "}";
             }
             try
             {
-                PecFormManager.Mgr.DeviceOperationSelected(deviceKey, deviceOp, buttonLabel, PdeDeviceAccessMode.POLLING, null);
+                PecFormManager.Mgr.DeviceOperationSelected(deviceKey, deviceOp, buttonLabel, PdeDeviceAccessMode.REMOTE, null);
             }
             catch (Exception err)
             {

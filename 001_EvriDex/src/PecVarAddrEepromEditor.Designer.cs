@@ -111,13 +111,13 @@ namespace EvriDex
           // 
           // deviceRegList
           // 
-          this.deviceRegList.AccessType = PdeDeviceLib.PdeDeviceAccessType.PDE_HARDWARE_ACCESS;
+          this.deviceRegList.AccessType = PdeDeviceLib.PdeDeviceAccessType.EEPROM;
           this.deviceRegList.BackColor = System.Drawing.Color.DarkGray;
           this.deviceRegList.Dock = System.Windows.Forms.DockStyle.Fill;
           this.deviceRegList.DocRetriever = null;
           this.deviceRegList.EditorForm = null;
           this.deviceRegList.FileName = "";
-          this.deviceRegList.FindOptionSelected = EvriDex.FindOption.FIND_ETIQUETTE;
+          this.deviceRegList.FindOptionSelected = (int)EvriDex.PecFormManager.SearchType.Description;
           this.deviceRegList.FormKey = null;
           this.deviceRegList.Location = new System.Drawing.Point(0, 0);
           this.deviceRegList.Margin = new System.Windows.Forms.Padding(0);
@@ -249,12 +249,12 @@ namespace EvriDex
           // 
           // EepromEditorTable
           // 
-          this.EepromEditorTable.AccessType = PdeDeviceLib.PdeDeviceAccessType.PDE_HARDWARE_ACCESS;
+          this.EepromEditorTable.AccessType = PdeDeviceLib.PdeDeviceAccessType.EEPROM;
           this.EepromEditorTable.BackColor = System.Drawing.Color.White;
           this.EepromEditorTable.Dock = System.Windows.Forms.DockStyle.Fill;
           this.EepromEditorTable.DocRetriever = null;
           this.EepromEditorTable.FileName = "";
-          this.EepromEditorTable.FindOptionSelected = EvriDex.FindOption.FIND_ETIQUETTE;
+          this.EepromEditorTable.FindOptionSelected = (int)EvriDex.PecFormManager.SearchType.Description;
           this.EepromEditorTable.FormKey = null;
           this.EepromEditorTable.Location = new System.Drawing.Point(0, 0);
           this.EepromEditorTable.Margin = new System.Windows.Forms.Padding(0);

@@ -8,11 +8,7 @@ namespace EvriDex
 
     using PdeDeviceLib;
     using PdeManager;
-    using PdeManager.Actions;
     using PdeUtilities;
-    using PxpCmn;
-    using PxpRegCmn;
-    using PdeGuiUtil;
 
     /* PecVariableAddrEepromEditor class. */
     public partial class PecVarAddrEepromEditor : PecUserFormControl
@@ -111,7 +107,7 @@ namespace EvriDex
 
                     UpdateControl();
                     // Program Commands Availability
-                    if (devMode == PdeDeviceAccessMode.PDE_DEVICE_MODE_OFFLINE)
+                    if (devMode == PdeDeviceAccessMode.OFFLINE)
                     {
                         writeEepromButton.Enabled = false;
                         crcTextBox.Visible = false;
@@ -120,7 +116,7 @@ namespace EvriDex
                     else
                     {
                         writeEepromButton.Enabled = true;
-                        if (deviceProxy.Key.DeviceFamily == PdeDeviceFamily.PDE_VEGA2)
+                        if (deviceProxy.Key.DeviceFamily == PdeDeviceFamily.Draco2DeviceFamily)
                         {
                             crcTextBox.Visible = true;
                             crcButton.Visible = true;
@@ -142,11 +138,11 @@ namespace EvriDex
 
         private void DeviceEditorForm_TopFormInvalidateDevice(PdeDeviceAccessMode Device_Mode)
         {
-            if (Device_Mode == PdeDeviceAccessMode.PDE_DEVICE_MODE_OFFLINE)
+            if (Device_Mode == PdeDeviceAccessMode.OFFLINE)
             {
                 // If_ the device setting was set to offline, then set the window's device setting
                 // to reflect the offline setting.
-                DeviceProxy.AccessMode = PdeDeviceAccessMode.PDE_DEVICE_MODE_OFFLINE;
+                DeviceProxy.AccessMode = PdeDeviceAccessMode.OFFLINE;
             }
         }
 

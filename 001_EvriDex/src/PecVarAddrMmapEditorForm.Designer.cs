@@ -35,7 +35,7 @@ namespace EvriDex
         private bool disableShadowRegisters = false;
         private PecVarAddrMmapEditorRow previousSearchRow;
         private bool isDocEnabled = false;
-        private PdeDeviceLib.PdeDeviceFamily deviceFamily = PdeDeviceLib.PdeDeviceFamily.UNKNOWN_WALKER;
+        private PdeDeviceLib.PdeDeviceFamily deviceFamily = PdeDeviceLib.PdeDeviceFamily.InvalidDeviceFamily;
         private String[] offlineTableColumns = new String[0];
         private PdeDeviceLib.PdeDeviceKey deviceKey;
 

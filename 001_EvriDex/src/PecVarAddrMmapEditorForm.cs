@@ -135,15 +135,15 @@ namespace EvriDex
 
             switch (devOperation)
             {
-                case (PdeDeviceLib.PdeRegisterAccessMode.MEM_MAP):
+                case (PdeDeviceLib.PdeRegisterAccessMode.MEMORY_MAP):
                     switch (family)
                     {
-                        case (PdeDeviceLib.PdeDeviceFamily.PROM_WALKER):
-                        case (PdeDeviceLib.PdeDeviceFamily.CYGNUS_WALKER):
-                        case (PdeDeviceLib.PdeDeviceFamily.BAJOR_WALKER):
+                        case (PdeDeviceLib.PdeDeviceFamily.DracoDeviceFamily):
+                        case (PdeDeviceLib.PdeDeviceFamily.CygnusDeviceFamily):
+                        case (PdeDeviceLib.PdeDeviceFamily.Draco2DeviceFamily):
                             walker = new PdeDeviceLib.PdeCygMMappedRegisterWalker();
                             break;
-                        case (PdeDeviceLib.PdeDeviceFamily.MIRA_WALKER):
+                        case (PdeDeviceLib.PdeDeviceFamily.MiraDeviceFamily):
                             walker = new PdeDeviceLib.PdeMiraMMappedRegisterWalker(this.deviceProxy.Key.IsI2cDevice);
                             ((PdeDeviceLib.PdeMiraMMappedRegisterWalker)walker).MiraSpecialDevice = this.deviceProxy.SpecialDevice;
                             break;
@@ -152,16 +152,16 @@ namespace EvriDex
                             break;
                     }
                     break;
-                case (PdeDeviceLib.PdeRegisterAccessMode.CONFIG):
+                case (PdeDeviceLib.PdeRegisterAccessMode.CONFIGURATION):
                     switch (family)
                     {
-                        case (PdeDeviceLib.PdeDeviceFamily.TED_WALKER):
-                        case (PdeDeviceLib.PdeDeviceFamily.NON_PCI_WALKER):
-                        case (PdeDeviceLib.PdeDeviceFamily.OTHER_WALKER):
-                        case (PdeDeviceLib.PdeDeviceFamily.UNKNOWN_WALKER):
+                        case (PdeDeviceLib.PdeDeviceFamily.PciType0DeviceFamily):
+                        case (PdeDeviceLib.PdeDeviceFamily.PciType1DeviceFamily):
+                        case (PdeDeviceLib.PdeDeviceFamily.GenericDeviceFamily):
+                        case (PdeDeviceLib.PdeDeviceFamily.InvalidDeviceFamily):
                             walker = new PdeDeviceLib.PdeNonBritetorPciConfigRegisterWalker();
                             break;
-                        case (PdeDeviceLib.PdeDeviceFamily.PCI_WALKER):
+                        case (PdeDeviceLib.PdeDeviceFamily.VegaDeviceFamily):
                         default:
                             walker = new PdeDeviceLib.PdePciConfigRegisterWalker();
                             break;
@@ -187,10 +187,11 @@ namespace EvriDex
         {
             switch (operation)
             {
-                case (PdeManager.DeviceOperations.ORCA_DIRECT_ACCESS):
+                case (PdeManager.DeviceOperations.RegistersPciConfiguration):
+                case (PdeManager.DeviceOperations.RegistersMemoryMapped):
                     InitializeTable(1);
                     break;
-                case (PdeManager.DeviceOperations.INTERACTIVE_REGISTER_EDITOR):
+                case (PdeManager.DeviceOperations.EepromEditor):
                     InitializeTable(2);
                     break;
                 default:
@@ -379,7 +380,7 @@ namespace EvriDex
                     try
                     {
                         uint portIndex = regRow.AbsoluteAddress / PdeUtilities.PdeCommons.PORT_WIDTH;
-                        if (regAccessMode == PdeDeviceLib.PdeRegisterAccessMode.CONFIG)
+                        if (regAccessMode == PdeDeviceLib.PdeRegisterAccessMode.CONFIGURATION)
                         {
 
                             deviceProxy.WriteCfgDirect(portIndex, regRow.Register.PortAddress, regRow.Register.SharedRegister);
@@ -453,12 +454,12 @@ namespace EvriDex
                 {
                     switch (regAccessMode)
                     {
-                        case PdeDeviceLib.PdeRegisterAccessMode.CONFIG:
+                        case PdeDeviceLib.PdeRegisterAccessMode.CONFIGURATION:
                             uint portIndex = regRow.AbsoluteAddress /  PdeUtilities.PdeCommons.PORT_WIDTH;
                             uint CfgVal = deviceProxy.ReadPortCfgRegisterDirect(deviceProxy.PortInforMap[(int)portIndex].PortDeviceHandle, regRow.Register.PortAddress, portIndex);
                             regRow.Register.SetValue(CfgVal);
                             break;
-                        case PdeDeviceLib.PdeRegisterAccessMode.MEM_MAP:
+                        case PdeDeviceLib.PdeRegisterAccessMode.MEMORY_MAP:
                             uint val = 0;
                             if ((regRow.Register.AbsoluteAddress / 4096) == 65)
                             {
@@ -851,7 +852,7 @@ namespace EvriDex
                           if (((!cmp.PowerManagementRegister) || (!this.disablePmRegisters)) && (!cmp.Hidden) && ((!cmp.ShadowRegister) || (!this.disableShadowRegisters)))
                           {
                              PecVarAddrMmapEditorRow row = new PecVarAddrMmapEditorRow(cmp, index++, enableDoc); ;
-                             if(this.deviceFamily == PdeDeviceLib.PdeDeviceFamily.PROM_WALKER || this.deviceFamily == PdeDeviceLib.PdeDeviceFamily.CYGNUS_WALKER || this.deviceFamily == PdeDeviceLib.PdeDeviceFamily.BAJOR_WALKER)
+                             if(this.deviceFamily == PdeDeviceLib.PdeDeviceFamily.DracoDeviceFamily || this.deviceFamily == PdeDeviceLib.PdeDeviceFamily.CygnusDeviceFamily || this.deviceFamily == PdeDeviceLib.PdeDeviceFamily.Draco2DeviceFamily)
                              {
                                   if(this.deviceProxy.Key.IsI2cDevice)
                                   {
@@ -872,7 +873,7 @@ namespace EvriDex
 
                               GridTable.Rows.Add(row);
                               
-                              if (cmp.DevType == PdeDeviceLib.PdeDevObjectType.PDE_DEV_OBJ_REGISTER_TYPE_ILLEGAL)
+                              if (cmp.DevType == PdeDeviceLib.PdeDevObjectType.IllegalRegister)
                               {
                                   errorCount++;
                               }

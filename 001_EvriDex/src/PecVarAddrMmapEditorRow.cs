@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 
-using PellatraDeviceLib;
+using PdeDeviceLib;
 
 namespace EvriDex
 {
@@ -17,7 +17,7 @@ namespace EvriDex
         protected ArrayList bitFeildRowList;
         protected int      editorRegRowIndex;
         bool               isRegisterRow;
-        protected PellatraDevObject devObject;
+        protected PdeDevObject devObject;
         protected PecVarAddrMmapEditorRow parentRegisterRow;
         uint               registerValue;
         uint               absoluteAddress;
@@ -47,7 +47,7 @@ namespace EvriDex
 		}
         #endregion
 
-        public PecVarAddrMmapEditorRow(PellatraDevObject DevObj, int RIndex, bool enableDoc)
+        public PecVarAddrMmapEditorRow(PdeDevObject DevObj, int RIndex, bool enableDoc)
         {
             // Required for Windows Form Designer support
             //
@@ -155,14 +155,14 @@ namespace EvriDex
             get {return isRegisterRow;}
         }
 
-        public PellatraDevRegister Register
+        public PdeDevRegister Register
         {
-            get {return (PellatraDevRegister)devObject;}
+            get {return (PdeDevRegister)devObject;}
         }
 
-        public PellatraDevBitFeild BitFeild
+        public PdeDevBitFeild BitFeild
         {
-            get {return (PellatraDevBitFeild)devObject;}
+            get {return (PdeDevBitFeild)devObject;}
         }
 
         public PecVarAddrMmapEditorRow ParentRegisterRow
@@ -187,7 +187,7 @@ namespace EvriDex
             this.absoluteAddress = Address;
             this.registerValue = Value;
 
-            PellatraDevRegister reg = (PellatraDevRegister) devObject;
+            PdeDevRegister reg = (PdeDevRegister) devObject;
 
             // expandCell
             PecExpandingButtonCell expCell = new PecExpandingButtonCell ();
@@ -227,7 +227,7 @@ namespace EvriDex
 
             // addrRangeCell
             absAddrCell = new DataGridViewTextBoxCell();
-            PellatraAddressRange addrRange = devObject.GetAddressRange();
+            PdeAddressRange addrRange = devObject.GetAddressRange();
             absAddrCell.Value = String.Format("{0}:{1}",
                                               addrRange.High,
                                               addrRange.Low);
@@ -261,8 +261,8 @@ namespace EvriDex
             Cells.Add(readButtonCell);
 
             // descCell
-            if (isDocEnabled && reg.DevType != PellatraDevObjectType.PellatraReg &&
-                reg.DevType != PellatraDevObjectType.PellatraBitFeild)
+            if (isDocEnabled && reg.DevType != PdeDevObjectType.Register &&
+                reg.DevType != PdeDevObjectType.BitFeild)
             {
                 PecGridViewLinkCell descCell = new PecGridViewLinkCell(reg.Name);
                 Cells.Add(descCell);
@@ -287,7 +287,7 @@ namespace EvriDex
             CreateRegisterRow(Address, PortName, Value);
         }
 
-        public void CreateBitFeildRow(PellatraUtilities.BitAddressRange range, uint value, string description)
+        public void CreateBitFeildRow(PdeUtilities.BitAddressRange range, uint value, string description)
         {
             isRegisterRow = false;
 
@@ -380,12 +380,12 @@ namespace EvriDex
         {
             if (this.bitFeildRowList == null)
             {
-                PellatraDevRegister reg = (PellatraDevRegister)this.devObject;
+                PdeDevRegister reg = (PdeDevRegister)this.devObject;
                 bitFeildRowList   = new ArrayList(reg.BitFeildList.Count);
 
                 if (reg.BitFeildList.Count > 1)
                 {
-                    foreach (PellatraDevBitFeild b in reg.BitFeildList)
+                    foreach (PdeDevBitFeild b in reg.BitFeildList)
                     {
                         PecVarAddrMmapEditorRow bitFeildRow =
                         new PecVarAddrMmapEditorRow(b, this.editorRegRowIndex,
@@ -394,7 +394,7 @@ namespace EvriDex
 
                         uint value = this.GetValue(b.GetAddressRange());
                         bitFeildRow.CreateBitFeildRow(
-                            (PellatraUtilities.BitAddressRange) b.GetAddress(),
+                            (PdeUtilities.BitAddressRange) b.GetAddress(),
                             value, b.Name);
                         bitFeildRow.ParentRegisterRow = this;
                         this.bitFeildRowList.Add (bitFeildRow);
@@ -403,7 +403,7 @@ namespace EvriDex
             }
         }
 
-        protected uint GetValue (PellatraAddressRange addressRange)
+        protected uint GetValue (PdeAddressRange addressRange)
         {
             uint bitMask = 0;
 

@@ -3,8 +3,6 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using PdeUtils;
-using PdeMgr;
 using PdeDeviceLib;
 
 namespace EvriDex
@@ -157,13 +155,13 @@ namespace EvriDex
 					uint	mMapAddress = regInfo.AbsoluteAddress;
 					uint	pageAddr = regInfo.AbsoluteAddress & 0xfff;					
 					
-					if ((this.parentForm.DeviceProxy.Key.NTPortType == PdeNtPortType.NTVirtualPort) &&
+					if ((this.parentForm.DeviceProxy.Key.NTPortType == PdeNtPortType.NT_Port_Virtual) &&
 						(regInfo.AbsoluteAddress < (this.parentForm.DeviceProxy.Device.NTVirtualPort * 0x1000)))
 					{
 						mMapAddress = (uint)(pageAddr + (this.parentForm.DeviceProxy.Device.NTVirtualPort * 0x1000));
 					}
 					
-					if ((this.parentForm.DeviceProxy.Key.NTPortType == PdeNtPortType.NTLinkPort) &&
+					if ((this.parentForm.DeviceProxy.Key.NTPortType == PdeNtPortType.NT_Port_Link) &&
 						(regInfo.AbsoluteAddress < (this.parentForm.DeviceProxy.Device.NTLinkPort * 0x1000)))
 					{
 						mMapAddress = (uint)(pageAddr + (this.parentForm.DeviceProxy.Device.NTLinkPort * 0x1000));

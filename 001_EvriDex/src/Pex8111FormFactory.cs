@@ -32,9 +32,9 @@ namespace EvriDex
             PdeDevRegiseterWalker deviceListWalker = null;
             switch (operation)
             {
-                case DeviceOperations.PdeButReadEeprom:
+                case DeviceOperations.EepromEditor:
                 {
-                    if (mode == PdeDeviceAccessMode.PdaOffline)
+                    if (mode == PdeDeviceAccessMode.OFFLINE)
                     {
                         object[,] dataForm = ((PecDeviceSelector)PecBarCmdManager.Singleton.OfflineDevicesToolWindow.Controls[0]).OfflineData;
 
@@ -43,18 +43,19 @@ namespace EvriDex
                         {
                             regNames[i] = (string)dataForm[12,i];
                         }
-                        formControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.PraEepromRead, dataForm, regNames);
+                        formControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.EEPROM, dataForm, regNames);
                     }
                     else
                     {
-                        formControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.PraEepromRead, true);
+                        formControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.EEPROM, true);
                     }
                     ((PecDeviceEditorForm)formControl).InitializeTableInForm(operation, HidableColumnTypeMask.EepromAddress);
                     break;
                 }
-                case DeviceOperations.PdeButReadCommandBar:
+                case DeviceOperations.RegistersPciConfiguration:
+                case DeviceOperations.RegistersMemoryMapped:
                 {
-                    if (mode == PdeDeviceAccessMode.PdaOffline)
+                    if (mode == PdeDeviceAccessMode.OFFLINE)
                     {
                         object[,] dataForm = ((PecDeviceSelector)PecBarCmdManager.Singleton.OfflineDevicesToolWindow.Controls[0]).OfflineData;
 
@@ -63,20 +64,20 @@ namespace EvriDex
                         {
                             regNames[i] = (string)dataForm[12, i];
                         }
-                        formControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.PraCommandBarRead, dataForm, regNames);
+                        formControl = new PecDeviceEditorForm(deviceKey, mode, (operation == DeviceOperations.RegistersPciConfiguration ? PdeRegisterAccessMode.CONFIGURATION : PdeRegisterAccessMode.MEMORY_MAP), dataForm, regNames);
                     }
                     else
                     {
-                        formControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.PraCommandBarRead, false);
+                        formControl = new PecDeviceEditorForm(deviceKey, mode, (operation == DeviceOperations.RegistersPciConfiguration ? PdeRegisterAccessMode.CONFIGURATION : PdeRegisterAccessMode.MEMORY_MAP), false);
                     }
                     ((PecDeviceEditorForm)formControl).InitializeTableInForm(operation, HidableColumnTypeMask.EepromAddress);
                     break;
                 }
-                case DeviceOperations.PdeButViewRegisters:
+                case DeviceOperations.EepromConfiguration:
                 {
                     deviceListWalker = new PdeEepromRegisterListWalker();
                     PecVarAddrEepromEditor eepromEditor = new PecVarAddrEepromEditor();
-                    eepromEditor.InitializeForm(deviceKey, mode, PdeRegisterAccessMode.PraShadow, deviceListWalker);
+                    eepromEditor.InitializeForm(deviceKey, mode, PdeRegisterAccessMode.EEPROM, deviceListWalker);
                     deviceListWalker.PdeDevRegisterList = eepromEditor.GetEepromRegisterList();
                     formControl = eepromEditor;
                     formControl.RefreshForm();                    

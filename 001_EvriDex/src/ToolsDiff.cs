@@ -7,7 +7,6 @@ using System.Diagnostics;
 using PdeUtilities;
 using PdeManager;
 using PdeDeviceLib;
-using PecUtilities;
 
 namespace EvriDex
 {
@@ -130,8 +129,8 @@ namespace EvriDex
 						". Please verify the target device type you selected.");
 					return;
 				}
-				PecFormManager.Mgr.CreateDeviceDiffDocument(key, PdeDeviceAccessMode.eRead,
-					key2, PdeDeviceAccessMode.eRead, "Diff File-To-File", DeviceOperations.eDLdDiff,
+				PecFormManager.Mgr.CreateDeviceDiffDocument(key, PdeDeviceAccessMode.OFFLINE,
+					key2, PdeDeviceAccessMode.OFFLINE, "Diff File-To-File", DeviceOperations.EepromDiff,
 					null);
 			}
 			catch (Exception ex)

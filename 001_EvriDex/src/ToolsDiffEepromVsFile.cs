@@ -5,7 +5,6 @@ using System.IO;
 using PdeUtilities;
 using PdeManager;
 using PdeDeviceLib;
-using PecUtilities;
 
 namespace EvriDex
 {
@@ -86,8 +85,8 @@ namespace EvriDex
 
 				PdeDeviceKey secondDevice = secondEepromCommand.DeviceKey;
 				progress.StatusMessage = secondDevice.FullUserName;
-				PecFormManager.Mgr.CreateDeviceDiffDocument(key, PdeDeviceAccessMode.eRead, secondDevice,
-                    PdeDeviceAccessMode.eWrite, "Diff File-To-Eeprom", DeviceOperations.eDLdDiff,
+				PecFormManager.Mgr.CreateDeviceDiffDocument(key, PdeDeviceAccessMode.OFFLINE, secondDevice,
+                    PdeDeviceAccessMode.REMOTE, "Diff File-To-Eeprom", DeviceOperations.EepromDiff,
 					null);
 			}
 			catch (Exception ex)

@@ -15,14 +15,14 @@ namespace EvriDex
         protected override void OnClick(BarCommandLinkEventArgs e)
         {
 
-            DeviceOperations op = DeviceOperations.TREE_VIEW;
+            DeviceOperations op = DeviceOperations.TreeView;
             PdeDeviceKey key = new PdeDeviceKey(65533, -1);
-            key.PdeDevType = PdeDeviceTypes.UnknownDevice;
-            key.DeviceFamily = PdeDeviceFamily.None;
+            key.PdeDevType = PdeDeviceTypes.PexGeneric;
+            key.DeviceFamily = PdeDeviceFamily.GenericDeviceFamily;
             key.PciDeviceId = -1;
             try
             {
-                PecFormManager.Mgr.DeviceOperationSelected(key, op, DeviceOperationUtil.GetOperationString(op), PdeDeviceAccessMode.READ, null);
+                PecFormManager.Mgr.DeviceOperationSelected(key, op, DeviceOperationUtil.GetOperationString(op), PdeDeviceAccessMode.REMOTE, null);
 
             }
             catch (Exception ex)

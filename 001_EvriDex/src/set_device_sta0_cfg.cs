@@ -1,9 +1,6 @@
 using System;
-using PdeUtils;
-using PdeMgr;
 using EvriDex.PecTypes;
 using PdeDeviceLib;
-using PdeDeviceLib.PdsTypes;
 
 namespace EvriDex
 {

@@ -649,12 +649,12 @@ namespace PexDeviceEditor
 
             // Open generic PEX switch/bridge binary file.
             //
-            DeviceOperations dOp = DeviceOperations.LIST_DEVS_OPERATION;
-            PdeDeviceKey pdk = new PdeDeviceKey((int)PdeDeviceTypes.NT_BRDG_BIN_FILE_VER1,
+            DeviceOperations dOp = DeviceOperations.OpenBinFile;
+            PdeDeviceKey pdk = new PdeDeviceKey((int)PdeDeviceTypes.PexGeneric,
                                                 -1);
 
-            pdk.PdeDevType = PdeDeviceTypes.NT_BRDG_BIN_FILE_VER1;
-            pdk.DeviceFamily = PdeDeviceFamily.FAMILY_UNKNOWN;
+            pdk.PdeDevType = PdeDeviceTypes.PexGeneric;
+            pdk.DeviceFamily = PdeDeviceFamily.GenericDeviceFamily;
             pdk.PciDeviceId = -1;
 
             try
@@ -662,7 +662,7 @@ namespace PexDeviceEditor
                 PecFormManager.Mgr.DeviceOperationSelected(pdk,
                                                            dOp,
                                                            DeviceOperationUtil.GetOperationString(dOp),
-                                                           PdeDeviceAccessMode.PDE_REMOTE_MODE,
+                                                           PdeDeviceAccessMode.REMOTE,
                                                            null);
             }
             catch (Exception e)

@@ -1,4 +1,3 @@
-using PdeLogMgr;
 
 
 namespace EvriDex.PecInfo
