@@ -14,12 +14,11 @@ namespace PexDeviceEditor.Tests
 	[Collection("RemoteHost")]
 	public class MainWindowTests
 	{
-		private static global::PexDeviceEditor.PexDeviceEditor window;
+		private readonly global::PexDeviceEditor.PexDeviceEditor window;
 
 		public MainWindowTests(RemoteHostFixture host)
 		{
-			if (window == null)
-				window = new global::PexDeviceEditor.PexDeviceEditor();
+			window = host.MainWindow;
 		}
 
 		private static List<string> MenuTexts(Control control)

@@ -15,6 +15,20 @@ namespace PexDeviceEditor.Tests
 	{
 		public readonly int Port;
 		private readonly Process server;
+		private global::PexDeviceEditor.PexDeviceEditor mainWindow;
+
+		/// <summary>
+		/// The main window as Program.Main creates it, made once for the tests that need it.
+		/// </summary>
+		public global::PexDeviceEditor.PexDeviceEditor MainWindow
+		{
+			get
+			{
+				if (mainWindow == null)
+					mainWindow = new global::PexDeviceEditor.PexDeviceEditor();
+				return mainWindow;
+			}
+		}
 
 		public RemoteHostFixture()
 		{
