@@ -103,7 +103,7 @@ namespace EvriDex
             switch(deviceNum)
             {
                 case PdeDeviceTypes.Pex8516:
-                    if (station == STATIONS.NONE)
+                    if (station == STATIONS.STATION0)
                     {
                         nextIndex = 0;
                     }
@@ -160,7 +160,7 @@ namespace EvriDex
                     }
                     break;
                 case PdeDeviceTypes.Pex8532:
-                    if (station == STATIONS.NONE)
+                    if (station == STATIONS.STATION0)
                     {
                         nextIndex = 0;
                     }
@@ -171,7 +171,7 @@ namespace EvriDex
                     switch(portConfigInt)
                     {
                         case PecTypes.PecVegaPortConfig.PortCfg0x4444:
-                            if (station == STATIONS.NONE)
+                            if (station == STATIONS.STATION0)
                             {
                                 DevPortWidthMap.Add(nextIndex, 4);
                                 DevPortWidthMap.Add(++nextIndex, 4);
@@ -191,7 +191,7 @@ namespace EvriDex
                             DevPortWidthMap.Add(++nextIndex, 0);
                             break;
                         case PecTypes.PecVegaPortConfig.PortCfg0x8800:
-                            if(station == STATIONS.NONE)
+                            if(station == STATIONS.STATION0)
                             {
                                 DevPortWidthMap.Add(nextIndex, 8);
                                 DevPortWidthMap.Add(++nextIndex, 0);

@@ -267,8 +267,9 @@ namespace EvriDex
 
 				}
 			}
-			catch (Exception)
+			catch (Exception exp)
 			{
+				PdeLogHandler.logger.logError("Unable to Save file", exp);
 			}
 		}
 	}
@@ -404,6 +405,24 @@ namespace EvriDex
 
     }
 	
+
+	/// <summary>
+	/// An entry of Window > Window List: activates its document window.
+	/// </summary>
+	public class WindowListCommand : BarButtonCommand
+	{
+		private DocumentWindow window;
+
+		public WindowListCommand(DocumentWindow window, bool selected) : base("Window", "WindowListItem", window.Text, -1)
+		{
+			this.window = window;
+			this.Checked = selected;
+		}
+		protected override void OnClick(BarCommandLinkEventArgs e) 
+		{
+			this.window.Activate();
+		}
+	}
 
 	public class ViewRemoteDeviceExplorer : BarButtonCommand
 	{

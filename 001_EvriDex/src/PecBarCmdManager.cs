@@ -54,6 +54,14 @@ namespace EvriDex
 			this.decicesFoundToolWindow = onlineDecices;
 			this.offlineDevicesToolWindow	= offlineDevices;
 			this.deviceWindowContainer	= toolContainer;
+			//
+			// Lane status of the selected document's device, beside the device lists;
+			// PecFormManager gives it the device.
+			//
+			this.laneStatusWindow		= new ToolWindow();
+			this.laneStatusWindow.Text	= "Lane Status";
+			this.laneStatusWindow.Controls.Add(new PecLaneStatusForm());
+			this.deviceWindowContainer.Controls.Add(this.laneStatusWindow);
 
 			this.SaveEnabled			= false;
 			this.CloseEnabled			= false;
@@ -262,6 +270,10 @@ namespace EvriDex
 						searchType.CreateChildren();
 						break;
 
+					case "Window.WindowList":
+						( ( BarExpanderButtonCommand ) thisBarCmnd ).CustomPopulate += new EventHandler( this.WindowList_CustomPopulate );
+						break;
+
 					default:
 						continue;
 				}
@@ -310,6 +322,20 @@ namespace EvriDex
 					default:
 						throw new Exception( "Unknown ToolBar: " + thisToolBar.Key );
 				}
+			}
+		}
+
+		/// <summary>
+		/// Fills Window > Window List with the open document windows, the selected one checked;
+		/// a click on one activates it.
+		/// </summary>
+		private void WindowList_CustomPopulate( object sender, EventArgs e )
+		{
+			BarExpanderButtonCommand windowList = ( BarExpanderButtonCommand ) sender;
+			windowList.CommandLinks.Clear();
+			foreach( DocumentWindow window in this.dockManager.DocumentWindows )
+			{
+				windowList.CommandLinks.Add( new BarButtonLink( new WindowListCommand( window, window == this.dockManager.SelectedDocument ) ) );
 			}
 		}
 

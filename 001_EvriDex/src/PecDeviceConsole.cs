@@ -137,9 +137,17 @@ namespace EvriDex
         }
 
         /// <summary>
-        /// Constructor.
+        /// Constructor: a console on the devices found, on the first one.
         /// </summary>
         public PecDeviceConsole()
+            : this(null)
+        {
+        }
+
+        /// <summary>
+        /// Constructor: a console on the devices found, on the given one (if not null).
+        /// </summary>
+        public PecDeviceConsole(PdeDeviceProxy device)
             : base()
         {
             InitializeComponent();
@@ -149,7 +157,7 @@ namespace EvriDex
             consoleInput.PreviewKeyDown += new PreviewKeyDownEventHandler(consoleInput_PreviewKeyDown);
 
             // Initialize the device console controller.
-            consoleMgr = new PdeDeviceConsoleMgr(PdeDeviceAccessMode.OFFLINE, false, true, null);
+            consoleMgr = new PdeDeviceConsoleMgr(PdeDeviceAccessMode.OFFLINE, false, true, device);
             consoleOutput.Text += consoleMgr.OutputData;
 
             // Initialize the command history list.

@@ -32,13 +32,18 @@ namespace EvriDex
             DeviceOperations.RegistersMemoryMapped,
             DeviceOperations.RegistersPciConfiguration,
             DeviceOperations.EepromEditor,
-            DeviceOperations.EepromConfiguration };
+            DeviceOperations.EepromConfiguration,
+            DeviceOperations.DeviceConsole };
 
         public PecDeviceExplorer()
         {
             InitializeComponent();
             deviceTree.NodeMouseDoubleClick += new TreeNodeMouseClickEventHandler(deviceTree_NodeMouseDoubleClick);
             deviceTree.KeyDown += new KeyEventHandler(deviceTree_KeyDown);
+            remoteDeviceList = new PecRemoteDeviceList();
+            remoteDeviceList.SelectedDeviceType = PecRemoteDeviceList.SelectedPciDeviceType.AllPciDevices;
+            remoteDeviceList.SelectedDeviceChanged += new EventHandler(remoteDeviceList_SelectedDeviceChanged);
+            deviceTree.AfterSelect += new TreeViewEventHandler(deviceTree_AfterSelect);
         }
 
         #region Properties
@@ -54,6 +59,7 @@ namespace EvriDex
             {
                 deviceKeyList = value;
                 BuildTree();
+                remoteDeviceList.DeviceKeyList = value;
             }
         }
 
@@ -85,8 +91,8 @@ namespace EvriDex
         }
 
         /// <summary>
-        /// The operations offered for each BRITETOR device; null offers the register and
-        /// EEPROM screens. Other PCI devices offer their configuration header only.
+        /// The operations offered for each BRITETOR device; null offers the register, EEPROM and
+        /// console screens. Other PCI devices offer their configuration header only.
         /// </summary>
         public DeviceOperations[] SupportedDeviceOperationsTypes
         {
@@ -100,7 +106,8 @@ namespace EvriDex
 
         /// <summary>
         /// The selectable list of the devices found, which the system tree view selects its
-        /// device in. Not written yet (PecRemoteDeviceList): null.
+        /// device in: it follows DeviceKeyList, and its selection and the tree's selected
+        /// device follow each other.
         /// </summary>
         [Browsable(false)]
         public PecRemoteDeviceList RemoteDeviceList
@@ -152,7 +159,9 @@ namespace EvriDex
                 key.PciSlot.ToString("X").PadLeft(2, '0'),
                 key.PciFunction.ToString("X"),
                 key.IsI2cDevice ? "I2C" : "PCIe",
-                key.DeviceLoacation);
+                key.DeviceLoacation)
+                + ((key.ChipDeviceId != key.PciDeviceId || key.ChipRevisionId != key.PciRevision) ?
+                    " (chip type " + key.BritetorChipType + ")" : "");
         }
 
         private DeviceOperations[] OperationsFor(PdeDeviceKey key)
@@ -165,8 +174,25 @@ namespace EvriDex
             {
                 return supportedDeviceOperationsTypes;
             }
+            if (PecFormFactory.GetFormFactory(key) is AltairFormFactory)
+            {
+                DeviceOperations[] ops = new DeviceOperations[DefaultOperations.Length + AltairOperations.Length];
+                DefaultOperations.CopyTo(ops, 0);
+                AltairOperations.CopyTo(ops, DefaultOperations.Length);
+                return ops;
+            }
             return DefaultOperations;
         }
+
+        /// <summary>
+        /// Operations offered besides DefaultOperations for a device whose screens
+        /// AltairFormFactory makes (it alone has them).
+        /// </summary>
+        private static readonly DeviceOperations[] AltairOperations = new DeviceOperations[] {
+            DeviceOperations.ConfigureProbeMode,
+            DeviceOperations.SerdesEyeWidth,
+            DeviceOperations.EqStatus,
+            DeviceOperations.AHBMemoryMappedInterface };
 
         private string OperationName(DeviceOperations op)
         {
@@ -195,6 +221,47 @@ namespace EvriDex
                 return -1;
             }
             return Array.IndexOf(supportedDeviceOperationsTypes, op);
+        }
+
+        /// <summary>
+        /// The device picked in the remote device list (e.g. by the system tree view) is
+        /// selected in the tree.
+        /// </summary>
+        private void remoteDeviceList_SelectedDeviceChanged(object sender, EventArgs e)
+        {
+            PdeDeviceKey key = remoteDeviceList.SelectedDeviceKey;
+            if (key == null)
+            {
+                return;
+            }
+            foreach (TreeNode node in deviceTree.Nodes)
+            {
+                if (node.Tag == key)
+                {
+                    if (deviceTree.SelectedNode != node)
+                    {
+                        deviceTree.SelectedNode = node;
+                    }
+                    node.EnsureVisible();
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The device of the node selected in the tree is picked in the remote device list.
+        /// </summary>
+        private void deviceTree_AfterSelect(object sender, TreeViewEventArgs e)
+        {
+            TreeNode node = e.Node;
+            if (node != null && node.Parent != null)
+            {
+                node = node.Parent;
+            }
+            if (node != null && node.Tag is PdeDeviceKey && remoteDeviceList.SelectedDeviceKey != node.Tag)
+            {
+                remoteDeviceList.SelectItem((PdeDeviceKey)node.Tag);
+            }
         }
         #endregion Tree
 

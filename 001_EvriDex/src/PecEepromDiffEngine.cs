@@ -56,7 +56,7 @@ namespace EvriDex
 			{
 				if(accessType == PdeDeviceAccessType.BIN)
 				{
-					dp		= PdeMgrFactory.GetFactory().DeviceManager.GetDevice(deviceReader.GetDeviceKey(), PdeDeviceAccessMode.OFFLINE);
+					dp		= PdeMgrFactory.GetFactory().DeviceManager.LoadDeviceObject(deviceReader.GetDeviceKey(), PdeDeviceAccessMode.OFFLINE);
 					device	= dp.Device;
 				}
 				

@@ -223,7 +223,9 @@ namespace EvriDex
             EnableStatusMessaging(true);
             EnableProgressMessaging(true);
             regWalker_StatusChanged("Loading device information");
-            SetDevice(PdeMgrFactory.GetFactory().DeviceManager.LoadDeviceObject(Key, devMode));
+            // Off-line: the device read from the image file, if the file was opened.
+            PdeDeviceProxy offlineProxy = (devMode == PdeDeviceAccessMode.OFFLINE) ? PdeMgrFactory.GetFactory().DeviceManager.GetOfflineDevice(Key) : null;
+            SetDevice(offlineProxy != null ? offlineProxy : PdeMgrFactory.GetFactory().DeviceManager.LoadDeviceObject(Key, devMode));
             this.regAccessMode = regMode;
             this.devMode = devMode;
             this.regWalker = walker;
@@ -918,9 +920,14 @@ namespace EvriDex
             }
 
             DeviceProxy.SyncEepromFromDevice();
-            for (int i = 0; i < deviceProxy.Device.EeppromPdeDevRegisterList.Count; i++)
+            // The register rows in order (bit field rows of expanded registers between them).
+            for (int i = 0, r = 0; i < GridTable.Rows.Count && r < deviceProxy.Device.EeppromPdeDevRegisterList.Count; i++)
             {
-                ((PecEepromEditorRow)GridTable.Rows[i]).Register = deviceProxy.Device.EeppromPdeDevRegisterList[i];
+                PecEepromEditorRow row = (PecEepromEditorRow)GridTable.Rows[i];
+                if (row.IsRegisterRow)
+                {
+                    row.Register = deviceProxy.Device.EeppromPdeDevRegisterList[r++];
+                }
             }
 
             PecFormManager.Mgr.StatusMessageBox.SetLocation(this.GridTable.Bounds);

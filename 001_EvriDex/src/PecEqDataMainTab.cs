@@ -165,6 +165,15 @@ namespace EvriDex
 			pecTxEqDataForm1.InitializeForm( deviceProxy );
 		}
 
+		/// <summary>
+		/// Reads the EQ values of the device again (the screen chosen again).
+		/// </summary>
+		public override void RefreshForm()
+		{
+			pecRxEqStatusForm1.InitializeForm( deviceProxy );
+			pecTxEqDataForm1.InitializeForm( deviceProxy );
+		}
+
         public void AHBWrite(uint quadSel, AHB_BANKS mod, uint stationBaseAddr, uint register, uint value)
         {
             uint ahbMemAccessCntlRegVal = 0;

@@ -34,7 +34,7 @@ namespace EvriDex
             switch (operation)
             {
                 case DeviceOperations.DeviceConsole:
-                    opControl = new PecDeviceConsole();
+                    opControl = new PecDeviceConsole(PdeMgrFactory.GetFactory().DeviceManager.GetDevice(deviceKey, mode));
                     break;
                 case DeviceOperations.SearchRemoteDevices:
                     opControl = new PecRemoteSearchForm();
@@ -55,21 +55,31 @@ namespace EvriDex
                     opControl = new PecGlobalErrorsForm();
                     break;
                 case DeviceOperations.ConfigureProbeMode:
-                    opControl = new PecProbeModeSettings(deviceKey, mode);
-                    break;
-                case DeviceOperations.SerdesEyeWidth:
-                    if (deviceKey.DeviceFamily == PdeDeviceFamily.CygnusDeviceFamily ||
-                        deviceKey.DeviceFamily == PdeDeviceFamily.Draco2DeviceFamily)
+                    // a probe configuration file (.prb) opened off-line
+                    if (offlineData != null)
                     {
-                        opControl = new PecScoutSerdesEyeForm(deviceKey, mode, null);
-                    }
-                    else if (deviceKey.DeviceFamily == PdeDeviceFamily.SiriusDeviceFamily)
-                    {
-                        opControl = new PecSiriusSerDesEyePatternControl(deviceKey, mode, null);
+                        opControl = new PecProbeModeSettings(deviceKey, mode, (System.Collections.Generic.Dictionary<string, object>)offlineData);
+                        ((PecProbeModeSettings)opControl).FillForm();
                     }
                     else
                     {
-                        opControl = new PecSerDesEyePatternControl(deviceKey, mode, null);
+                        opControl = new PecProbeModeSettings(deviceKey, mode);
+                    }
+                    break;
+                case DeviceOperations.SerdesEyeWidth:
+                    // offlineData: an eye diagram file (.eye) opened off-line, drawn by the screen
+                    if (deviceKey.DeviceFamily == PdeDeviceFamily.CygnusDeviceFamily ||
+                        deviceKey.DeviceFamily == PdeDeviceFamily.Draco2DeviceFamily)
+                    {
+                        opControl = new PecScoutSerdesEyeForm(deviceKey, mode, (System.Collections.Generic.List<object>)offlineData);
+                    }
+                    else if (deviceKey.DeviceFamily == PdeDeviceFamily.SiriusDeviceFamily)
+                    {
+                        opControl = new PecSiriusSerDesEyePatternControl(deviceKey, mode, (System.Collections.Generic.List<object>)offlineData);
+                    }
+                    else
+                    {
+                        opControl = new PecSerDesEyePatternControl(deviceKey, mode, (System.Collections.Generic.List<object>)offlineData);
                     }
                     break;
                 case DeviceOperations.ProbeOutputTrace:
@@ -129,7 +139,9 @@ namespace EvriDex
                     break;
 
                 case DeviceOperations.EepromEditor:
-                    if (mode == PdeDeviceAccessMode.OFFLINE)
+                    // off-line from a register dump (.txt); an EEPROM image (.bin) is read into the device
+                    if (mode == PdeDeviceAccessMode.OFFLINE &&
+                        ((PecDeviceSelector)((Control)PecBarCmdManager.Singleton.OfflineDevicesToolWindow).Controls[0]).OfflineData != null)
                     {
                         PecDeviceSelector selector = (PecDeviceSelector)((Control)PecBarCmdManager.Singleton.OfflineDevicesToolWindow).Controls[0];
                         object[,] DevData = selector.OfflineData;
@@ -150,6 +162,11 @@ namespace EvriDex
                 case DeviceOperations.EepromConfiguration:
                     opControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.MEMORY_MAP, false);
                     ((PecDeviceEditorForm)opControl).InitializeTableInForm(operation, HidableColumnTypeMask.Invalid);
+                    break;
+
+                // offered by the system tree view for this family
+                case DeviceOperations.AHBMemoryMappedInterface:
+                    opControl = new PecAHBMmapWriteForm(deviceKey);
                     break;
 
                 default:

@@ -206,6 +206,32 @@ namespace EvriDex
 				DockManager mgr = sender as DockManager;
 				PecUserFormControl devControl =
 					(PecUserFormControl)mgr.SelectedDocument.Controls[0];
+				ShowLaneStatus(devControl);
+			}
+		}
+
+		/// <summary>
+		/// Shows the lane status of the device of the selected document (one on a host) in
+		/// the lane status tool window.
+		/// </summary>
+		private void ShowLaneStatus(PecUserFormControl devControl)
+		{
+			PecLaneStatusForm laneStatus =
+				(PecLaneStatusForm)PecBarCmdManager.Singleton.LaneStatusToolWindow.Controls[0];
+			if (devControl.DeviceProxy == null || devControl.DeviceProxy.AccessMode != PdeDeviceAccessMode.REMOTE)
+			{
+				laneStatus.FormClosingAction();		// stops its polling
+				laneStatus.ShowDeadGrid("No lane status: the screen shows no device on a host.");
+				return;
+			}
+			try
+			{
+				laneStatus.DeviceKey = devControl.DeviceProxy.Key;
+				laneStatus.ShowGrid(false);
+			}
+			catch (Exception ex)
+			{
+				laneStatus.ShowDeadGrid(ex.Message);
 			}
 		}
 
@@ -221,7 +247,7 @@ namespace EvriDex
 			// Handle resister closing.
 			//
 			PecUserFormControl devControl =
-				(PecUserFormControl)formDockManager.SelectedDocument.Controls[0];
+				(PecUserFormControl)e.TabbedMdiWindow.Controls[0];
 			devControl.FormClosingAction();
 			//
 			// Remove form from open lists.
@@ -380,7 +406,7 @@ namespace EvriDex
 					}
 					break;
 				case PdeDeviceAccessType.EYE_DIAGRAM:
-					if (devControl.DeviceProxy.Key.DeviceFamily == PdeDeviceFamily.AltairDeviceFamily)
+					if (devControl is PecSerDesEyePatternControl)
 					{
 						PecSerDesEyePatternControl tmp6G =
 							(PecSerDesEyePatternControl)devControl;
@@ -391,7 +417,7 @@ namespace EvriDex
 						}
 						dataList = tmp6G.DumpData();
 					}
-					else if (devControl.DeviceProxy.Key.DeviceFamily == PdeDeviceFamily.SiriusDeviceFamily)
+					else if (devControl is PecSiriusSerDesEyePatternControl)
 					{
 						PecSiriusSerDesEyePatternControl tmpSirius =
 							(PecSiriusSerDesEyePatternControl)devControl;
@@ -490,7 +516,11 @@ namespace EvriDex
 					}
 					if (accessStatus2 == PdeDeviceAccessStatus.SUCESS)
 					{
-						devWriter.CloseDevice();
+						accessStatus2 = devWriter.CloseDevice();
+					}
+					if (accessStatus2 != PdeDeviceAccessStatus.SUCESS)
+					{
+						throw new PdeException("Unable to write the EEPROM image " + fileName + ": " + accessStatus2.ToString());
 					}
 					break;
 			} // switch
@@ -644,6 +674,7 @@ namespace EvriDex
 					case PdeManager.DeviceOperations.None:
 					case PdeManager.DeviceOperations.EepromEditor:
 					case PdeManager.DeviceOperations.GlobalErrorMon:
+					case PdeManager.DeviceOperations.DeviceConsole:
 					case PdeManager.DeviceOperations.ConfigureProbeMode:
 					case PdeManager.DeviceOperations.SearchRemoteDevices:
 					case PdeManager.DeviceOperations.SerdesEyeWidth:
@@ -790,8 +821,9 @@ namespace EvriDex
 				// No control for form - so create one and create a new
 				// window with it.
 				//
-				PecFormFactory factory =
-					PecFormFactory.GetFormFactory(deviceKey);
+				// The device console is a generic screen, also when opened for a device.
+				PecFormFactory factory = (operation == DeviceOperations.DeviceConsole) ?
+					PexGenericFormFactory.SingletonInstance : PecFormFactory.GetFormFactory(deviceKey);
 				usrControl = factory.CreateOperationControl(
 				deviceKey, operation, mode, formKey, offlineData);
 				//
@@ -920,22 +952,27 @@ namespace EvriDex
 			switch (operation)
 			{
 				case PdeManager.DeviceOperations.EepromConfiguration:
+				case PdeManager.DeviceOperations.EepromEditor:	// saved as .bin (WriteDevice)
 				case PdeManager.DeviceOperations.RegistersMemoryMapped:
 				case PdeManager.DeviceOperations.GlobalErrorMon:
 					barMgr.SaveEnabled = true;
 					barMgr.CloseEnabled = true;
 					barMgr.RefreshEnabled = true;
 					break;
-				case PdeManager.DeviceOperations.ProgramEeprom:
 				case PdeManager.DeviceOperations.SerdesEyeWidth:
+				case PdeManager.DeviceOperations.EepromDiff:	// saved as .txt (WriteDevice)
 					barMgr.SaveEnabled = true;
 					barMgr.CloseEnabled = true;
 					barMgr.RefreshEnabled = false;
 					break;
-				case PdeManager.DeviceOperations.EepromEditor:
-				case PdeManager.DeviceOperations.EepromDiff:
-				case PdeManager.DeviceOperations.None:
 				case PdeManager.DeviceOperations.ConfigureProbeMode:
+					// saved as .prb (WriteDevice), read again from the device by Refresh
+					barMgr.SaveEnabled = true;
+					barMgr.CloseEnabled = true;
+					barMgr.RefreshEnabled = true;
+					break;
+				case PdeManager.DeviceOperations.None:
+				case PdeManager.DeviceOperations.ProgramEeprom:
 				case PdeManager.DeviceOperations.SearchRemoteDevices:
 				case PdeManager.DeviceOperations.DeviceConsole:
 				case PdeManager.DeviceOperations.OpenBinFile:
@@ -1068,7 +1105,7 @@ namespace EvriDex
 			//
 			// Select the register w/ the given mm address.
 			//
-			uControl.selectRegisterInGrid((uint)searchKeyInt, (uint)PdeRegisterAccessMode.MEMORY_MAP);
+			uControl.selectRegisterInGrid((uint)searchKeyInt, (uint)PecRegisterTableColumnType.AbsoluteAddress);
 		}
 
 		/// <summary>
@@ -1091,7 +1128,7 @@ namespace EvriDex
 			//
 			// Select the register w/ the given eeprom address.
 			//
-			uControl.selectRegisterInGrid((uint)searchKeyInt, (uint)PdeRegisterAccessMode.EEPROM);
+			uControl.selectRegisterInGrid((uint)searchKeyInt, (uint)PecRegisterTableColumnType.EepromAddress);
 		}
 
 		/// <summary>

@@ -182,7 +182,7 @@ namespace EvriDex
             // 
             // ExpandingCheck
             // 
-            this.ExpandingCheck.FlatStyle = System.Windows.Forms.FlatStyle.Popup;
+            this.ExpandingCheck.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             this.ExpandingCheck.HeaderText = "";
             this.ExpandingCheck.Name = "ExpandingCheck";
             this.ExpandingCheck.Width = 30;

@@ -137,6 +137,14 @@ namespace EvriDex
 
             switch(hit)
             {
+                // Mono commits a check box cell's click only at the next mouse down: commit it now
+                case PecRegisterTableColumnType.ExpandingCheck:
+                    if(GridTable.IsCurrentCellInEditMode)
+                    {
+                        GridTable.EndEdit();
+                    }
+                    break;
+
                 case PecRegisterTableColumnType.Description:
                     DataGridView gridView = sender as DataGridView;
                     if(gridView.CurrentCell is DataGridViewLinkCell)
@@ -429,6 +437,15 @@ namespace EvriDex
 
         public PecDeviceEditorRow SelectRow(Int32 index)
         {
+            // Mono scrolls a row into view only as the current cell's row
+            foreach(DataGridViewCell cell in GridTable.Rows[index].Cells)
+            {
+                if(cell.Visible)
+                {
+                    GridTable.CurrentCell = cell;
+                    break;
+                }
+            }
             GridTable.Rows[index].Selected = true;
             if(index - 10 <= 0)
             {

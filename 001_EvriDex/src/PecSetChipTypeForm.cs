@@ -58,7 +58,7 @@ namespace EvriDex
         private void applyButton_Click(object sender, EventArgs e)
         {
             PdeDeviceKey src = remoteDeviceList.SelectedDeviceKey;
-            PdeDeviceTypes dst = PdeDeviceTypes.PexPciType0;
+            PdeDeviceTypes dst = PdeDeviceTypes.PexInvalid;
             PdeDeviceKey selctedDevTyp = null;
 
             String message = String.Format("Warning: Applying SetChipType API on Non-Britetor-Device can cause the system to hang." + Environment.NewLine +
@@ -94,32 +94,14 @@ namespace EvriDex
             }
             else if (deviceTypeCombo.SelectedIndex == nonBritetorIndex)
             {
-                dst = PdeDeviceTypes.PexPciType0;
+                dst = PdeDeviceTypes.PexInvalid;
             }
             else
             {
                 selctedDevTyp = deviceKeyList[deviceTypeCombo.SelectedIndex];
                 dst = selctedDevTyp.PdeDevType;
 
-                PdeDeviceUtil.PdeDeviceClass srcDevCls = PdeDeviceUtil.DetermineDeviceClass(src);
-                PdeDeviceUtil.PdeDeviceClass dstDevCls = PdeDeviceUtil.DetermineDeviceClass(selctedDevTyp);
-
-                bool IsSetChipTypeSupported = false;
-
-                switch (srcDevCls)
-                {
-                    case PdeDeviceUtil.PdeDeviceClass.BritetorPcieSwitchDevice:
-                        IsSetChipTypeSupported = ((srcDevCls == dstDevCls) ? true : false);
-                        break;
-                    case PdeDeviceUtil.PdeDeviceClass.BritetorPcieBridgeDevice:
-                        IsSetChipTypeSupported = ((src.PciDeviceId == selctedDevTyp.PciDeviceId) ? true : false);
-                        break;
-                    default:
-                        IsSetChipTypeSupported = true;
-                        break;
-                }
-
-                if (IsSetChipTypeSupported == false)
+                if (IsSetChipTypeSupported(src, selctedDevTyp) == false)
                 {
                     String warningMessage;
 
@@ -135,24 +117,9 @@ namespace EvriDex
                 }
             }
 
-            bool bRslt = tg.Key.IsI2cDevice == false;                                                        
-            if (bRslt == true)                                                         
-            {
-                bRslt = tg.SetChipType(dst, selctedDevTyp);
-            }
+            bool bRslt = ApplyChipType(tg, dst, selctedDevTyp);
 
-            if (bRslt == true)
-            {
-                List<IPAddress> hostIpAddresses = new List<IPAddress>();
-                hostIpAddresses.Add(((PdeRemDevice)tg).RemoteLib.HostIpAddress);
-
-                PecFormManager.Mgr.RemoteDeviceList =
-                    devMan.FindRemoteDevices(hostIpAddresses, 0, 100, false);
-
-                devMan.RefreshRemoteDevicesFromDevicesFound();
-                InitializeFormControls();
-            }
-            else
+            if (bRslt == false)
             {
                 String strMsg;
 
@@ -172,6 +139,62 @@ namespace EvriDex
 
                 MessageBox.Show(strMsg, "SetChipType Failed.", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
+        }
+
+        /// <summary>
+        /// SetChipType is constrained as follows: 85xx devices (BRITETOR PCIe switches) can be
+        /// converted to other 85xx device types, 81xx devices (BRITETOR PCIe bridges) can only
+        /// have their chip revision converted, other devices can be converted unconditionally.
+        /// </summary>
+        public static bool IsSetChipTypeSupported(PdeDeviceKey src, PdeDeviceKey selctedDevTyp)
+        {
+            PdeDeviceUtil.PdeDeviceClass srcDevCls = PdeDeviceUtil.DetermineDeviceClass(src);
+            PdeDeviceUtil.PdeDeviceClass dstDevCls = PdeDeviceUtil.DetermineDeviceClass(selctedDevTyp);
+
+            bool IsSetChipTypeSupported = false;
+
+            switch (srcDevCls)
+            {
+                case PdeDeviceUtil.PdeDeviceClass.BritetorPcieSwitchDevice:
+                    IsSetChipTypeSupported = ((srcDevCls == dstDevCls) ? true : false);
+                    break;
+                case PdeDeviceUtil.PdeDeviceClass.BritetorPcieBridgeDevice:
+                    IsSetChipTypeSupported = ((src.PciDeviceId == selctedDevTyp.PciDeviceId) ? true : false);
+                    break;
+                default:
+                    IsSetChipTypeSupported = true;
+                    break;
+            }
+            return IsSetChipTypeSupported;
+        }
+
+        /// <summary>
+        /// Sets the chip type of the target device (dst PexInvalid: clears it) unless it is an
+        /// I2C device; on success finds the devices of its host again and shows them. False if
+        /// the chip type was not set.
+        /// </summary>
+        public bool ApplyChipType(PdeDeviceProxy tg, PdeDeviceTypes dst, PdeDeviceKey selctedDevTyp)
+        {
+            PdeDeviceManager devMan = PdeMgrFactory.GetFactory().DeviceManager;
+
+            bool bRslt = tg.Key.IsI2cDevice == false;                                                        
+            if (bRslt == true)                                                         
+            {
+                bRslt = tg.SetChipType(dst, selctedDevTyp);
+            }
+
+            if (bRslt == true)
+            {
+                List<IPAddress> hostIpAddresses = new List<IPAddress>();
+                hostIpAddresses.Add(IPAddress.Parse(tg.Key.DeviceLoacation));
+
+                PecFormManager.Mgr.RemoteDeviceList =
+                    devMan.FindRemoteDevices(hostIpAddresses, 0, 100, false);
+
+                devMan.RefreshRemoteDevicesFromDevicesFound();
+                InitializeFormControls();
+            }
+            return bRslt;
         }
 
         private void deviceTypeCombo_TextChanged(object sender, EventArgs e)

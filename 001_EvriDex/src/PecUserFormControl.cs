@@ -278,8 +278,8 @@ namespace EvriDex
         }
 
         /// <summary>
-        /// Selects the next register at the address of the kind given by column
-        /// (a PdeRegisterAccessMode: memory mapped or EEPROM address).
+        /// Selects the next register whose cell in the grid column holds the address
+        /// (PecRegisterTableColumnType.AbsoluteAddress or EepromAddress).
         /// </summary>
         public virtual void selectRegisterInGrid(uint address, uint column)
         {

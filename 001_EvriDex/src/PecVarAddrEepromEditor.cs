@@ -55,6 +55,14 @@ namespace EvriDex
             }
         }
 
+        /// <summary>
+        /// The editor's EEPROM list is saved as an EEPROM image.
+        /// </summary>
+        public override IEnumerable<PdeDeviceAccessType> AccessTypeList
+        {
+            get { return new PdeDeviceAccessType[] { PdeDeviceAccessType.BIN }; }
+        }
+
         public PecRegSelectorList RegSelectorList
         {
             get { return deviceRegList; }
@@ -78,6 +86,7 @@ namespace EvriDex
                                     PdeDevRegiseterWalker walker)
         {
             regWalker = walker;
+            this.devMode = devMode;
             try
             {
                     EepromEditorTable.InitializeForm(Key, devMode, regMode, walker);

@@ -54,7 +54,7 @@ namespace EvriDex
             // dataGridViewCheckBoxColumn1
             // 
             this.dataGridViewCheckBoxColumn1.FalseValue = "false";
-            this.dataGridViewCheckBoxColumn1.FlatStyle = FlatStyle.Popup;
+            this.dataGridViewCheckBoxColumn1.FlatStyle = FlatStyle.Flat;
             this.dataGridViewCheckBoxColumn1.HeaderText = "";
             this.dataGridViewCheckBoxColumn1.Name = "dataGridViewCheckBoxColumn1";
             this.dataGridViewCheckBoxColumn1.Resizable = DataGridViewTriState.True;
@@ -63,7 +63,7 @@ namespace EvriDex
             // 
             // dataGridViewCheckBoxColumn2
             // 
-            this.dataGridViewCheckBoxColumn2.FlatStyle = FlatStyle.Popup;
+            this.dataGridViewCheckBoxColumn2.FlatStyle = FlatStyle.Flat;
             this.dataGridViewCheckBoxColumn2.HeaderText = "Dirty";
             this.dataGridViewCheckBoxColumn2.Name = "dataGridViewCheckBoxColumn2";
             this.dataGridViewCheckBoxColumn2.Resizable = DataGridViewTriState.True;

@@ -55,6 +55,17 @@ namespace EvriDex
             }
         }
 
+        /// <summary>
+        /// The table of the form can be saved as a text dump.
+        /// </summary>
+        public override System.Collections.Generic.IEnumerable<PdeDeviceLib.PdeDeviceAccessType> AccessTypeList
+        {
+            get
+            {
+                return new PdeDeviceLib.PdeDeviceAccessType[] { PdeDeviceLib.PdeDeviceAccessType.TXT };
+            }
+        }
+
         #region TableColumnHandling
 
         /// <summary>
@@ -780,7 +791,7 @@ namespace EvriDex
             String columnHeaders = "";
             for (int i = 0; i < columns.Count; i++)
             {
-                if (columns[i].Displayed && i != 0 && i != 6 && i != 7)
+                if (columns[i].Visible && i != 0 && i != 6 && i != 7)
                 {
                     columnHeaders += columns[i].Name + "\t";
                     numValidColumns++;
@@ -796,7 +807,7 @@ namespace EvriDex
                 columnHeaders = "";
                 for (int j = 0; j < columns.Count; j++)
                 {
-                    if (GridTable.Columns[j].Displayed && j != 0 && j != 6 && j != 7)
+                    if (GridTable.Columns[j].Visible && j != 0 && j != 6 && j != 7)
                     {
                         String s = (String)GridTable[j, i].Value;
                         if ((s.Trim()).Equals(""))
@@ -918,7 +929,7 @@ namespace EvriDex
             {
                 for (int i = 13; i < data.GetLength(0); i++)
                 {
-                    if (data[i, 0] == null || !((data[i, 0].ToString()).Trim()).Equals(""))
+                    if (data[i, 0] != null && !((data[i, 0].ToString()).Trim()).Equals(""))
                     {
                         PecVarAddrMmapEditorRow row = new PecVarAddrMmapEditorRow(index++);
                         for (int j = 0; j < data.GetLength(1); j++)

@@ -116,6 +116,12 @@ namespace EvriDex
 		{
 			PecVarAddrRegisterTableColumnType	colIndex = (PecVarAddrRegisterTableColumnType)e.ColumnIndex;
 		
+			// Mono commits a check box cell's click only at the next mouse down: commit it now
+			if (colIndex == PecVarAddrRegisterTableColumnType.ExpandingCheck && this.GridTable.IsCurrentCellInEditMode)
+			{
+				this.GridTable.EndEdit();
+			}
+
 			// Only care about if the DocLink cell has been clicked
 			if (colIndex == PecVarAddrRegisterTableColumnType.Description)
 			{
@@ -354,6 +360,15 @@ namespace EvriDex
 		// Make the selected register row visible.
 		public PecVarAddrMmapEditorRow SelectRow(Int32 index)
 		{
+			// Mono scrolls a row into view only as the current cell's row
+			foreach (DataGridViewCell cell in GridTable.Rows[index].Cells)
+			{
+				if (cell.Visible)
+				{
+					GridTable.CurrentCell = cell;
+					break;
+				}
+			}
 			GridTable.Rows[index].Selected = true;
 			if (index-10 <= 0)
 			{
@@ -610,7 +625,7 @@ namespace EvriDex
 			// 
 			// ExpandingCheck
 			// 
-			this.ExpandingCheck.FlatStyle = System.Windows.Forms.FlatStyle.Popup;
+			this.ExpandingCheck.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
 			this.ExpandingCheck.HeaderText = "";
 			this.ExpandingCheck.Name = "ExpandingCheck";
 			this.ExpandingCheck.Width = 30;

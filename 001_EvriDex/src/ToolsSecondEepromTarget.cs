@@ -2,6 +2,7 @@ using System;
 using ActiproSoftware.UIStudio.Bar;
 using ActiproSoftware.UIStudio.WinUICore;
 using PdeDeviceLib;
+using PdeManager;
 
 namespace EvriDex
 {
@@ -28,6 +29,18 @@ namespace EvriDex
 				{
 					PecBarCmdManager.Singleton.DiffEepromSecondTargetValild = false;
 				}
+			}
+			//
+			// The device is the one the text names (browsed, typed or picked from the list).
+			//
+			PdeDeviceProxy device = PdeMgrFactory.GetFactory().DeviceManager.GetRemoteDevice(ControlValue.Trim());
+			if (device != null)
+			{
+				deviceKey = device.Key;
+			}
+			else if (deviceKey != null && deviceKey.FullUserName != ControlValue.Trim())
+			{
+				deviceKey = null;
 			}
 		}
 

@@ -164,7 +164,7 @@ namespace PdeDeviceLib
 
         public PdeDeviceAccessStatus CloseDevice()
         {
-            PdeDeviceAccessStatus accessStatus = PdeDeviceAccessStatus.INVALID;
+            PdeDeviceAccessStatus accessStatus = PdeDeviceAccessStatus.SUCESS;
 
             try
             {

@@ -122,7 +122,7 @@ namespace PdeManager
         /// <summary>
         /// Connects to the device library of a host through its remoting proxy.
         /// </summary>
-        private PdeRemLib GetRemoteLib(IPAddress ip)
+        public PdeRemLib GetRemoteLib(IPAddress ip)
         {
             string channelName = "RemoteLib" + ip.ToString();
             if (ChannelServices.GetChannel(channelName) == null)

@@ -100,6 +100,14 @@ namespace PdeManager
             get { return path; }
         }
 
+        /// <summary>
+        /// The application settings (IPAddressList: the hosts searched for devices).
+        /// </summary>
+        public PdeApplicationSettingMgr SettingMgr
+        {
+            get { return settingMgr; }
+        }
+
         public PdeDeviceManager DeviceManager
         {
             get { return deviceManager; }

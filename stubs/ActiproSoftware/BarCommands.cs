@@ -225,6 +225,21 @@ namespace ActiproSoftware.UIStudio.Bar
 
 		public BarExpanderButtonCommandPopulationStyle PopulationStyle { get; set; }
 
+		/// <summary>
+		/// With PopulationStyle FromCustomEvent: raised before the list of a link of this
+		/// command shows (when the menu holding the link or the link's own list opens), for
+		/// the handler to fill CommandLinks.
+		/// </summary>
+		public event EventHandler CustomPopulate;
+
+		internal void Populate()
+		{
+			if (this.PopulationStyle == BarExpanderButtonCommandPopulationStyle.FromCustomEvent && this.CustomPopulate != null)
+			{
+				this.CustomPopulate(this, EventArgs.Empty);
+			}
+		}
+
 		private void CommandLinks_Changed(object sender, EventArgs e)
 		{
 			foreach (BarCommandLink link in this.links)

@@ -223,6 +223,10 @@ namespace ActiproSoftware.UIStudio.Bar
 				this.item.Paint += new PaintEventHandler(this.Item_Paint);
 				this.item.MouseEnter += new EventHandler(this.Item_MouseEnter);
 				this.item.MouseLeave += new EventHandler(this.Item_MouseLeave);
+				if (this.item is ToolStripDropDownItem)
+				{
+					((ToolStripDropDownItem)this.item).DropDownOpening += new EventHandler(this.Item_DropDownOpening);
+				}
 				this.BuildDropDown();
 			}
 			this.UpdateItem();
@@ -288,6 +292,28 @@ namespace ActiproSoftware.UIStudio.Bar
 			if (this.IsEnabled)
 			{
 				this.command.Click(this);
+			}
+		}
+
+		/// <summary>
+		/// Before a list shows, the expander commands in it and of this link fill their lists.
+		/// </summary>
+		private void Item_DropDownOpening(object sender, EventArgs e)
+		{
+			if (this.command is BarExpanderButtonCommand)
+			{
+				((BarExpanderButtonCommand)this.command).Populate();
+			}
+			if (this.ChildLinks == null)
+			{
+				return;
+			}
+			foreach (BarCommandLink link in this.ChildLinks.ToArray())
+			{
+				if (link.Command is BarExpanderButtonCommand)
+				{
+					((BarExpanderButtonCommand)link.Command).Populate();
+				}
 			}
 		}
 

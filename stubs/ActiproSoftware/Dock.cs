@@ -57,9 +57,9 @@ namespace ActiproSoftware.UIStudio.Dock
 	}
 
 	/// <summary>
-	/// The open document windows of a DockManager.
+	/// The open document windows of a DockManager, in the order of their tabs.
 	/// </summary>
-	public class DockWindowCollection
+	public class DockWindowCollection : IEnumerable
 	{
 		private IList list;
 
@@ -71,6 +71,11 @@ namespace ActiproSoftware.UIStudio.Dock
 		public int Count
 		{
 			get { return this.list.Count; }
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return this.list.GetEnumerator();
 		}
 	}
 
@@ -179,8 +184,9 @@ namespace ActiproSoftware.UIStudio.Dock
 		}
 
 		/// <summary>
-		/// Closing: the window is selected first; WindowClosing is raised while it is still
-		/// selected and counted; then it is removed, the next window is selected and
+		/// Closing: WindowClosing is raised while the window is still counted (and, if it is
+		/// the selected one, still selected; a background window stays in the background);
+		/// then it is removed. If it was selected, the next window is selected and
 		/// SelectedDocumentChanged is raised with it (null when none is left).
 		/// </summary>
 		internal void Close(TabbedMdiWindow window)
@@ -189,29 +195,33 @@ namespace ActiproSoftware.UIStudio.Dock
 			{
 				return;
 			}
-			this.Select(window);
 			if (this.WindowClosing != null)
 			{
 				this.WindowClosing(this, new TabbedMdiWindowClosingEventArgs(window));
 			}
 			int index = this.windows.IndexOf(window);
 			this.windows.Remove(window);
-			TabbedMdiWindow next = null;
-			if (this.windows.Count > 0)
+			TabbedMdiWindow next = this.selected;
+			if (window == this.selected)
 			{
-				next = this.windows[Math.Min(index, this.windows.Count - 1)];
+				next = (this.windows.Count > 0) ? this.windows[Math.Min(index, this.windows.Count - 1)] : null;
 			}
+			// The next tab is shown before the page goes (Mono leaves the page area blank if
+			// the selected page is removed first).
 			this.changingTabs = true;
-			this.tabs.TabPages.Remove(window);
 			if (next != null)
 			{
 				this.tabs.SelectedTab = next;
 			}
+			this.tabs.TabPages.Remove(window);
 			this.changingTabs = false;
-			this.selected = next;
-			if (this.SelectedDocumentChanged != null)
+			if (window == this.selected)
 			{
-				this.SelectedDocumentChanged(this, new TabbedMdiWindowEventArgs(next));
+				this.selected = next;
+				if (this.SelectedDocumentChanged != null)
+				{
+					this.SelectedDocumentChanged(this, new TabbedMdiWindowEventArgs(next));
+				}
 			}
 			window.Dispose();
 		}

@@ -20,7 +20,18 @@
  *             p * 0x1000 is the config space of port p (one store for both paths);
  *             blocks of absent ports are plain memory reading 0xFFFFFFFF until written.
  *             Offset 0xBFC of a block is the AHB command register (bit 23 = write,
- *             bits 22:8 select the AHB register, bits 7:0 the data read back).
+ *             bits 22:8 select the AHB register, bits 7:0 the data read back); each
+ *             station (32 KB of BAR0: blocks 0-7, 8-15, ...) has its own AHB space.
+ *   AHB space of a station, register = quad 22:21 | module 20:17 | register 16:8:
+ *             module 0 is CMU0, modules 1-4 lanes 0-3 of the quad; per lane (lane n
+ *             of the chip = 16 * station + 4 * quad + lane) the Rx EQ status at 0x60
+ *             (CTLE peaking), 0x61, 0x62 (DFE taps 1, 2), the Tx EQ data at 0x70, 0x71,
+ *             0x72 (pre-, main and post-cursor) and the eye opening at phase steps
+ *             0-31 at 0x80-0x9F (build_ahb; PecRxEqStatusForm, PecTxEqDataForm and
+ *             the SerDes eye pattern screens of 001 read them).
+ *   Probe mode (PEX 8624 port 0): 0x3E0 probe mode control, 0x3E4 probe output
+ *             select (the fields of data/PdeDataGen's Db/pde_probe_mode_cfg.db and
+ *             Db/pde_den_probe_cfg.db).
  *   EEPROM:   1024 DWORDs per chip, by DWORD index.  PEX 8532 (fixed addresses): DWORD
  *             0x40 * k + n holds register 4n of port k, the CRC DWORD is at 0x100.
  *             PEX 8624: DWORD 0 = 0x5A | byte count << 16, then [addr16, val32] pairs
@@ -80,6 +91,9 @@ _Static_assert(sizeof(i2c_props_t) == 8 && sizeof(i2c_version_t) == 14 && sizeof
 #define NPORTS 4			/* port 0 upstream, then 3 downstream */
 #define NCHIPS 2
 #define NFUNCS (NCHIPS * NPORTS)
+#define STATION_SIZE 0x8000		/* BAR0 bytes of a station */
+#define NSTATIONS (BAR_SIZE / STATION_SIZE)
+#define AHB_INDEX(quad, module, reg) ((quad) << 13 | (module) << 9 | (reg))
 
 typedef struct { uint8_t num, max_width, width, max_speed, speed; } port_def_t;
 typedef struct {
@@ -100,7 +114,7 @@ typedef struct {
 	int mapped;
 	uint32_t mmap[NBLOCKS * 1024];	/* BAR0; block p = config space of port p */
 	uint32_t ee[EE_DWORDS];
-	uint8_t ahb[0x8000];
+	uint8_t ahb[NSTATIONS][0x8000];	/* AHB space of each station */
 } chip_t;
 
 typedef struct { int chip, port; uint32_t bus, slot, rid; } func_t;
@@ -222,6 +236,30 @@ static void build_eeprom(int ci)
 		c->ee[i] = img[4 * i] | img[4 * i + 1] << 8 | img[4 * i + 2] << 16 | (uint32_t)img[4 * i + 3] << 24;
 }
 
+/* per lane of each station: Rx EQ status, Tx EQ data and the eye opening per phase step */
+static void build_ahb(int ci)
+{
+	for (int s = 0; s < NSTATIONS; s++)
+		for (int q = 0; q < 4; q++)
+			for (int l = 0; l < 4; l++) {
+				uint8_t *ahb = chips[ci].ahb[s];
+				int m = 1 + l, lane = 16 * s + 4 * q + l;
+				int h = 100 - 3 * (lane % 8), w = 8 + lane % 5;
+
+				ahb[AHB_INDEX(q, m, 0x60)] = 4 + lane % 8;
+				ahb[AHB_INDEX(q, m, 0x61)] = 0x10 + lane;
+				ahb[AHB_INDEX(q, m, 0x62)] = 0x08 + lane % 4;
+				ahb[AHB_INDEX(q, m, 0x70)] = 2 + lane % 3;
+				ahb[AHB_INDEX(q, m, 0x71)] = 0x30 - lane % 5;
+				ahb[AHB_INDEX(q, m, 0x72)] = 6 + lane % 4;
+				for (int i = 0; i < 32; i++) {
+					int d = i - 16;
+
+					ahb[AHB_INDEX(q, m, 0x80 + i)] = d * d < w * w ? h - h * d * d / (w * w) : 0;
+				}
+			}
+}
+
 __attribute__((constructor)) static void init_system(void)
 {
 	int h = NCHIPS;
@@ -245,6 +283,13 @@ __attribute__((constructor)) static void init_system(void)
 			f->rid = f->bus << 8 | f->slot << 3;
 		}
 		build_eeprom(ci);
+		build_ahb(ci);
+		if (d->family == FAMILY_DENEB) {
+			/* probe mode enabled, continuous, trigger on LTSSM state L0, every 2 cycles */
+			REG(ci, 0, 0x3E0) = 0x00010313;
+			/* probe A: port 1 LTSSM state; probe B: port 5 Rx state */
+			REG(ci, 0, 0x3E4) = 0x00150001;
+		}
 	}
 }
 
@@ -292,10 +337,11 @@ static int32_t mmap_access(uint32_t handle, uint32_t offset, uint32_t *reg, int 
 	rc = word_access(c->mmap, BAR_SIZE, offset, reg, write);
 	if (rc == RC_SUCCESS && write && (offset & 0xFFF) == 0xBFC) {
 		uint32_t v = *reg, idx = (v >> 8) & 0x7FFF;
+		uint8_t *ahb = c->ahb[offset / STATION_SIZE];
 
 		if (v & 0x800000)
-			c->ahb[idx] = v & 0xFF;
-		c->mmap[offset / 4] = (v & ~0xFFu) | c->ahb[idx];
+			ahb[idx] = v & 0xFF;
+		c->mmap[offset / 4] = (v & ~0xFFu) | ahb[idx];
 	}
 	pthread_mutex_unlock(&lock);
 	return rc;

@@ -11,6 +11,8 @@
  *   db/pde_settings.db                application settings: IPAddressList = 127.0.0.1
  *   db/pde_port_cfg.db                port configurations (PdePortConfigMgr)
  *   docs/pde_doc.db, docs/<dev>-<rev>/TMode/<OFFSET>.htm   register documentation (PdeDocManager)
+ *   Db/pde_probe_mode_cfg.db, Db/pde_den_probe_cfg.db      probe mode controls and probe outputs of
+ *                                     the Deneb chip (PdeProbeModeCfgMgr; "Db/" as that code builds it)
  * Register values are those the stand-in holds at start (its build_config and build_eeprom).
  */
 using System;
@@ -279,6 +281,7 @@ namespace PdeDataGen
             WriteSettings();
             WritePortConfig();
             WriteDocs();
+            WriteProbeModeCfg();
 
             Console.WriteLine("PdeDataGen: data written to " + outDir);
             return 0;
@@ -649,6 +652,82 @@ namespace PdeDataGen
             }
             s.AppendLine("</table></body></html>");
             return s.ToString();
+        }
+
+        /// <summary>
+        /// The probe mode files that PdeProbeModeCfgMgr.Load reads for the Deneb family (relative
+        /// to the current directory there: the program is started from its folder):
+        /// Db/pde_probe_mode_cfg.db, the probe mode controls, fields of the probe mode control
+        /// register 3E0h of port 0 (values hex); Db/pde_den_probe_cfg.db, the probe outputs,
+        /// fields of the probe output select register 3E4h. The stand-in holds both registers.
+        /// </summary>
+        static void WriteProbeModeCfg()
+        {
+            Directory.CreateDirectory(outDir + "Db");
+            string[] ltssm = { "Detect", "Polling", "Configuration", "L0", "Recovery", "L0s", "L1", "Disabled", "Hot Reset" };
+            Dictionary<string, PdeProbeModeCfgControlObj> setup = new Dictionary<string, PdeProbeModeCfgControlObj>();
+            AddProbeControl(setup, "Probe Mode", 0, 0, "Disabled", "Enabled");
+            AddProbeControl(setup, "Capture Mode", 2, 1, "Single", "Continuous", "Stop On Trigger");
+            AddProbeControl(setup, "Trigger Source", 5, 4, "Immediate", "LTSSM State", "Link Down");
+            AddProbeControl(setup, "Trigger LTSSM State", 12, 8, ltssm);
+            AddProbeControl(setup, "Sample Interval", 17, 16, "1 Cycle", "2 Cycles", "4 Cycles", "8 Cycles");
+            Serialize("Db/pde_probe_mode_cfg.db", setup);
+
+            Dictionary<string, PdeProbeBaseObj> outputs = new Dictionary<string, PdeProbeBaseObj>();
+            Chip deneb = Chips[1];
+            string[] signals = { "LTSSM State", "Rx State", "SerDes Power State" };
+            foreach (string probe in new string[] { "A", "B" })
+            {
+                byte low = (byte)(probe == "A" ? 0 : 16);
+                PdeUtilities.PdeNameValuePair[] ports = new PdeUtilities.PdeNameValuePair[deneb.Ports.Length];
+                for (int k = 0; k < ports.Length; k++)
+                    ports[k] = NameValue("Port " + deneb.Ports[k], (uint)deneb.Ports[k]);
+                PdeUtilities.PdeNameValuePair[] sigs = new PdeUtilities.PdeNameValuePair[signals.Length];
+                for (int i = 0; i < sigs.Length; i++)
+                    sigs[i] = NameValue(signals[i], (uint)i);
+                AddProbeOutput(outputs, "Probe " + probe + " Port", low, ports);
+                AddProbeOutput(outputs, "Probe " + probe + " Signal", (byte)(low + 4), sigs);
+            }
+            Serialize("Db/pde_den_probe_cfg.db", outputs);
+        }
+
+        static void AddProbeControl(Dictionary<string, PdeProbeModeCfgControlObj> map, string name, byte high, byte low, params string[] names)
+        {
+            PdeProbeModeCfgControlObj ctl = new PdeProbeModeCfgControlObj();
+            ctl.ControlName = name;
+            ctl.RegisterAddress = "3E0";
+            PdeUtilities.BitAddressRange range = new PdeUtilities.BitAddressRange();
+            range.High = high;
+            range.Low = low;
+            ctl.BitRange = range;
+            ctl.Names = names;
+            ctl.Values = new string[names.Length];
+            for (int i = 0; i < names.Length; i++)
+                ctl.Values[i] = i.ToString("X");
+            ctl.DefaultValue = 0;
+            ctl.BaseMask = ((high - low == 31) ? 0xFFFFFFFF : ((1u << (high - low + 1)) - 1)) << low;
+            map[name] = ctl;
+        }
+
+        static void AddProbeOutput(Dictionary<string, PdeProbeBaseObj> map, string name, byte low, PdeUtilities.PdeNameValuePair[] values)
+        {
+            PdeProbeOutputObj output = new PdeProbeOutputObj();
+            output.Name = name;
+            output.Address = 0x3E4;
+            PdeUtilities.BitAddressRange range = new PdeUtilities.BitAddressRange();
+            range.High = (byte)(low + 3);
+            range.Low = low;
+            output.BitRange = range;
+            output.Values = values;
+            map[name] = output;
+        }
+
+        static PdeUtilities.PdeNameValuePair NameValue(string name, uint value)
+        {
+            PdeUtilities.PdeNameValuePair pair = new PdeUtilities.PdeNameValuePair();
+            pair.Name = name;
+            pair.Value = value;
+            return pair;
         }
 
         /// <summary>
