@@ -151,6 +151,7 @@ namespace PdeDeviceLib
                         CloseDevice();
                         return PdeDeviceAccessStatus.ADDRESS_ERROR;
                     }
+                    dev.CrcRegister.SetValue((UInt32)localValue);
                 }
             }
 
