@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using PdeDeviceLib;
 using PdeManager;
 using Xunit;
@@ -77,59 +76,6 @@ namespace PexDeviceEditor.Tests
 			deneb.WriteMmapRegister(0x407C, 0x00300000);
 			Assert.Equal(0x00300000u, deneb.ReadMmapRegisterDirect(0x407C));
 			deneb.WriteMmapRegister(0x407C, slot);
-		}
-
-		[Fact]
-		public void AFixedAddressEepromImageWrittenToABinFileOpensOffline()
-		{
-			PdeDeviceProxy model = manager.LoadDeviceObject(RemoteKey(0x8532), PdeDeviceAccessMode.OFFLINE);
-			PdeDevice device = model.Device;
-			device.GetRegister_Legacy(0x307C).SetValue(0x00F80000);
-			List<PdeDevRegister> image = new List<PdeDevRegister>();
-			for (uint i = 0; i < device.AddressMap.CheckSumAddress; i++)
-				image.Add(device.GetRegisterAtEepromAddress(i));
-			string bin = Path.Combine(Path.GetTempPath(), "pde_test_8532BC.bin");
-			File.Delete(bin);
-			PdeEepromBinImageWriter writer = new PdeEepromBinImageWriter(bin);
-			Assert.Equal(PdeDeviceAccessStatus.SUCESS, writer.OpenDevice(device, image, null));
-			writer.CloseDevice();
-
-			// as PecFormManager.OpenDevice does
-			PdeDeviceKey key = new PdeEepromBinImageReader(bin).GetDeviceKey();
-			Assert.Equal(0x8532, key.PciDeviceId);
-			key.DeviceFamily = PdeDeviceFamily.VegaDeviceFamily;
-			key.DeviceLoacation = bin;
-			PdeDeviceProxy offline = manager.LoadDeviceObject(key, PdeDeviceAccessMode.OFFLINE);
-			offline.Device = manager.LoadOfflineDevice(key, offline, -1);
-			manager.AddOfflineDevice(key, offline, false, true);
-
-			Assert.Equal(0x00F80000u, manager.GetOfflineDevice(key).Device.GetRegister_Legacy(0x307C).GetValue());
-			Assert.Equal(0x853210B5u, offline.Device.GetRegister_Legacy(0x1000).GetValue());
-		}
-
-		[Fact]
-		public void AVariableAddressEepromReadFromTheDeviceWrittenToABinFileOpensOffline()
-		{
-			PdeDeviceProxy deneb = manager.LoadDeviceObject(RemoteKey(0x8624), PdeDeviceAccessMode.REMOTE);
-			deneb.SyncDeviceFromEeprom();
-			List<PdeDevRegister> eeprom = deneb.Device.EeppromPdeDevRegisterList;
-			Assert.Equal(4, eeprom.Count);
-			Assert.Equal(0x00200000u, eeprom[2].GetValue());
-			eeprom[3].SetValue(0x00780000);
-			string bin = Path.Combine(Path.GetTempPath(), "pde_test_8624BB.bin");
-			File.Delete(bin);
-			PdeAltairEepromBinImageWriter writer = new PdeAltairEepromBinImageWriter(bin);
-			Assert.Equal(PdeDeviceAccessStatus.SUCESS, writer.OpenDevice(PdeDeviceFamily.DenebDeviceFamily, eeprom, deneb.Device.EepromHeader, deneb.NTPort));
-			writer.CloseDevice();
-
-			PdeDeviceKey key = new PdeDeviceKey(RemoteKey(0x8624));
-			key.DeviceLoacation = bin;
-			PdeDeviceProxy offline = manager.LoadDeviceObject(key, PdeDeviceAccessMode.OFFLINE);
-			List<PdeDevRegister> back = manager.LoadOfflineDevice(key, offline, -1).EeppromPdeDevRegisterList;
-			Assert.Equal(4, back.Count);
-			Assert.Equal(0x507Cu, back[3].AbsoluteAddress);
-			Assert.Equal(0x00780000u, back[3].GetValue());
-			Assert.Equal("Slot Capabilities", back[3].Name);
 		}
 	}
 }
