@@ -146,8 +146,8 @@ namespace PexDeviceEditor.Tests
 			new PecEepromDiffEngine(images[0], images[1]).DiffFiles(report);
 			string[] lines = report.ToString().Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
 
-			Assert.Equal(5 + 2 * 8 + 2 + 1, lines.Length);
-			// the CRC words the two files hold
+			Assert.Equal(5 + 2 * 8 + 3 + 1, lines.Length);
+			// the CRC words the two files hold, with their one bit field
 			Assert.Contains("|  EEPROM CRC", lines[21]);
 			Assert.Equal(Line("  0000005F  |  00080000  |  00F80000  |  Slot Capabilities"), lines[5]);
 			Assert.Equal(new string[] {

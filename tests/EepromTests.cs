@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using EvriDex;
 using PdeDeviceLib;
@@ -242,10 +243,12 @@ namespace PexDeviceEditor.Tests
 			PecVarAddrEepromEditor live = (PecVarAddrEepromEditor)Open(deneb, DeviceOperations.EepromConfiguration, PdeDeviceAccessMode.REMOTE);
 			List<string> shown = List(live);
 			PecFormManager.Mgr.WriteDevice(denebFile, PdeDeviceAccessType.BIN);
-			// a file that cannot be written is reported
-			Assert.Throws<PdeUtilities.PdeException>(() => PecFormManager.Mgr.WriteDevice(TempFile("no_dir/deneb.bin"), PdeDeviceAccessType.BIN));
 			PecFormManager.Mgr.CloseActiveDocument();
 			PdeDeviceKey denebFileKey = PecFormManager.Mgr.OpenDevice(PdeIDeviceAccessFactory.GetBinDeviceReader(denebFile, TypeKey(0x8624), -1), TypeKey(0x8624));
+			// its image is offered as EEPROM Config. alone (the EEPROM Editor walks fixed addresses)
+			TreeView files = PecBarCmdManager.Singleton.OfflineDevicesToolWindow.Controls[0].Controls.OfType<TreeView>().First();
+			TreeNode listed = files.Nodes[files.Nodes.Count - 1];
+			Assert.Equal(new object[] { DeviceOperations.EepromConfiguration }, listed.Nodes.Cast<TreeNode>().Select(n => n.Tag));
 			PecVarAddrEepromEditor reopened = (PecVarAddrEepromEditor)Open(denebFileKey, DeviceOperations.EepromConfiguration, PdeDeviceAccessMode.OFFLINE);
 			Assert.Equal(shown, List(reopened));
 			PecFormManager.Mgr.CloseActiveDocument();

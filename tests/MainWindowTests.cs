@@ -39,6 +39,17 @@ namespace PexDeviceEditor.Tests
 		{
 			Assert.Equal(new List<string> { "&File", "&View", "&Tools", "&Window", "&Help" }, MenuTexts(window));
 			Assert.Equal(2, PecFormManager.Mgr.DeviceExplorer.DeviceKeyList.Length);
+
+			// the EEPROM Editor walks fixed EEPROM addresses: the 8624's variable-address EEPROM
+			// is offered as EEPROM Config. alone
+			foreach (TreeNode device in ((TreeView)PecFormManager.Mgr.DeviceExplorer.Controls[0]).Nodes)
+			{
+				List<object> ops = new List<object>();
+				foreach (TreeNode op in device.Nodes)
+					ops.Add(op.Tag);
+				Assert.Contains(DeviceOperations.EepromConfiguration, ops);
+				Assert.Equal(((PdeDeviceKey)device.Tag).PciDeviceId == 0x8532, ops.Contains(DeviceOperations.EepromEditor));
+			}
 		}
 
 		[Fact]

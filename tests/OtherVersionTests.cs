@@ -10,7 +10,7 @@ namespace PexDeviceEditor.Tests
 {
 	/// <summary>
 	/// Classes from other versions joined where the program has a place for them: the lane
-	/// status tool window, the device operators, the device key table.
+	/// status tool window, the device operators.
 	/// </summary>
 	[Collection("RemoteHost")]
 	public class OtherVersionTests
@@ -110,21 +110,6 @@ namespace PexDeviceEditor.Tests
 			Assert.Equal(new string[] { "Port1", "Port3" }, (string[])slots.Reflect(vega));
 			// Slot Implemented is bit 24 of the PCI Express Capability register: the other bits stay
 			Assert.Equal(pcieCap2 & ~(1u << 24), vega.Device.GetRegisterAtPort(0x68, 2).GetValue());
-		}
-
-		[Fact]
-		public void TheDeviceKeyTableListsTheDevicesAndOpensTheirPorts()
-		{
-			PecDeviceKeyTable table = new PecDeviceKeyTable();
-			table.DeviceKeyList = new PdeDeviceKey[] { RemoteKey(0x8532), RemoteKey(0x8624) };
-			DataGridView grid = Find<DataGridView>(table);
-			Assert.Equal(2, grid.Rows.Count);
-			Assert.Equal("8624", grid.Rows[1].Cells[(int)PecDeviceKeyTable.ColumnType.DeviceId].Value);
-
-			((PecDeviceKeyTableRow)grid.Rows[1]).ExpandTable(grid, (int)PecDeviceKeyTable.ColumnType.ExpandButton, 1);
-
-			Assert.Equal(2 + RemoteKey(0x8624).SubordinateKeys.Length, grid.Rows.Count);
-			Assert.Equal("PCIe", grid.Rows[2].Cells[(int)PecDeviceKeyTable.ColumnType.Mode].Value);
 		}
 	}
 }

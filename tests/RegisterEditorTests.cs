@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using EvriDex;
@@ -249,6 +250,17 @@ namespace PexDeviceEditor.Tests
 			int row = RowAt(grid, 0x5018 - (deviceId == Vega ? 0x2000u : 0u));   // Bus Numbers of the last port
 			Assert.Equal(Cell(liveGrid, RowAt(liveGrid, 0x5018 - (deviceId == Vega ? 0x2000u : 0u)), "Value"), Cell(grid, row, "Value"));
 			Assert.Equal("Bus Numbers", Cell(grid, row, "Description"));
+
+			// the 8624's EEPROM Editor shows a register dump
+			if (deviceId == Deneb)
+			{
+				TreeView files = selector.Controls.OfType<TreeView>().First();
+				TreeNode listed = files.Nodes[files.Nodes.Count - 1];
+				Assert.Equal(DeviceOperations.EepromEditor, listed.Nodes[1].Tag);
+				PecFormManager.Mgr.DeviceOperationSelected(fileKey, DeviceOperations.EepromEditor, "dump EEPROM", PdeDeviceAccessMode.OFFLINE, selector.OfflineData);
+				DataGridView eeprom = Grid(Assert.IsType<PecVarAddrMmapEditorForm>(PecFormManager.Mgr.CurrentControl));
+				Assert.Equal(Cell(grid, row, "Value"), Cell(eeprom, RowAt(eeprom, 0x5018), "Value"));
+			}
 		}
 
 		[Fact]
@@ -268,10 +280,10 @@ namespace PexDeviceEditor.Tests
 			PecBrowserForm browser = table.BrowserInstance;
 			try
 			{
-				Assert.Equal(PdeMgrFactory.GetFactory().Path + "docs/8532-BC/TMode/18.htm", browser.Url);
 				Assert.Equal("Register 18h", browser.Text);
-				Assert.Contains("Bus Numbers", browser.DocumentText);
-				Assert.Contains("Subordinate Bus Number", browser.DocumentText);
+				string shown = browser.Controls[0].Text;	// the page docs/8532-BC/TMode/18.htm
+				Assert.Contains("Bus Numbers", shown);
+				Assert.Contains("Subordinate Bus Number", shown);
 			}
 			finally
 			{

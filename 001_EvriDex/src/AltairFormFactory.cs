@@ -36,14 +36,6 @@ namespace EvriDex
             {
                 case DeviceOperations.EepromEditor:
                     {
-                        // The register editor's EEPROM walker walks fixed EEPROM addresses: a
-                        // variable-address EEPROM, on a device or in an image (.bin), is edited
-                        // as its register list; only a register dump (.txt) is shown here.
-                        if (mode != PdeDeviceAccessMode.OFFLINE ||
-                            ((PecDeviceSelector)PecBarCmdManager.Singleton.OfflineDevicesToolWindow.Controls[0]).OfflineData == null)
-                        {
-                            goto case DeviceOperations.EepromConfiguration;
-                        }
                         if (mode == PdeDeviceAccessMode.OFFLINE)
                         {
                             object[,] dataForm = ((PecDeviceSelector)PecBarCmdManager.Singleton.OfflineDevicesToolWindow.Controls[0]).OfflineData;

@@ -15,7 +15,6 @@ namespace EvriDex
     public class PecBrowserForm : Form
     {
         private TextBox documentTextBox;
-        private string url;
 
         public PecBrowserForm()
         {
@@ -23,27 +22,10 @@ namespace EvriDex
         }
 
         /// <summary>
-        /// The document shown (a file path or file: URL); null if none.
-        /// </summary>
-        public string Url
-        {
-            get { return url; }
-        }
-
-        /// <summary>
-        /// The text shown.
-        /// </summary>
-        public string DocumentText
-        {
-            get { return documentTextBox.Text; }
-        }
-
-        /// <summary>
         /// Shows the document at url under the title; says so if there is none or it cannot be read.
         /// </summary>
         public void DisplayDoc(string title, string url)
         {
-            this.url = url;
             Text = title;
 
             string text;

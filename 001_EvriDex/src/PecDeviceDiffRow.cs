@@ -67,8 +67,6 @@ namespace EvriDex
             crcRow = crc;
             this.bitFeildRowList = null;
             this.numHexCharacters = (dev.GetAddressRange().Range + 4) / 4;
-            if (this.numHexCharacters <= 0)
-                this.numHexCharacters = 8; // a register without bit fields (the CRC): one DWORD
             
             switch (dev.DevType)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -176,10 +177,12 @@ namespace EvriDex
             }
             if (PecFormFactory.GetFormFactory(key) is AltairFormFactory)
             {
-                DeviceOperations[] ops = new DeviceOperations[DefaultOperations.Length + AltairOperations.Length];
-                DefaultOperations.CopyTo(ops, 0);
-                AltairOperations.CopyTo(ops, DefaultOperations.Length);
-                return ops;
+                // Its EEPROM Editor walks fixed EEPROM addresses: a variable-address EEPROM
+                // is shown by EEPROM Config. alone.
+                List<DeviceOperations> ops = new List<DeviceOperations>(DefaultOperations);
+                ops.Remove(DeviceOperations.EepromEditor);
+                ops.AddRange(AltairOperations);
+                return ops.ToArray();
             }
             return DefaultOperations;
         }

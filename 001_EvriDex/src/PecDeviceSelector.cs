@@ -207,6 +207,11 @@ namespace EvriDex
             {
                 ops = new DeviceOperations[] { DeviceOperations.EepromEditor, DeviceOperations.EepromConfiguration };
             }
+            if (PecFormFactory.GetFormFactory(key) is AltairFormFactory)
+            {
+                // its EEPROM Editor shows a variable-address EEPROM from a register dump (.txt) only
+                ops = new DeviceOperations[] { DeviceOperations.EepromConfiguration };
+            }
             AddFile(key, key.DeviceLoacation, ops, null);
         }
 
@@ -288,7 +293,12 @@ namespace EvriDex
                 key = DumpDeviceKey(reader.Data, key);
             }
             key.DeviceLoacation = fileName;
-            AddFile(key, fileName, new DeviceOperations[] { op }, reader.Data);
+            DeviceOperations[] ops = new DeviceOperations[] { op };
+            if (op == DeviceOperations.RegistersMemoryMapped && PecFormFactory.GetFormFactory(key) is AltairFormFactory)
+            {
+                ops = new DeviceOperations[] { op, DeviceOperations.EepromEditor };
+            }
+            AddFile(key, fileName, ops, reader.Data);
             SelectFileName = fileName;
         }
 

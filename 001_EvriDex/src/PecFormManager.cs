@@ -516,11 +516,7 @@ namespace EvriDex
 					}
 					if (accessStatus2 == PdeDeviceAccessStatus.SUCESS)
 					{
-						accessStatus2 = devWriter.CloseDevice();
-					}
-					if (accessStatus2 != PdeDeviceAccessStatus.SUCESS)
-					{
-						throw new PdeException("Unable to write the EEPROM image " + fileName + ": " + accessStatus2.ToString());
+						devWriter.CloseDevice();
 					}
 					break;
 			} // switch

@@ -56,12 +56,6 @@ namespace EvriDex
             int secondEepromIndex = barmgr.Commands.IndexOf("Tools.SecondEepromTarget");
 			ToolsSecondEepromTarget secondEepromCommand =
 				(ToolsSecondEepromTarget) barmgr.Commands[secondEepromIndex];
-			if (secondEepromCommand.DeviceKey == null)
-			{
-				PdeLogHandler.logger.logError("DIFF ERROR", "Cannot find device " + secondEepromCommand.ControlValue +
-					". Please browse for the EEPROM device.");
-				return;
-			}
 
 			PdeDeviceAccessType type1 = GetAccesTypeFromName(firstFile);
 

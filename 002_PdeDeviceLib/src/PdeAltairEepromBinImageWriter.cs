@@ -164,7 +164,7 @@ namespace PdeDeviceLib
 
         public PdeDeviceAccessStatus CloseDevice()
         {
-            PdeDeviceAccessStatus accessStatus = PdeDeviceAccessStatus.SUCESS;
+            PdeDeviceAccessStatus accessStatus = PdeDeviceAccessStatus.INVALID;
 
             try
             {

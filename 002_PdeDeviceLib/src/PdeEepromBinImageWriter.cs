@@ -141,7 +141,7 @@ namespace PdeDeviceLib
 		 */
 		public PdeDeviceAccessStatus CloseDevice ()
 		{
-            PdeDeviceAccessStatus retVal = PdeDeviceAccessStatus.SUCESS;
+            PdeDeviceAccessStatus retVal = PdeDeviceAccessStatus.INVALID;
 		    try
 		    {
 		        for ( int writeCtr = 0 ; writeCtr < memImage.Length ; writeCtr ++ )

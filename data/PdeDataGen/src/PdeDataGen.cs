@@ -421,6 +421,7 @@ namespace PdeDataGen
             dev.AddAddressMap(map);
 
             PdeDevRegister crc = new PdeDevRegister("EEPROM CRC", -1, 0);
+            crc.AddBitFeild(new PdeDevBitFeild("EEPROM CRC", 0, 31, 0, 0, crc));
             if (vega)
             {
                 // No power management or shadow registers: every EEPROM DWORD below the CRC is a CSR.
