@@ -236,6 +236,16 @@ namespace PexDeviceEditor.Tests
 			for (uint i = 0; i < VegaCrcIndex; i++)
 				Assert.Equal(eeprom[i], offline.DeviceProxy.Device.GetRegisterAtEepromAddress(i).GetValue());
 			PecFormManager.Mgr.CloseActiveDocument();
+			// its EEPROM Config. shows the image's values too
+			DataGridView config = Grid<PecDeviceEditorRow>(Open(vegaFileKey, DeviceOperations.EepromConfiguration, PdeDeviceAccessMode.OFFLINE));
+			PecDeviceEditorRow baseAddress1 = config.Rows.Cast<PecDeviceEditorRow>().First(r => r.IsRegisterRow && r.Register.EepromAddress == 5);
+			Assert.Equal("0BADCAFE", baseAddress1.Cells[(int)PecRegisterTableColumnType.Value].Value);
+			PecFormManager.Mgr.CloseActiveDocument();
+			// an image opened as another chip is refused and not listed
+			TreeView files = PecBarCmdManager.Singleton.OfflineDevicesToolWindow.Controls[0].Controls.OfType<TreeView>().First();
+			int listed = files.Nodes.Count;
+			Assert.Throws<PdeUtilities.PdeDeviceEepromException>(() => PecFormManager.Mgr.OpenDevice(PdeIDeviceAccessFactory.GetBinDeviceReader(vegaFile, TypeKey(0x8624), -1), TypeKey(0x8624)));
+			Assert.Equal(listed, files.Nodes.Count);
 
 			// variable addresses: the EEPROM list of the 8624
 			PdeDeviceKey deneb = RemoteKey(0x8624);
@@ -246,9 +256,8 @@ namespace PexDeviceEditor.Tests
 			PecFormManager.Mgr.CloseActiveDocument();
 			PdeDeviceKey denebFileKey = PecFormManager.Mgr.OpenDevice(PdeIDeviceAccessFactory.GetBinDeviceReader(denebFile, TypeKey(0x8624), -1), TypeKey(0x8624));
 			// its image is offered as EEPROM Config. alone (the EEPROM Editor walks fixed addresses)
-			TreeView files = PecBarCmdManager.Singleton.OfflineDevicesToolWindow.Controls[0].Controls.OfType<TreeView>().First();
-			TreeNode listed = files.Nodes[files.Nodes.Count - 1];
-			Assert.Equal(new object[] { DeviceOperations.EepromConfiguration }, listed.Nodes.Cast<TreeNode>().Select(n => n.Tag));
+			TreeNode last = files.Nodes[files.Nodes.Count - 1];
+			Assert.Equal(new object[] { DeviceOperations.EepromConfiguration }, last.Nodes.Cast<TreeNode>().Select(n => n.Tag));
 			PecVarAddrEepromEditor reopened = (PecVarAddrEepromEditor)Open(denebFileKey, DeviceOperations.EepromConfiguration, PdeDeviceAccessMode.OFFLINE);
 			Assert.Equal(shown, List(reopened));
 			PecFormManager.Mgr.CloseActiveDocument();

@@ -66,6 +66,15 @@ namespace PexDeviceEditor.Tests
 			return (T)form.Controls.Find(name, true)[0];
 		}
 
+		/// <summary>
+		/// A click on a button (PerformClick does nothing while the main window is not shown).
+		/// </summary>
+		private static void Click(Button button)
+		{
+			typeof(Button).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.Invoke(button, new object[] { EventArgs.Empty });
+		}
+
 		[Fact]
 		public void ASearchFillsTheDevicesFoundWithTheHostsDevices()
 		{
@@ -76,6 +85,18 @@ namespace PexDeviceEditor.Tests
 				search.Search();
 				Assert.Equal(new List<string> { "8532 8532:BC", "8624 8624:BB" }, DeviceIds(PecFormManager.Mgr.DeviceExplorer.DeviceKeyList));
 				Assert.Equal(2, PecFormManager.Mgr.DeviceExplorer.RemoteDeviceList.DeviceKeyList.Length);
+
+				// a second host (the same stand-in on another loopback address) searched, then
+				// removed from the list: its devices go with it
+				Find<TextBox>(search, "hostTextBox").Text = "127.0.0.2";
+				Click(Find<Button>(search, "addHostButton"));
+				search.Search();
+				Assert.Equal(4, manager.RemoteDeviceKeys.Length);
+				Find<ListBox>(search, "hostListBox").SelectedItem = "127.0.0.2";
+				Click(Find<Button>(search, "removeHostButton"));
+				search.Search();
+				Assert.Equal(new List<string> { "8532 8532:BC", "8624 8624:BB" }, DeviceIds(PecFormManager.Mgr.DeviceExplorer.DeviceKeyList));
+				Assert.Equal(2, manager.RemoteDeviceKeys.Length);
 			}
 			finally
 			{

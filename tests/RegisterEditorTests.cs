@@ -70,6 +70,17 @@ namespace PexDeviceEditor.Tests
 			return -1;
 		}
 
+		private static int LastRow(DataGridView grid, string description)
+		{
+			int row = -1;
+			for (int i = 0; i < grid.Rows.Count; i++)
+			{
+				if (Cell(grid, i, "Description") == description)
+					row = i;
+			}
+			return row;
+		}
+
 		private static string Cell(DataGridView grid, int row, string column)
 		{
 			return (string)grid[Column(grid, column), row].Value;
@@ -225,14 +236,16 @@ namespace PexDeviceEditor.Tests
 		}
 
 		[Theory]
-		[InlineData(Vega, typeof(PecDeviceEditorForm))]
-		[InlineData(Deneb, typeof(PecVarAddrMmapEditorForm))]
-		public void ATextDumpOpensOffLineWithTheRegistersSaved(int deviceId, Type editor)
+		[InlineData(Vega, typeof(PecDeviceEditorForm), DeviceOperations.RegistersMemoryMapped)]
+		[InlineData(Deneb, typeof(PecVarAddrMmapEditorForm), DeviceOperations.RegistersMemoryMapped)]
+		[InlineData(Vega, typeof(PecDeviceEditorForm), DeviceOperations.RegistersPciConfiguration)]
+		public void ATextDumpOpensOffLineWithTheRegistersSaved(int deviceId, Type editor, DeviceOperations saved)
 		{
-			PecUserFormControl live = Open(deviceId, DeviceOperations.RegistersMemoryMapped);
+			PecUserFormControl live = Open(deviceId, saved);
 			PdeDeviceKey liveKey = live.DeviceProxy.Key;
 			DataGridView liveGrid = Grid(live);
-			string file = Path.Combine(Path.GetTempPath(), "pde_register_dump_" + deviceId.ToString("X") + ".txt");
+			string file = Path.Combine(Path.GetTempPath(), "pde_register_dump_" + deviceId.ToString("X") + "_" + saved + ".txt");
+			File.Delete(file);
 			PecFormManager.Mgr.WriteDevice(file, PdeDeviceAccessType.TXT);
 
 			// File > Open File, *.txt; then the register screen of the file in the Off-Line Mode window
@@ -240,16 +253,16 @@ namespace PexDeviceEditor.Tests
 			selector.OpenTxtFile(new PdeDeviceKey(65533, -1), file);
 			PdeDeviceKey fileKey = new PdeDeviceKey(liveKey);
 			fileKey.DeviceLoacation = file;
-			PecFormManager.Mgr.DeviceOperationSelected(fileKey, DeviceOperations.RegistersMemoryMapped, "dump", PdeDeviceAccessMode.OFFLINE, selector.OfflineData);
+			PecFormManager.Mgr.DeviceOperationSelected(fileKey, DeviceOperations.RegistersMemoryMapped, "dump " + saved, PdeDeviceAccessMode.OFFLINE, selector.OfflineData);
 
 			PecUserFormControl offline = PecFormManager.Mgr.CurrentControl;
 			Assert.IsType(editor, offline);
 			Assert.Equal(PdeDeviceAccessMode.OFFLINE, offline.DeviceAccessMode);
 			DataGridView grid = Grid(offline);
 			Assert.Equal(liveGrid.Rows.Count, grid.Rows.Count);
-			int row = RowAt(grid, 0x5018 - (deviceId == Vega ? 0x2000u : 0u));   // Bus Numbers of the last port
-			Assert.Equal(Cell(liveGrid, RowAt(liveGrid, 0x5018 - (deviceId == Vega ? 0x2000u : 0u)), "Value"), Cell(grid, row, "Value"));
-			Assert.Equal("Bus Numbers", Cell(grid, row, "Description"));
+			int row = LastRow(grid, "Bus Numbers"), liveRow = LastRow(liveGrid, "Bus Numbers");   // of the last port
+			Assert.Equal(Cell(liveGrid, liveRow, "AbsoluteAddress"), Cell(grid, row, "AbsoluteAddress"));
+			Assert.Equal(Cell(liveGrid, liveRow, "Value"), Cell(grid, row, "Value"));
 
 			// the 8624's EEPROM Editor shows a register dump
 			if (deviceId == Deneb)
@@ -259,7 +272,7 @@ namespace PexDeviceEditor.Tests
 				Assert.Equal(DeviceOperations.EepromEditor, listed.Nodes[1].Tag);
 				PecFormManager.Mgr.DeviceOperationSelected(fileKey, DeviceOperations.EepromEditor, "dump EEPROM", PdeDeviceAccessMode.OFFLINE, selector.OfflineData);
 				DataGridView eeprom = Grid(Assert.IsType<PecVarAddrMmapEditorForm>(PecFormManager.Mgr.CurrentControl));
-				Assert.Equal(Cell(grid, row, "Value"), Cell(eeprom, RowAt(eeprom, 0x5018), "Value"));
+				Assert.Equal(Cell(grid, row, "Value"), Cell(eeprom, LastRow(eeprom, "Bus Numbers"), "Value"));
 			}
 		}
 

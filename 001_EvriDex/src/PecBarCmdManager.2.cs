@@ -227,7 +227,7 @@ namespace EvriDex
                             if (currentControl is PecDeviceEditorForm || currentControl is PecVarAddrMmapEditorForm)
 							{
 								// Only show Text files for these modules
-                                if (currentControl.RegisterAccessMode == PdeRegisterAccessMode.MEMORY_MAP || currentControl.RegisterAccessMode == PdeRegisterAccessMode.MEMORY_MAP)
+                                if (currentControl.RegisterAccessMode == PdeRegisterAccessMode.MEMORY_MAP || currentControl.RegisterAccessMode == PdeRegisterAccessMode.CONFIGURATION)
 								{
 									filter += "txt file (*.txt)|*.txt|";
 									accessTypes[accessTypeCt++] = accessType;
@@ -353,7 +353,7 @@ namespace EvriDex
 						if(currentControl is PecDeviceEditorForm || currentControl is PecVarAddrMmapEditorForm)
 						{
 							// Only show Text files for these modules
-                            if (currentControl.RegisterAccessMode == PdeRegisterAccessMode.MEMORY_MAP || currentControl.RegisterAccessMode == PdeRegisterAccessMode.MEMORY_MAP)
+                            if (currentControl.RegisterAccessMode == PdeRegisterAccessMode.MEMORY_MAP || currentControl.RegisterAccessMode == PdeRegisterAccessMode.CONFIGURATION)
 							{
 								filter += "txt file (*.txt)|*.txt|";
 								accessTypes[accessTypeCt++] = accessType;

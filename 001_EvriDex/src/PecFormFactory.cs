@@ -160,7 +160,8 @@ namespace EvriDex
                     break;
 
                 case DeviceOperations.EepromConfiguration:
-                    opControl = new PecDeviceEditorForm(deviceKey, mode, PdeRegisterAccessMode.MEMORY_MAP, false);
+                    // off-line: the registers of the image (.bin), which the EEPROM walker reads
+                    opControl = new PecDeviceEditorForm(deviceKey, mode, (mode == PdeDeviceAccessMode.OFFLINE ? PdeRegisterAccessMode.EEPROM : PdeRegisterAccessMode.MEMORY_MAP), false);
                     ((PecDeviceEditorForm)opControl).InitializeTableInForm(operation, HidableColumnTypeMask.Invalid);
                     break;
 

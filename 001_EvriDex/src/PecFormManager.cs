@@ -384,7 +384,7 @@ namespace EvriDex
 					{
 						PecDeviceEditorForm devEditor = (PecDeviceEditorForm)devControl;
 						if ( (devEditor.RegisterAccessMode ==  PdeDeviceLib.PdeRegisterAccessMode.MEMORY_MAP)
-							|| (devEditor.RegisterAccessMode ==  PdeDeviceLib.PdeRegisterAccessMode.MEMORY_MAP) )
+							|| (devEditor.RegisterAccessMode ==  PdeDeviceLib.PdeRegisterAccessMode.CONFIGURATION) )
 						{
 							dataList = devEditor.DumpData();
 						}

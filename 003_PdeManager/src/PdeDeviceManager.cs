@@ -211,23 +211,14 @@ namespace PdeManager
         }
 
         /// <summary>
-        /// Makes the devices found by the last search the remote devices of their hosts.
+        /// Makes the devices found by the last search the remote devices.
         /// </summary>
         public void RefreshRemoteDevicesFromDevicesFound()
         {
-            List<string> hostsSearched = new List<string>();
-            foreach (PdeDeviceKey key in devicesFoundKeys)
-                hostsSearched.Add(key.DeviceLoacation);
-
-            foreach (PdeDeviceKey key in remoteDeviceKeys.ToArray())
-            {
-                if (hostsSearched.Contains(key.DeviceLoacation))
-                {
-                    remoteDevices[key.FullUserName].InvalidateDevice();
-                    remoteDevices.Remove(key.FullUserName);
-                    remoteDeviceKeys.Remove(key);
-                }
-            }
+            foreach (PdeDeviceProxy proxy in remoteDevices.Values)
+                proxy.InvalidateDevice();
+            remoteDevices.Clear();
+            remoteDeviceKeys.Clear();
             foreach (PdeDeviceKey key in devicesFoundKeys)
             {
                 remoteDeviceKeys.Add(key);
@@ -293,8 +284,12 @@ namespace PdeManager
         {
             PdeDevice dev = proxy.Device;
             IDeviceReader reader = PdeIDeviceAccessFactory.GetBinDeviceReader(key.DeviceLoacation, key, ntPort);
-            reader.OpenDevice(ref dev);
+            PdeDeviceAccessStatus status = reader.OpenDevice(ref dev);
             reader.CloseDevice();
+            if (status != PdeDeviceAccessStatus.SUCESS)
+            {
+                throw new PdeDeviceEepromException("Unable to read " + key.DeviceLoacation + " as " + key.UserName + ": " + status.ToString());
+            }
             return dev;
         }
 
