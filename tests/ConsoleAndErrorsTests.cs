@@ -96,7 +96,7 @@ namespace PexDeviceEditor.Tests
 
 			string devices = Type(console, "dev");
 			Assert.Contains("> dev", devices);
-			Assert.Matches(@"\| \* \|  0\d \|  06 \|   00 \| 000000 \|  10B5 \|  8624 \|  BB \|", devices);
+			Assert.Matches(@"\| \* \|  0\d \|  02 \|   00 \| 000000 \|  10B5 \|  8624 \|  BB \|", devices);
 			Assert.Contains("|  8532 |  BC |", devices);
 
 			Assert.Contains("0000 : 862410B5 ", Type(console, "pci"));

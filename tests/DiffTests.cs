@@ -122,8 +122,8 @@ namespace PexDeviceEditor.Tests
 			PdeDeviceProxy deneb = manager.LoadDeviceObject(RemoteKey(0x8624), PdeDeviceAccessMode.REMOTE);
 			deneb.SyncDeviceFromEeprom();
 			List<PdeDevRegister> eeprom = deneb.Device.EeppromPdeDevRegisterList;
-			uint slot5 = eeprom[3].GetValue();
-			eeprom[3].SetValue(slot5 ^ 0x00080000);
+			uint slot6 = eeprom[3].GetValue();
+			eeprom[3].SetValue(slot6 ^ 0x00080000);
 			string bin = Path.Combine(Path.GetTempPath(), "pde_diff_8624BB.bin");
 			File.Delete(bin);
 			PdeAltairEepromBinImageWriter writer = new PdeAltairEepromBinImageWriter(bin);
@@ -135,7 +135,7 @@ namespace PexDeviceEditor.Tests
 				"Diff File-To-Eeprom", DeviceOperations.EepromDiff, null);
 
 			PecAltairEepromDiffForm diff = Assert.IsType<PecAltairEepromDiffForm>(PecFormManager.Mgr.CurrentControl);
-			Assert.Equal(new List<string> { "0000507C: " + (slot5 ^ 0x00080000).ToString("X8") + ", " + slot5.ToString("X8") }, RegisterRows(diff));
+			Assert.Equal(new List<string> { "0000607C: " + (slot6 ^ 0x00080000).ToString("X8") + ", " + slot6.ToString("X8") }, RegisterRows(diff));
 		}
 
 		[Fact]

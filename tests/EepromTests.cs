@@ -189,8 +189,8 @@ namespace PexDeviceEditor.Tests
 			PecVarAddrEepromEditor editor = (PecVarAddrEepromEditor)Open(key, DeviceOperations.EepromConfiguration, PdeDeviceAccessMode.REMOTE);
 			try
 			{
-				// the stand-in's image: Device Capabilities of port 0, Slot Capabilities of ports 1, 4, 5
-				Assert.Equal(new List<string> { "6C=8002", "107C=80000", "407C=200000", "507C=280000" }, List(editor));
+				// the stand-in's image: Device Capabilities of port 0, Slot Capabilities of ports 1, 5, 6
+				Assert.Equal(new List<string> { "6C=8002", "107C=80000", "507C=280000", "607C=300000" }, List(editor));
 
 				PdeDevRegister reg = (PdeDevRegister)editor.DeviceProxy.Device.GetRegister(0x0C).Clone();
 				reg.SetValue(0xCAFE0001);

@@ -96,28 +96,37 @@ namespace PexDeviceEditor.Tests
 			Assert.Equal(2, PecFormManager.Mgr.DeviceExplorer.DeviceKeyList.Length);
 		}
 
+		/// <summary>
+		/// The boxes row by row from the top (device id, bus:slot): the host, the 8532's upstream
+		/// port at 0:0.0, its ports, the 8624 on the secondary bus of one of them, the 8624's ports.
+		/// </summary>
 		[Fact]
-		public void TheTreeViewDrawsOneBoxPerDeviceAndPortFound()
+		public void TheTreeViewDrawsOneTreeFromTheHostThroughThe8532ToThe8624()
 		{
-			List<string> expected = new List<string>();
+			Dictionary<string, PdeDeviceKey> keys = new Dictionary<string, PdeDeviceKey>();
 			foreach (PdeDeviceKey key in manager.RemoteDeviceKeys)
 			{
-				expected.Add(key.FullUserName);
+				keys.Add(key.FullUserName, key);
 				foreach (PdeDeviceKey port in key.SubordinateKeys)
-					expected.Add(port.FullUserName);
+					keys.Add(port.FullUserName, port);
 			}
 			PecTreeViewForm tree = Assert.IsType<PecTreeViewForm>(Open(DeviceOperations.TreeView));
 
-			List<string> drawn = new List<string>();
+			SortedDictionary<int, List<string>> rows = new SortedDictionary<int, List<string>>();
 			foreach (Control box in Find<Panel>(tree, "TopPanel").Controls)
 			{
-				if (box.Name != "Root")
-					drawn.Add(box.Name);
+				if (!rows.ContainsKey(box.Top))
+					rows.Add(box.Top, new List<string>());
+				PdeDeviceKey key = (box.Name == "Root") ? null : keys[box.Name];
+				rows[box.Top].Add(key == null ? box.Text : key.PciDeviceId.ToString("X") + " " + key.PciBus + ":" + key.PciSlot);
 			}
-			expected.Sort();
-			drawn.Sort();
-			Assert.Equal(8, drawn.Count);
-			Assert.Equal(expected, drawn);
+			List<string> drawn = new List<string>();
+			foreach (List<string> row in rows.Values)
+			{
+				row.Sort();
+				drawn.Add(string.Join(", ", row.ToArray()));
+			}
+			Assert.Equal(new List<string> { "Host / PCI", "8532 0:0", "8532 1:1, 8532 1:2, 8532 1:3", "8624 2:0", "8624 3:1, 8624 3:5, 8624 3:6" }, drawn);
 		}
 
 		[Fact]

@@ -63,20 +63,23 @@ namespace PexDeviceEditor.Tests
 			return rows;
 		}
 
-		[Fact]
-		public void TheLaneStatusWindowShowsTheLanesOfTheSelectedDocumentsDevice()
+		/// <summary>
+		/// A row per port of the port configuration the device holds, with the lanes of the stand-in:
+		/// up as linked, unused the rest of the port's configured width.
+		/// </summary>
+		[Theory]
+		// PEX 8532: 224h = 8422h, ports 0-3 at x8, x4, x2, x2; port 2 linked x1, port 3 not linked
+		[InlineData(0x8532, new string[] { "0 Upstream GEN-1 8 0", "1 Dnstream GEN-1 4 0", "2 Dnstream GEN-1 1 1", "3 Dnstream GEN-1 0 2" })]
+		// PEX 8624: 574h = 0, stations 0 and 1 as two x4 ports each (0, 1 and 5, 6); port 5 linked x2
+		[InlineData(0x8624, new string[] { "0 Upstream GEN-2 4 0", "1 Dnstream GEN-2 4 0", "5 Dnstream GEN-1 2 2", "6 Dnstream GEN-2 4 0" })]
+		public void TheLaneStatusWindowShowsTheLanesOfTheSelectedDocumentsDevice(int deviceId, string[] rows)
 		{
 			Assert.NotNull(host.MainWindow);
-			PdeDeviceKey deneb = RemoteKey(0x8624);
-			PecFormManager.Mgr.DeviceOperationSelected(deneb, DeviceOperations.RegistersPciConfiguration,
-				"Lane status test {8624}", PdeDeviceAccessMode.REMOTE, null);
+			PecFormManager.Mgr.DeviceOperationSelected(RemoteKey(deviceId), DeviceOperations.RegistersPciConfiguration,
+				"Lane status test {" + deviceId.ToString("X") + "}", PdeDeviceAccessMode.REMOTE, null);
 
 			PecLaneStatusForm laneStatus = (PecLaneStatusForm)PecBarCmdManager.Singleton.LaneStatusToolWindow.Controls[0];
-			// Port configuration register 574h reads 0: stations 0 and 1 as two x4 ports each
-			// (ports 0, 1 and 5, 6 of a PEX 8624; the stand-in has 0, 1, 4, 5). A port linked
-			// wider than its configured width shows no lanes.
-			Assert.Equal(new List<string> { "0 Upstream GEN-2 0 0", "1 Dnstream GEN-2 4 0", "5 Dnstream GEN-2 0 0" },
-				Rows(laneStatus));
+			Assert.Equal(new List<string>(rows), Rows(laneStatus));
 		}
 
 		[Fact]

@@ -40,7 +40,7 @@ namespace PexDeviceEditor.Tests
 			Assert.Equal("8532", vega.Device.Name);
 			Assert.Equal("BC", vega.Device.Revision);
 			Assert.Equal("Slot Capabilities", vega.Device.GetRegister_Legacy(0x207C).Name);
-			Assert.Equal(new List<int> { 0, 1, 4, 5 }, deneb.GetActivePortNumbers());
+			Assert.Equal(new List<int> { 0, 1, 5, 6 }, deneb.GetActivePortNumbers());
 			Assert.Same(manager.GetRemoteDevice(RemoteKey(0x8624).FullUserName), deneb);
 		}
 	}

@@ -94,9 +94,9 @@ namespace PexDeviceEditor.Tests
 				Assert.Contains("Probe A Port\tPort 1", live.DumpData());     // the stand-in's value
 
 				ComboBox probeAPort = Find<ComboBox>(live)[5];
-				probeAPort.SelectedIndex = probeAPort.Items.IndexOf("Port 4");
+				probeAPort.SelectedIndex = probeAPort.Items.IndexOf("Port 6");
 				Click(ButtonOf(live, "Apply"));
-				Assert.Equal(0x00150004u, device.ReadMmapRegisterDirect(0x3E4));
+				Assert.Equal(0x00150006u, device.ReadMmapRegisterDirect(0x3E4));
 
 				string prb = TempFile("probe.prb");
 				PecFormManager.Mgr.WriteDevice(prb, PdeDeviceAccessType.CFG_PROBE_MODE);

@@ -204,11 +204,11 @@ namespace PexDeviceEditor.Tests
 			DataGridView grid = Grid(form);
 			try
 			{
-				PortButton(window, " Port: 4 ").PerformClick();
-				Assert.Equal(4, form.PortMask);
+				PortButton(window, " Port: 6 ").PerformClick();
+				Assert.Equal(6, form.PortMask);
 				Assert.True(grid.Rows.Count > 0);
 				foreach (DataGridViewRow row in grid.Rows)
-					Assert.Equal("4", row.Cells[Column(grid, "Port")].Value);
+					Assert.Equal("6", row.Cells[Column(grid, "Port")].Value);
 			}
 			finally
 			{
@@ -221,7 +221,7 @@ namespace PexDeviceEditor.Tests
 				if (!ports.Contains(row.Cells[Column(grid, "Port")].Value))
 					ports.Add(row.Cells[Column(grid, "Port")].Value);
 			}
-			Assert.Equal(new List<object> { "0", "1", "4", "5" }, ports);
+			Assert.Equal(new List<object> { "0", "1", "5", "6" }, ports);
 		}
 
 		[Theory]
@@ -247,8 +247,8 @@ namespace PexDeviceEditor.Tests
 			Assert.Equal(PdeDeviceAccessMode.OFFLINE, offline.DeviceAccessMode);
 			DataGridView grid = Grid(offline);
 			Assert.Equal(liveGrid.Rows.Count, grid.Rows.Count);
-			int row = RowAt(grid, 0x5018 - (deviceId == Vega ? 0x2000u : 0u));   // Bus Numbers of the last port
-			Assert.Equal(Cell(liveGrid, RowAt(liveGrid, 0x5018 - (deviceId == Vega ? 0x2000u : 0u)), "Value"), Cell(grid, row, "Value"));
+			int row = RowAt(grid, 0x6018 - (deviceId == Vega ? 0x3000u : 0u));   // Bus Numbers of the last port
+			Assert.Equal(Cell(liveGrid, RowAt(liveGrid, 0x6018 - (deviceId == Vega ? 0x3000u : 0u)), "Value"), Cell(grid, row, "Value"));
 			Assert.Equal("Bus Numbers", Cell(grid, row, "Description"));
 
 			// the 8624's EEPROM Editor shows a register dump
@@ -259,7 +259,7 @@ namespace PexDeviceEditor.Tests
 				Assert.Equal(DeviceOperations.EepromEditor, listed.Nodes[1].Tag);
 				PecFormManager.Mgr.DeviceOperationSelected(fileKey, DeviceOperations.EepromEditor, "dump EEPROM", PdeDeviceAccessMode.OFFLINE, selector.OfflineData);
 				DataGridView eeprom = Grid(Assert.IsType<PecVarAddrMmapEditorForm>(PecFormManager.Mgr.CurrentControl));
-				Assert.Equal(Cell(grid, row, "Value"), Cell(eeprom, RowAt(eeprom, 0x5018), "Value"));
+				Assert.Equal(Cell(grid, row, "Value"), Cell(eeprom, RowAt(eeprom, 0x6018), "Value"));
 			}
 		}
 

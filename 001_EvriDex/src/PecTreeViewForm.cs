@@ -391,35 +391,7 @@ namespace EvriDex
                 bentry.Value.NextPointers = new Node[nextL.Count];
                 bentry.Value.NextPointers = nextL.ToArray();
             }
-
-            // buses behind no device found (no host bridge at 0:0.0 among them) hang from the host
-            List<Node> rootBuses = new List<Node>(Root.NextPointers);
-            foreach (Bus bus in busMap.Values)
-            {
-                if (bus.Parent == null)
-                {
-                    bus.Parent = Root;
-                    rootBuses.Add(bus);
-                }
-            }
-            Root.NextPointers = rootBuses.ToArray();
-            SetLevels(Root, new List<Node>());
-        }
-
-        /// <summary>
-        /// Levels of the nodes below the node: one more than their parent's.
-        /// </summary>
-        private void SetLevels(Node node, List<Node> visited)
-        {
-            visited.Add(node);
-            foreach (Node next in node.NextPointers)
-            {
-                if (!visited.Contains(next))
-                {
-                    next.Level = node.Level + 1;
-                    SetLevels(next, visited);
-                }
-            }
+            
         }
 
         private uint DetermineSeconaryBus(uint port, uint deviceHandle, uint bus, PdeDeviceFamily family, PdeDeviceProxy proxy, bool isBritetorDevice) {

@@ -6,14 +6,16 @@
  * 005_TorraZo/src/PdeRemLib.cs (a C# bool is a 4-byte int).  All state lives for the
  * life of the process: what a write changes, the next read returns.
  *
- * Simulated system (vendor 0x10B5; one PCI function per switch port):
+ * Simulated system (vendor 0x10B5; one PCI function per switch port), one tree:
  *   handle 0  PEX 8532 rev BC, Vega family (fixed-address EEPROM, CRC), upstream port 0
- *             at bus 1 slot 0, BAR0 0xFE800000; downstream ports 1, 2, 3 at bus 2
- *             slots 1, 2, 3 (handles 2, 3, 4; secondary buses 3, 4, 5).
+ *             (x8) at bus 0 slot 0, BAR0 0xFE800000, buses 1-8 below it; downstream
+ *             ports 1 (x4), 2 (x2), 3 (x2) at bus 1 slots 1, 2, 3 (handles 2, 3, 4;
+ *             secondary buses 2, 7, 8; port 1's range 2-6 holds the PEX 8624).
  *   handle 1  PEX 8624 rev BB, Deneb family (served by PdeAltairRemDevice: variable-
- *             address EEPROM, no CRC), upstream port 0 at bus 6 slot 0, BAR0 0xFE600000;
- *             downstream ports 1, 4, 5 at bus 7 slots 1, 4, 5 (handles 5, 6, 7;
- *             secondary buses 8, 9, 10).  It also answers on I2C port 0, slave 0x38.
+ *             address EEPROM, no CRC), upstream port 0 (x4) at bus 2 slot 0, behind
+ *             the 8532's port 1, BAR0 0xFE600000; downstream ports 1, 5, 6 (x4 each)
+ *             at bus 3 slots 1, 5, 6 (handles 5, 6, 7; secondary buses 4, 5, 6).  It
+ *             also answers on I2C port 0, slave 0x38.
  *   Config space: 4 KB per port function: type 1 header, power management at 0x40,
  *             MSI at 0x48, PCI Express at 0x68, AER at 0x100, serial number at 0x138.
  *   Memory-mapped registers (BAR0, 128 KB, any handle of the chip): block p at
@@ -32,6 +34,16 @@
  *   Probe mode (PEX 8624 port 0): 0x3E0 probe mode control, 0x3E4 probe output
  *             select (the fields of data/PdeDataGen's Db/pde_probe_mode_cfg.db and
  *             Db/pde_den_probe_cfg.db).
+ *   Port configuration (the lane status of 001, PecQueryLaneStatusFactory):
+ *             PEX 8532 0x224 (station 0) = 0x8422: ports 0, 1, 2, 3 at x8, x4, x2,
+ *             x2; 0x8224 (station 1, no ports) lies in an absent port's block and
+ *             reads 0xFFFFFFFF, which that code takes as no station.  PEX 8624 0x574
+ *             = 0: bits 1:0 and 3:2 (stations 0 and 1) 00, two x4 ports each (ports
+ *             0, 1 and 5, 6).
+ *   Lane status (PEX 8532 0x1F4, the register address of its LaneStatusProperties
+ *             in data/PdeDataGen's db/pde_info.db): a bit per lane, set while the lane
+ *             is up; lanes 0-7 (port 0) at bits 0-7, lanes 8-15 (ports 1, 2, 3) at
+ *             bits 16-23, as PdeVegaLaneStatusFactory reads them.
  *   EEPROM:   1024 DWORDs per chip, by DWORD index.  PEX 8532 (fixed addresses): DWORD
  *             0x40 * k + n holds register 4n of port k, the CRC DWORD is at 0x100.
  *             PEX 8624: DWORD 0 = 0x5A | byte count << 16, then [addr16, val32] pairs
@@ -95,7 +107,7 @@ _Static_assert(sizeof(i2c_props_t) == 8 && sizeof(i2c_version_t) == 14 && sizeof
 #define NSTATIONS (BAR_SIZE / STATION_SIZE)
 #define AHB_INDEX(quad, module, reg) ((quad) << 13 | (module) << 9 | (reg))
 
-typedef struct { uint8_t num, max_width, width, max_speed, speed; } port_def_t;
+typedef struct { uint8_t num, max_width, width, max_speed, speed, sec, sub; } port_def_t;	/* sec, sub: its buses */
 typedef struct {
 	uint16_t dev_id; uint8_t rev; uint32_t family; int crc;
 	uint32_t ports_per_station, bar0, bus, mps_sup, mps_enc, i2c_addr;
@@ -103,10 +115,10 @@ typedef struct {
 } chip_def_t;
 
 static const chip_def_t defs[NCHIPS] = {
-	{ 0x8532, 0xBC, FAMILY_VEGA, 1, 8, 0xFE800000, 1, 1, 1, 0,
-		{ { 0, 8, 8, 1, 1 }, { 1, 8, 8, 1, 1 }, { 2, 8, 4, 1, 1 }, { 3, 8, 0, 1, 1 } } },
-	{ 0x8624, 0xBB, FAMILY_DENEB, 0, 4, 0xFE600000, 6, 2, 1, 0x38,
-		{ { 0, 8, 8, 2, 2 }, { 1, 4, 4, 2, 2 }, { 4, 4, 2, 2, 1 }, { 5, 8, 8, 2, 2 } } },
+	{ 0x8532, 0xBC, FAMILY_VEGA, 1, 8, 0xFE800000, 0, 1, 1, 0,
+		{ { 0, 8, 8, 1, 1, 1, 8 }, { 1, 4, 4, 1, 1, 2, 6 }, { 2, 2, 1, 1, 1, 7, 7 }, { 3, 2, 0, 1, 1, 8, 8 } } },
+	{ 0x8624, 0xBB, FAMILY_DENEB, 0, 4, 0xFE600000, 2, 2, 1, 0x38,
+		{ { 0, 4, 4, 2, 2, 3, 6 }, { 1, 4, 4, 2, 2, 4, 4 }, { 5, 4, 2, 2, 1, 5, 5 }, { 6, 4, 4, 2, 2, 6, 6 } } },
 };
 
 typedef struct {
@@ -166,8 +178,7 @@ static void build_config(int ci, int k)
 	const chip_def_t *d = &defs[ci];
 	const port_def_t *p = &d->port[k];
 	int up = (k == 0);
-	uint32_t pri = up ? d->bus : d->bus + 1, sec = up ? d->bus + 1 : d->bus + 1 + k;
-	uint32_t sub = up ? d->bus + NPORTS : sec;
+	uint32_t pri = up ? d->bus : d->port[0].sec, sec = p->sec, sub = p->sub;
 
 	REG(ci, k, 0x00) = (uint32_t)d->dev_id << 16 | VENDOR;
 	REG(ci, k, 0x04) = 0x00100007;			/* capability list; memory, I/O, bus master */
@@ -260,6 +271,17 @@ static void build_ahb(int ci)
 			}
 }
 
+/* the lane status of a Vega chip: a bit per lane that is up, lanes 8-15 at bits 16-23 */
+static uint32_t lane_status(int ci)
+{
+	uint32_t bits = 0, lane = 0;
+
+	for (int k = 0; k < NPORTS; lane += defs[ci].port[k++].max_width)
+		for (uint32_t i = lane; i < lane + defs[ci].port[k].width; i++)
+			bits |= 1u << (i < 8 ? i : i + 8);
+	return bits;
+}
+
 __attribute__((constructor)) static void init_system(void)
 {
 	int h = NCHIPS;
@@ -278,13 +300,20 @@ __attribute__((constructor)) static void init_system(void)
 			build_config(ci, k);
 			f->chip = ci;
 			f->port = k;
-			f->bus = k == 0 ? d->bus : d->bus + 1;
+			f->bus = k == 0 ? d->bus : d->port[0].sec;
 			f->slot = k == 0 ? 0 : d->port[k].num;
 			f->rid = f->bus << 8 | f->slot << 3;
 		}
 		build_eeprom(ci);
 		build_ahb(ci);
+		if (d->family == FAMILY_VEGA) {
+			/* station 0: ports 0, 1, 2, 3 at x8, x4, x2, x2 */
+			REG(ci, 0, 0x224) = 0x8422;
+			REG(ci, 0, 0x1F4) = lane_status(ci);
+		}
 		if (d->family == FAMILY_DENEB) {
+			/* stations 0 and 1: two x4 ports each (ports 0, 1 and 5, 6) */
+			REG(ci, 0, 0x574) = 0;
 			/* probe mode enabled, continuous, trigger on LTSSM state L0, every 2 cycles */
 			REG(ci, 0, 0x3E0) = 0x00010313;
 			/* probe A: port 1 LTSSM state; probe B: port 5 Rx state */

@@ -7,7 +7,7 @@
  *                                     stubs/pde_cam_mgr (PdeDevice, read by PdeDbImageReader)
  *   db/pde_pci_caps.db, db/pde_pci_caps2.db, db/pci_capability_registers_type0.db, ..type1.db,
  *   db/pcie_ext_cap_registers_type0.db, ..type1.db      PCI capabilities (PdeCommonDataMgr)
- *   db/pde_info.db                    the chips the editor knows (PdeInfoMgr)
+ *   db/pde_info.db                    the chips the editor knows, the 8532's lane status (PdeInfoMgr)
  *   db/pde_settings.db                application settings: IPAddressList = 127.0.0.1
  *   db/pde_port_cfg.db                port configurations (PdePortConfigMgr)
  *   docs/pde_doc.db, docs/<dev>-<rev>/TMode/<OFFSET>.htm   register documentation (PdeDocManager)
@@ -46,6 +46,9 @@ namespace PdeDataGen
         public int[] Width;
         public int[] MaxSpeed;
         public int[] Speed;
+        public uint[] Sec;         // each port's secondary and subordinate bus
+        public uint[] Sub;
+        public int LaneStatusAddress;  // the lane status register (LaneStatusProperties), 0 for none
 
         public string IdHex { get { return DeviceId.ToString("X"); } }
         public string RevHex { get { return Revision.ToString("X"); } }
@@ -72,9 +75,9 @@ namespace PdeDataGen
         {
             bool up = (k == 0);
             uint p = (uint)Ports[k];
-            uint pri = up ? Bus : Bus + 1;
-            uint sec = up ? Bus + 1 : Bus + 1 + (uint)k;
-            uint sub = up ? Bus + (uint)Ports.Length : sec;
+            uint pri = up ? Bus : Sec[0];
+            uint sec = Sec[k];
+            uint sub = Sub[k];
             bool linked = !up && Width[k] != 0;
 
             switch (off)
@@ -247,12 +250,14 @@ namespace PdeDataGen
         static readonly Reg[] PortRegisters = BuildPortRegisters();
 
         static readonly Chip[] Chips = {
-            new Chip { Index = 0, DeviceId = 0x8532, Revision = 0xBC, Bar0 = 0xFE800000, Bus = 1, MpsSupported = 1, MpsEncoded = 1,
-                Ports = new[] { 0, 1, 2, 3 }, MaxWidth = new[] { 8, 8, 8, 8 }, Width = new[] { 8, 8, 4, 0 },
-                MaxSpeed = new[] { 1, 1, 1, 1 }, Speed = new[] { 1, 1, 1, 1 } },
-            new Chip { Index = 1, DeviceId = 0x8624, Revision = 0xBB, Bar0 = 0xFE600000, Bus = 6, MpsSupported = 2, MpsEncoded = 1,
-                Ports = new[] { 0, 1, 4, 5 }, MaxWidth = new[] { 8, 4, 4, 8 }, Width = new[] { 8, 4, 2, 8 },
-                MaxSpeed = new[] { 2, 2, 2, 2 }, Speed = new[] { 2, 2, 1, 2 } },
+            new Chip { Index = 0, DeviceId = 0x8532, Revision = 0xBC, Bar0 = 0xFE800000, Bus = 0, MpsSupported = 1, MpsEncoded = 1,
+                Ports = new[] { 0, 1, 2, 3 }, MaxWidth = new[] { 8, 4, 2, 2 }, Width = new[] { 8, 4, 1, 0 },
+                MaxSpeed = new[] { 1, 1, 1, 1 }, Speed = new[] { 1, 1, 1, 1 },
+                Sec = new uint[] { 1, 2, 7, 8 }, Sub = new uint[] { 8, 6, 7, 8 }, LaneStatusAddress = 0x1F4 },
+            new Chip { Index = 1, DeviceId = 0x8624, Revision = 0xBB, Bar0 = 0xFE600000, Bus = 2, MpsSupported = 2, MpsEncoded = 1,
+                Ports = new[] { 0, 1, 5, 6 }, MaxWidth = new[] { 4, 4, 4, 4 }, Width = new[] { 4, 4, 2, 4 },
+                MaxSpeed = new[] { 2, 2, 2, 2 }, Speed = new[] { 2, 2, 1, 2 },
+                Sec = new uint[] { 3, 4, 5, 6 }, Sub = new uint[] { 6, 4, 5, 6 } },
         };
 
         // Vega EEPROM: DWORD 40h * k + n holds register 4 * n of port index k; the CRC follows.
@@ -567,6 +572,11 @@ namespace PdeDataGen
                 dev.DbDeviceFile = new string[] { chip.DbFile };
                 dev.RawDbDeviceFile = new string[] { chip.DbFile };
                 dev.BritetorDevice = true;
+                if (chip.LaneStatusAddress != 0)
+                {
+                    dev.LaneStatusProperties = new PdeLaneStatusProperties();
+                    dev.LaneStatusProperties.RegisterAddress = chip.LaneStatusAddress;
+                }
                 info.Devices.Add(dev);
             }
             PdeInfoMgr mgr = new PdeInfoMgr();
