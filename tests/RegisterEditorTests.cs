@@ -215,11 +215,11 @@ namespace PexDeviceEditor.Tests
 			DataGridView grid = Grid(form);
 			try
 			{
-				PortButton(window, " Port: 4 ").PerformClick();
-				Assert.Equal(4, form.PortMask);
+				PortButton(window, " Port: 6 ").PerformClick();
+				Assert.Equal(6, form.PortMask);
 				Assert.True(grid.Rows.Count > 0);
 				foreach (DataGridViewRow row in grid.Rows)
-					Assert.Equal("4", row.Cells[Column(grid, "Port")].Value);
+					Assert.Equal("6", row.Cells[Column(grid, "Port")].Value);
 			}
 			finally
 			{
@@ -232,7 +232,7 @@ namespace PexDeviceEditor.Tests
 				if (!ports.Contains(row.Cells[Column(grid, "Port")].Value))
 					ports.Add(row.Cells[Column(grid, "Port")].Value);
 			}
-			Assert.Equal(new List<object> { "0", "1", "4", "5" }, ports);
+			Assert.Equal(new List<object> { "0", "1", "5", "6" }, ports);
 		}
 
 		[Theory]
