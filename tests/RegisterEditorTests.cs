@@ -242,6 +242,7 @@ namespace PexDeviceEditor.Tests
 		public void ATextDumpOpensOffLineWithTheRegistersSaved(int deviceId, Type editor, DeviceOperations saved)
 		{
 			PecUserFormControl live = Open(deviceId, saved);
+			Assert.True(PecBarCmdManager.Singleton.SaveEnabled);
 			PdeDeviceKey liveKey = live.DeviceProxy.Key;
 			DataGridView liveGrid = Grid(live);
 			string file = Path.Combine(Path.GetTempPath(), "pde_register_dump_" + deviceId.ToString("X") + "_" + saved + ".txt");

@@ -950,6 +950,7 @@ namespace EvriDex
 				case PdeManager.DeviceOperations.EepromConfiguration:
 				case PdeManager.DeviceOperations.EepromEditor:	// saved as .bin (WriteDevice)
 				case PdeManager.DeviceOperations.RegistersMemoryMapped:
+				case PdeManager.DeviceOperations.RegistersPciConfiguration:	// saved as .txt (WriteDevice)
 				case PdeManager.DeviceOperations.GlobalErrorMon:
 					barMgr.SaveEnabled = true;
 					barMgr.CloseEnabled = true;
@@ -979,7 +980,6 @@ namespace EvriDex
 					barMgr.CloseEnabled = true;
 					barMgr.RefreshEnabled = false;
 					break;
-				case PdeManager.DeviceOperations.RegistersPciConfiguration:
 			  	case PdeManager.DeviceOperations.Documentation:
 				case PdeManager.DeviceOperations.SetChipType:
 				case PdeManager.DeviceOperations.TreeView:

@@ -288,7 +288,8 @@ namespace PdeManager
             reader.CloseDevice();
             if (status != PdeDeviceAccessStatus.SUCESS)
             {
-                throw new PdeDeviceEepromException("Unable to read " + key.DeviceLoacation + " as " + key.UserName + ": " + status.ToString());
+                throw new PdeDeviceEepromException("Unable to read " + key.DeviceLoacation + " as an image of the " +
+                    key.PciDeviceId.ToString("X") + "-" + key.PciRevision.ToString("X") + ": " + status.ToString());
             }
             return dev;
         }
