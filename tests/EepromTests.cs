@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using ActiproSoftware.UIStudio.Dock;
 using EvriDex;
 using PdeDeviceLib;
 using PdeManager;
@@ -223,9 +224,13 @@ namespace PexDeviceEditor.Tests
 			WriteEeprom(vega, eeprom);
 			try
 			{
-				Open(vega, DeviceOperations.EepromEditor, PdeDeviceAccessMode.REMOTE);
+				PecUserFormControl editor = Open(vega, DeviceOperations.EepromEditor, PdeDeviceAccessMode.REMOTE);
+				// another screen of the chip opened in between leaves the editor's model alone
+				PecUserFormControl header = Open(vega, DeviceOperations.RegistersPciConfiguration, PdeDeviceAccessMode.REMOTE);
+				((DocumentWindow)editor.Parent).Activate();
 				PecFormManager.Mgr.WriteDevice(vegaFile, PdeDeviceAccessType.BIN);
 				PecFormManager.Mgr.CloseActiveDocument();
+				((TabbedMdiWindow)header.Parent).Close();
 			}
 			finally
 			{

@@ -1,8 +1,9 @@
 namespace EvriDex
 {
     /// <summary>
-    /// Table of device keys: one PecDeviceKeyTableRow per device, its columns those of
-    /// ColumnType.
+    /// Table of device keys: of it only the column enum is kept, the columns of the
+    /// PecDeviceKeyTableRow rows in which File > Open File's EEPROM browse dialog
+    /// (PecEepromBrowseDialog) lists the devices.
     /// </summary>
     public class PecDeviceKeyTable
     {

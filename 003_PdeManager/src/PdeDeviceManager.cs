@@ -257,8 +257,8 @@ namespace PdeManager
         }
 
         /// <summary>
-        /// The proxy of the device with its register model: the remote device's proxy,
-        /// or, offline, a new offline device.
+        /// The proxy of the device with its own register model, for one screen: a clone of
+        /// the remote device's proxy (invalidated with it), or, offline, a new offline device.
         /// </summary>
         public PdeDeviceProxy LoadDeviceObject(PdeDeviceKey key, PdeDeviceAccessMode mode)
         {
@@ -272,6 +272,8 @@ namespace PdeManager
                 proxy = GetRemoteDevice(key.FullUserName);
                 if (proxy == null)
                     throw new PdeUnknownDeviceException("Device not found: " + key.FullUserName);
+                proxy = proxy.CloneProxy();
+                proxy.ValidateProxy += new PdeDeviceProxy.ValidateProxyHandler(RevalidateProxy);
             }
             proxy.Device = LoadModel(key);
             return proxy;
