@@ -52,7 +52,7 @@ namespace EvriDex
         /// The offset/value pairs entered, in table order: Name is the offset (hex), Value the
         /// value (uint). Throws FormatException naming the first row that is not hex.
         /// </summary>
-        private List<PdeNameValuePair> OffsetDataList()
+        internal static List<PdeNameValuePair> OffsetDataList(DataGridView offsetTable)
         {
             List<PdeNameValuePair> list = new List<PdeNameValuePair>();
             foreach (DataGridViewRow row in offsetTable.Rows)
@@ -86,7 +86,7 @@ namespace EvriDex
             List<PdeNameValuePair> list;
             try
             {
-                list = OffsetDataList();
+                list = OffsetDataList(offsetTable);
             }
             catch (FormatException ex)
             {

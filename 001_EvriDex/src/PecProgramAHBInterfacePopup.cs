@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.Globalization;
 using System.Windows.Forms;
 
 using PdeDeviceLib;
@@ -39,44 +38,12 @@ namespace EvriDex
             cancelButton.Click += new EventHandler(cancelButton_Click);
         }
 
-        /// <summary>
-        /// The offset/value pairs entered; throws FormatException naming the first bad row.
-        /// </summary>
-        private List<PdeNameValuePair> OffsetList()
-        {
-            List<PdeNameValuePair> list = new List<PdeNameValuePair>();
-            foreach (DataGridViewRow row in offsetTable.Rows)
-            {
-                if (row.IsNewRow)
-                {
-                    continue;
-                }
-                string offset = (row.Cells[0].Value == null) ? "" : row.Cells[0].Value.ToString().Trim();
-                string value = (row.Cells[1].Value == null) ? "" : row.Cells[1].Value.ToString().Trim();
-                if (offset == "" && value == "")
-                {
-                    continue;
-                }
-                uint offsetNum, valueNum;
-                if (!uint.TryParse(offset, NumberStyles.HexNumber, null, out offsetNum) ||
-                    !uint.TryParse(value, NumberStyles.HexNumber, null, out valueNum))
-                {
-                    throw new FormatException("Row " + (row.Index + 1) + ": the offset and the value must be hex numbers.");
-                }
-                PdeNameValuePair pair = new PdeNameValuePair();
-                pair.Name = offsetNum.ToString("X");
-                pair.Value = valueNum;
-                list.Add(pair);
-            }
-            return list;
-        }
-
         private void addButton_Click(object sender, EventArgs e)
         {
             List<PdeNameValuePair> list;
             try
             {
-                list = OffsetList();
+                list = PecAHBProgramInterface.OffsetDataList(offsetTable);
             }
             catch (FormatException ex)
             {
