@@ -15,7 +15,7 @@ namespace EvriDex
     {
         public DataGridViewImageButtonDownColumn()
         {
-            this.CellTemplate = new DataGridViewImageButtonUpCell();
+            this.CellTemplate = new DataGridViewImageButtonDownCell();
             this.Width = 22;
             this.Resizable = DataGridViewTriState.False;
         }
