@@ -20,6 +20,7 @@ namespace EvriDex
 
         public override ArrayList getLaneStatusFields(PdeDeviceKey deviceKey)
         {
+            statusList = new ArrayList();
             PdeDeviceManager deviceMgr = PdeMgrFactory.GetFactory().DeviceManager;
             PdeDeviceProxy device = deviceMgr.GetDevice(deviceKey, PdeDeviceAccessMode.REMOTE);
 
