@@ -29,6 +29,7 @@ namespace EvriDex
             PdeLaneStatusProperties propList = virtDevMgr.GetLaneStatusProperties((int)deviceKey.ChipDeviceId);
 
             uint linkStatusReg = device.ReadMmapRegisterDirect((uint)propList.RegisterAddress);
+            statusList = new ArrayList();
 
             Dictionary<int, int>.Enumerator mapEnumerator = DevPortWidthMap.GetEnumerator();
             int currentPosition = 0;
