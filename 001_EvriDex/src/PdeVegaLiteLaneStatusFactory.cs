@@ -22,6 +22,7 @@ namespace EvriDex
 
         public override ArrayList getLaneStatusFields(PdeDeviceKey deviceKey)
         {
+            statusList = new ArrayList();
             PdeDeviceManager devMgr = PdeMgrFactory.GetFactory().DeviceManager;
             PdeDeviceProxy currDevice = devMgr.GetDevice(deviceKey, PdeDeviceAccessMode.REMOTE);
 
