@@ -106,7 +106,7 @@ namespace EvriDex
         protected override void OnPaint(PaintEventArgs pevent)
         {
             Graphics g = pevent.Graphics;
-            Rectangle rect = pevent.ClipRectangle;
+            Rectangle rect = ClientRectangle;
             rect.Inflate((int)lineWidth * -2, (int)lineWidth * -2);
             Color back = buttonBackColor;
             Color border = borderColor;
@@ -127,7 +127,7 @@ namespace EvriDex
             backBrush.Dispose();
 
             Pen borderPen = new Pen(border, lineWidth);
-            g.DrawRectangle(borderPen, pevent.ClipRectangle);
+            g.DrawRectangle(borderPen, ClientRectangle);
 
             Brush textBrush = new SolidBrush(textColor);
             Font textfont = textFont;
