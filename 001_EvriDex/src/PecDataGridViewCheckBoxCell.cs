@@ -20,6 +20,10 @@ namespace EvriDex
             Dummy = isDummy;
         }
 
+        public PecDataGridViewCheckBoxCell() : this(false)
+        {
+        }
+
         public bool IsDummy
         {
             get
@@ -45,6 +49,11 @@ namespace EvriDex
         public override object Clone()
         {
             PecDataGridViewCheckBoxCell cAux = base.Clone() as PecDataGridViewCheckBoxCell;
+            if (cAux != null)
+            {
+                cAux.Dummy = Dummy;
+                cAux.ischecked = ischecked;
+            }
             return cAux;
         }
 
