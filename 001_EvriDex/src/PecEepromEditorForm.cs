@@ -878,6 +878,9 @@ namespace EvriDex
             {
                 DataGridViewTextBoxCell vCell = (DataGridViewTextBoxCell)eRow.Cells[(int)PecEepromEditorTableColumn.Value];
 
+                PdeDevRegister reg = this.DeviceProxy.ReadEeprom(eRow.Register);
+                ((PdeDevObject)eRow.Register).SetValue(reg.SharedRegister);
+                updatingCell = true;
                 eRow.Dirty = false;
                 eRow.Modified = false;
                 if (eRow.BitFeildRowList != null)
@@ -885,7 +888,7 @@ namespace EvriDex
                     DataGridViewTextBoxCell dCell;
                     foreach (PecEepromEditorRow bfRow in eRow.BitFeildRowList)
                     {
-                        if (bfRow.IsRegisterRow)
+                        if (!bfRow.IsRegisterRow)
                         {
                             bfRow.Dirty = false;
                             bfRow.Modified = false;
@@ -895,9 +898,8 @@ namespace EvriDex
                     }
                 }
 
-                PdeDevRegister reg = this.DeviceProxy.ReadEeprom(eRow.Register);
-                ((PdeDevObject)eRow.Register).SetValue(reg.SharedRegister);
                 vCell.Value = eRow.Register.SharedRegister.ToString("X").PadLeft(eRow.NumHexCharacters, '0');
+                updatingCell = false;
                 this.GridTable.Invalidate();
             }
         }
