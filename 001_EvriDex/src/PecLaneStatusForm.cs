@@ -461,7 +461,7 @@ namespace EvriDex
 				{
 					try
 					{
-						if (backgroundWorker.CancellationPending)
+						if (((BackgroundWorker)sender).CancellationPending)
 						{
 							e.Cancel = true;
 							break;
@@ -489,7 +489,8 @@ namespace EvriDex
 		private void backgroundWorker_RunWorkerCompleted(
 			object sender, RunWorkerCompletedEventArgs e)
 		{
-			RefreshButton.Enabled = true;
+			if (sender == backgroundWorker)
+				RefreshButton.Enabled = true;
 		}
 
 		/// <summary>
