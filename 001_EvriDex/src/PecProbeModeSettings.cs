@@ -203,7 +203,7 @@ namespace EvriDex
             data[DeviceIdKey] = deviceId;
             foreach (ProbeRow row in rows)
             {
-                object value = GetRowValue(row);
+                object value = (row.Cfg == null) ? settings[row.Name] : GetRowValue(row);
                 if (value != null)
                 {
                     data[row.Name] = value;
