@@ -207,7 +207,7 @@ namespace EvriDex {
           }
           if (value != UInt32.MaxValue) {
             alt3ls.ConstructPortWidthMap(deviceKey.PdeDevType,
-              STATIONS.STATION1, (PecAltairPortConfig)value);
+              STATIONS.STATION0, (PecAltairPortConfig)value);
           }
 
           factory = alt3ls;
