@@ -167,7 +167,7 @@ namespace EvriDex
          */
         void registerTable_CellClick(object sender, DataGridViewCellEventArgs e)
         {
-            if (e.ColumnIndex != 0)
+            if (e.ColumnIndex != 0 || e.RowIndex < 0)
             {
                 return;
             }
@@ -325,14 +325,15 @@ namespace EvriDex
                 if (!dialog.DialogCancelled)
                 {
                     string nPort = dialog.ReturnValue.Trim();
-                    if (nPort == null || nPort.Equals(""))
+                    int parsedPort;
+                    if (nPort == null || nPort.Equals("") || !int.TryParse(nPort, out parsedPort))
                     {
                         PdeLogHandler.logger.logError("Invalid Entry", "Invalid port number! Your NT port has not been set properly.");
                         return;
                     }
                     else
                     {
-                        this.regWalker.Device.NTPort = int.Parse(nPort);
+                        this.regWalker.Device.NTPort = parsedPort;
                     }
                 }
                 else
