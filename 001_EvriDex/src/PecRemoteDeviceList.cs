@@ -183,7 +183,7 @@ namespace EvriDex
             {
                 foreach (ListViewItem item in deviceListView.Items)
                 {
-                    if (KeyNames((PdeDeviceKey)item.Tag, key))
+                    if (item.ForeColor != SystemColors.GrayText && KeyNames((PdeDeviceKey)item.Tag, key))
                     {
                         found = item;
                         break;
