@@ -228,7 +228,7 @@ namespace EvriDex
             
             object key = searchComboBox.ControlValue;
 
-            if (((String)key).Trim()=="")
+            if (key == null || ((String)key).Trim()=="")
             {
                 PdeUtilities.PdeLogHandler.logger.logError("Find Error", "Enter a valid address.");
                 return; //don't add empty string or invalid address.
