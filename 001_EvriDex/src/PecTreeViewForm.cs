@@ -235,7 +235,7 @@ namespace EvriDex
             
             PdeDeviceKey[] keys = PdeManager.PdeMgrFactory.GetFactory().DeviceManager.RemoteDeviceKeys;
             // No remote devices, return;
-            if (keys.GetLength(0) == 0) { return; }
+            if (keys.GetLength(0) == 0) { Root = null; return; }
             // Create root node
             Root = new Node("Host / PCI", NodeType.Root);
             Root.Level = 0;
@@ -259,6 +259,7 @@ namespace EvriDex
                         // setup link from root
                         if (key.PciBus == 0x00 && key.PciFunction == 0x00 && key.PciSlot == 0x00)
                         {
+                            if (busMap.ContainsKey(key.PciBus)) { bus = busMap[key.PciBus]; }
                             Root.NextPointers = new Node[1];
                             Root.NextPointers[0] = bus;
                             bus.Parent = Root;
