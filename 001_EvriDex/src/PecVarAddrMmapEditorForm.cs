@@ -422,6 +422,7 @@ namespace EvriDex
                         else
                         {
                             PdeUtilities.PdeLogHandler.logger.logError("Write operation failed. " + ex.Message);
+                            return;
                         }
                     }
 
@@ -472,7 +473,7 @@ namespace EvriDex
                             break;
                         case PdeDeviceLib.PdeRegisterAccessMode.MEMORY_MAP:
                             uint val = 0;
-                            if ((regRow.Register.AbsoluteAddress / 4096) == 65)
+                            if ((regRow.Register.AbsoluteAddress / 4096) == 65 || (regRow.Register.AbsoluteAddress / 4096) == 64)
                             {
                                 PdeDeviceLib.PdeDeviceProxy dmaProxy = PdeManager.PdeMgrFactory.GetFactory().DeviceManager.GetDmaDevice(this.deviceKey);
                                 val = dmaProxy.ReadMmapRegisterDirect(regRow.Register.AbsoluteAddress & 0xFFF);
@@ -809,7 +810,7 @@ namespace EvriDex
                 {
                     if (GridTable.Columns[j].Visible && j != 0 && j != 6 && j != 7)
                     {
-                        String s = (String)GridTable[j, i].Value;
+                        String s = (String)GridTable[j, i].Value ?? "";
                         if ((s.Trim()).Equals(""))
                         {
                             columnHeaders += "-\t";
