@@ -87,9 +87,12 @@ namespace EvriDex
 		
 		void HandleExpandCheckChange(DataGridViewCellEventArgs e)
 		{
-			PecVarAddrMmapEditorForm    form = (PecVarAddrMmapEditorForm)this.parentForm;
+			if (this.formType == FormType.EditorForm)
+			{
+				PecVarAddrMmapEditorForm    form = (PecVarAddrMmapEditorForm)this.parentForm;
 			
-			form.HandleExpandCheckChange(e);
+				form.HandleExpandCheckChange(e);
+			}
 		}
 		
 		void HandleValueChange(DataGridViewCellEventArgs e)
