@@ -188,6 +188,7 @@ namespace PdeDeviceLib
                     binWriter.Write ( memImage[writeCtr]);
 		        }
 		        binWriter.Close ();
+		        retVal = PdeDeviceAccessStatus.SUCESS;
 		    }
 		    catch ( Exception expObj )
 		    {
