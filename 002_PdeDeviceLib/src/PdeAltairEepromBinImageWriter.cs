@@ -113,7 +113,7 @@ namespace PdeDeviceLib
             int cntCsrsToWrite = 0;
             foreach (PdeDevRegister pdeReg in regList)
             {
-                if (pdeReg.DevType == PdeDevObjectType.Register || pdeReg.DevType == PdeDevObjectType.MiraSpecialRegister)
+                if (pdeReg.DevType == PdeDevObjectType.Register)
                 {
                     cntCsrsToWrite++;
                 }
@@ -174,6 +174,7 @@ namespace PdeDeviceLib
                 }
 
                 binWriter.Close();
+                accessStatus = PdeDeviceAccessStatus.SUCESS;
             }
             catch (Exception e)
             {
