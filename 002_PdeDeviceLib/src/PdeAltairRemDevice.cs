@@ -60,7 +60,7 @@ namespace PdeDeviceLib
             }
 
             res = ((ntRegValue & NT_STAT_EN_MASK) >> NT_STAT_EN_OFFSET);
-            if (res == 0x1)
+            if ((res == 0x1) && (rc == RETURN_CODE.BRITETOR_SUCCESS) && (ntRegValue != 0xFFFF_FFFF))
             {
                 ntP2PEnabled = true;
             }
@@ -81,7 +81,7 @@ namespace PdeDeviceLib
 
             if (AccessMode == PdeDeviceAccessMode.OFFLINE)
             {
-                base.SyncDeviceFromEeprom();
+                base.SyncEepromFromDevice();
                 return;
             }
 
