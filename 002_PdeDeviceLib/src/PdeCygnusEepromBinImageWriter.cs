@@ -187,6 +187,7 @@ namespace PdeDeviceLib
                 }
 
                 binWriter.Close();
+                accessStatus = PdeDeviceAccessStatus.SUCESS;
             }
             catch (Exception e)
             {
