@@ -117,11 +117,11 @@ namespace PdeDeviceLib
                         if (portMask == (int)DEVICE_PORT.DENEB_ALL_PORTS)
                         {
                             // bypass DMA port as readings on it make the DMA engine busy
-                            if (portMask == (int)DEVICE_PORT.DENEB_DMA_PORT)
+                            if (port.Number == (int)DEVICE_PORT.DENEB_DMA_PORT)
                             {
                                 isreadSuccessful = dmaProxy.BlockReadPortMmapRegisters_Legacy(device.Device.DMAPort, true);
                             }
-                            else if (portMask != (int)DEVICE_PORT.DENEB_PLL_PORT)
+                            else if (port.Number != (int)DEVICE_PORT.DENEB_PLL_PORT)
                             {
                                 isreadSuccessful = device.BlockReadPortMmapRegisters_Legacy(port, true);
                             }
