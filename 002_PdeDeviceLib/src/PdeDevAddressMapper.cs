@@ -29,13 +29,14 @@ namespace PdeDeviceLib {
 
         public PdeDevAddressMapper(PdeDevAddressMapper map) {
             DeviceKey = new PdeDeviceKey(map.DeviceKey);
-            eepromToCsrMap = new Dictionary<int, int>();
-            csrToEepromMap = new Dictionary<int, int>();
-            registerShadowMap = new Dictionary<int, int>();
+            eepromToCsrMap = new Dictionary<int, int>(map.eepromToCsrMap);
+            csrToEepromMap = new Dictionary<int, int>(map.csrToEepromMap);
+            registerShadowMap = new Dictionary<int, int>(map.registerShadowMap);
 
-            portInfoList = new Dictionary<string, PdeDevPortInfo>();
-            eepromPmRegBaseAddr = -1;
-            eepromShadowRegBaseAddr = -1;
+            portInfoList = new Dictionary<string, PdeDevPortInfo>(map.portInfoList);
+            eepromChecksumAddr = map.eepromChecksumAddr;
+            eepromPmRegBaseAddr = map.eepromPmRegBaseAddr;
+            eepromShadowRegBaseAddr = map.eepromShadowRegBaseAddr;
         }
 
         /*
