@@ -102,6 +102,10 @@ namespace PdeDeviceLib
 			isInEeprom             = reg.IsInEeprom;
 			removeFromEeprom       = reg.RemoveFromEeprom;
 			isStationRegister      = reg.IsStationRegister;
+			holeInDevice           = reg.holeInDevice;
+			portAddr               = reg.portAddr;
+			portName               = reg.portName;
+			disableOnNonMgmtPort   = reg.disableOnNonMgmtPort;
 
 			registerValue          = reg.GetValue();
 		}
