@@ -52,14 +52,15 @@ namespace PdeDeviceLib
         {
             this.ObjId = -1;
             this.deviceRev = dev.Revision;
+            this.function = dev.Function;
             this.numRegisters = dev.NumRegisters;
 
             this.devRegisterList = new PdeDevRegister[numRegisters];
             this.pmRegisterList = new List<PdeDevRegister>();
             this.shadowRegisterList = new List<PdeDevRegister>();
             this.registerAbsoluteOffsetIndexMap = new Dictionary<uint, uint>();
-            this.pmRegisterEepromAddressToIndexMap = new Dictionary<uint, uint>();
-            this.shadowRegisterEepromAddressToIndexMap = new Dictionary<uint, uint>();
+            this.pmRegisterEepromAddressToIndexMap = new Dictionary<uint, uint>(dev.pmRegisterEepromAddressToIndexMap);
+            this.shadowRegisterEepromAddressToIndexMap = new Dictionary<uint, uint>(dev.shadowRegisterEepromAddressToIndexMap);
 
             for (int i = 0; i < numRegisters; i++)
             {
@@ -137,14 +138,15 @@ namespace PdeDeviceLib
         {
             this.ObjId = -1;
             this.deviceRev = dev.Revision;
+            this.function = dev.Function;
             this.numRegisters = dev.NumRegisters;
 
             this.devRegisterList = new PdeDevRegister[numRegisters];
             this.pmRegisterList = new List<PdeDevRegister>();
             this.shadowRegisterList = new List<PdeDevRegister>();
             this.registerAbsoluteOffsetIndexMap = new Dictionary<uint, uint>();
-            this.pmRegisterEepromAddressToIndexMap = new Dictionary<uint, uint>();
-            this.shadowRegisterEepromAddressToIndexMap = new Dictionary<uint, uint>();
+            this.pmRegisterEepromAddressToIndexMap = new Dictionary<uint, uint>(dev.pmRegisterEepromAddressToIndexMap);
+            this.shadowRegisterEepromAddressToIndexMap = new Dictionary<uint, uint>(dev.shadowRegisterEepromAddressToIndexMap);
 
             for (int i = 0; i < numRegisters; i++)
             {
