@@ -186,6 +186,8 @@ namespace PdeDeviceLib
             this.britetorDeviceKey.chipType.type = src.chipType.type;
             this.britetorDeviceKey.chipType.vendorId = src.chipType.vendorId;
             this.britetorDeviceKey.DeviceMode = src.DeviceMode;
+            this.britetorDeviceKey.isI2cDevice = src.isI2cDevice;
+            this.britetorDeviceKey.deviceHandle = src.deviceHandle;
         }
 
         public int PciDeviceId
