@@ -36,7 +36,7 @@ namespace PdeDeviceLib
 
         public override PdeDeviceProxy CloneProxy()
         {
-            PdeDeviceProxy newInst = new PdeCygnusRemDevice(this.devHandle, this.deviceKey, this.remoteLib);
+            PdeDeviceProxy newInst = new PdeDraco2RemDevice(this.devHandle, this.deviceKey, this.remoteLib);
             this.CloneList.Add(newInst);
 
             return newInst;
