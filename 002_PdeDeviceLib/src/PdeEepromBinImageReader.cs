@@ -72,7 +72,7 @@ namespace PdeDeviceLib
             // open input bin file for reading data
             try
             {
-                binReader = new BinaryReader(File.Open(binFile, FileMode.Open));
+                binReader = new BinaryReader(File.Open(binFile, FileMode.Open, FileAccess.Read));
             }
             catch (Exception e)
             {
@@ -94,11 +94,12 @@ namespace PdeDeviceLib
 
             do
             {
-                readCnt += binReader.Read(memImage, totalCnt, (binFileByteSize - readCnt));
+                int thisCnt = binReader.Read(memImage, readCnt, (binFileByteSize - readCnt));
+                readCnt += thisCnt;
 
-                totalCnt += readCnt;
+                totalCnt = readCnt;
 
-                if (readCnt == 0)
+                if (thisCnt == 0)
                 {
                     throw new PdeUtilities.PdeException("Unexpected end of file reached.");
                 }
@@ -174,7 +175,7 @@ namespace PdeDeviceLib
             // open input bin file for reading data
             try
             {
-                binReader = new BinaryReader(File.Open(binFile, FileMode.Open));
+                binReader = new BinaryReader(File.Open(binFile, FileMode.Open, FileAccess.Read));
             }
             catch (Exception e)
             {
