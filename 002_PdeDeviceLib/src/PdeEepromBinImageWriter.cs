@@ -48,7 +48,7 @@ namespace PdeDeviceLib
 		    //open binary file for write operation
 		    try
 		    {
-                binWriter = new BinaryWriter ( File.Open( binFile, FileMode.OpenOrCreate ));
+                binWriter = new BinaryWriter ( File.Open( binFile, FileMode.Create ));
 		    }
 		    catch ( Exception expObj )
 		    {
@@ -149,6 +149,7 @@ namespace PdeDeviceLib
                     binWriter.Write ( memImage[writeCtr]);
 		        }
 		        binWriter.Close ();
+		        retVal = PdeDeviceAccessStatus.SUCESS;
 		    }
 		    catch ( Exception expObj )
 		    {
