@@ -129,8 +129,12 @@ namespace PdeDeviceLib
 			    if ( !walkOver )
 			    {
                   // one extra read for absolute address is being done as we need register index to use existing framework.
-                  int count = (int)(( PdeDevRegister )device.Device.GetRegisterAtEepromAddress  ( (uint)eepromAddress )).Index;
-                  retVal = device.ReadEeprom ( count );
+                  PdeDevRegister eepromRegister = ( PdeDevRegister )device.Device.GetRegisterAtEepromAddress  ( (uint)eepromAddress );
+                  if ( eepromRegister != null )
+                  {
+                    int count = (int)eepromRegister.Index;
+                    retVal = device.ReadEeprom ( count );
+                  }
                 }
                 return retVal;
 			}
