@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using PdeUtilities;
 
 namespace PdeDeviceLib
@@ -46,6 +47,7 @@ namespace PdeDeviceLib
 
             fs = new FileStream(fileName, FileMode.Open);
             binFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            binFormatter.Binder = new ProbeModeConfigBinder();
             data = (Dictionary<string, object>)binFormatter.Deserialize(fs);
             rc = PdeDeviceAccessStatus.SUCESS;
 
@@ -61,6 +63,35 @@ namespace PdeDeviceLib
         public PdeDeviceKey GetDeviceKey()
         {
             return null;
+        }
+
+        private sealed class ProbeModeConfigBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type t = Type.GetType(typeName + ", " + assemblyName, false);
+                if (t == null || !IsAllowed(t))
+                    throw new SerializationException("Type not permitted in probe mode config: " + typeName);
+                return t;
+            }
+
+            private static bool IsAllowed(Type t)
+            {
+                if (t.IsArray)
+                    return IsAllowed(t.GetElementType());
+                if (t.IsGenericType)
+                {
+                    if (t.Namespace != "System.Collections.Generic" || t.Assembly != typeof(object).Assembly)
+                        return false;
+                    foreach (Type a in t.GetGenericArguments())
+                        if (!IsAllowed(a))
+                            return false;
+                    return true;
+                }
+                return t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(object) ||
+                    t == typeof(decimal) || t == typeof(DateTime) || t == typeof(TimeSpan) || t == typeof(Guid) ||
+                    t.Assembly == typeof(PdeProbeModeConfigReader).Assembly;
+            }
         }
     }
 
