@@ -101,7 +101,7 @@ namespace PdeDeviceLib {
 
         public override int PercentDone {
             get {
-                if (((index - (baseIndex + 1)) % ((lastIndex - (baseIndex + 1)) / 100) == 0) && percentDone<100) {
+                if (((index - (baseIndex + 1)) % Math.Max((lastIndex - (baseIndex + 1)) / 100, 1) == 0) && percentDone<100) {
                     percentDone++;
                 }
                 return (percentDone);
