@@ -74,7 +74,14 @@ namespace PdeDeviceLib
 
                     try
                     {
-                        device.BlockReadPortMmapRegisters(currentPort, ref buf);
+                        if (currentPort.Number == 65)
+                        {
+                            dmaProxy.BlockReadPortMmapRegisters(currentPort, ref buf);
+                        }
+                        else
+                        {
+                            device.BlockReadPortMmapRegisters(currentPort, ref buf);
+                        }
                     }
                     catch (RemotingTimeoutException re)
                     {
