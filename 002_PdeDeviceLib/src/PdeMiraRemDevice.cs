@@ -29,7 +29,7 @@ namespace PdeDeviceLib
         /// <returns>a clone of this class</returns>
         override public PdeDeviceProxy CloneProxy()
         {
-            PdeDeviceProxy clone = new PdeAltairRemDevice (devHandle, deviceKey, remoteLib);
+            PdeDeviceProxy clone = new PdeMiraRemDevice (devHandle, deviceKey, remoteLib);
             CloneList.Add(clone);
             return clone;
         }
