@@ -647,7 +647,7 @@ namespace PdeDeviceLib
                         relativeOffset += 0x04;
                     }
                 }
-                relativeOffset = actualOffsetBase + hdrNum * 0x04;
+                relativeOffset = port.PortMemMapBase + hdrNum * 0x04;
                 actualOffsetBase += hdrNum * 0x04;
                 num -= hdrNum;
                 if (readAll)
@@ -655,7 +655,7 @@ namespace PdeDeviceLib
                     //Read back device registers and update GUI device model
                     //Each iteration updates one device register model.
                     bool firstRetVal = BlockReadMmapRegisters_Legacy(actualOffsetBase, relativeOffset, num);
-                    bRetVal = bRetVal || firstRetVal;
+                    bRetVal = bRetVal && !firstRetVal;
                 }
                 else
                 {
@@ -680,7 +680,8 @@ namespace PdeDeviceLib
             ValidateDevice();
             UInt32 value = UInt32.MaxValue;
             RETURN_CODE errorStatus = RETURN_CODE.BRITETOR_DRIVER_INTERNAL_FAIL;
-            errorStatus = remoteLib.MemRead(devHandle, 0, ref value);
+            if (accessMode == PdeDeviceAccessMode.REMOTE)
+                errorStatus = remoteLib.MemRead(devHandle, 0, ref value);
             return (value != UInt32.MaxValue);
         }
         public override Boolean BlockReadPortMmapRegisters(PdeDevPort port, ref UInt32[] buf)
