@@ -121,7 +121,6 @@ namespace PdeManager
         string settingsVal;
         do
         {
-        xmlReader.Read();
             if (xmlReader.IsStartElement() && xmlReader.Name != endKey)
             {
                 settingsKey = xmlReader.Name;
@@ -129,6 +128,10 @@ namespace PdeManager
 
                 SettingFileMap[settingsKey] = settingsVal;
 
+            }
+            else
+            {
+                xmlReader.Read();
             }
         }
         while (!xmlReader.EOF);
