@@ -224,6 +224,10 @@ namespace EvriDex
             try
             {
                 cfgMgr.Load((uint)deviceId);
+                if (cfgMgr.SetupMap == null || cfgMgr.OutSetupMap == null)
+                {
+                    throw new FileNotFoundException("The probe mode files could not be opened.");
+                }
             }
             catch (Exception e)
             {

@@ -83,6 +83,7 @@ namespace PdeManager
             {
                 System.Console.WriteLine("The probe mode cfg could not be opened.");
                 System.Console.WriteLine(e.Message);
+                return;
             }
             setupMap = (Dictionary<string, PdeProbeModeCfgControlObj>)
             bf.Deserialize(fs);
@@ -98,6 +99,7 @@ namespace PdeManager
             {
                 System.Console.WriteLine("The probe mode cfg could not be opened.");
                 System.Console.WriteLine(e.Message);
+                return;
             }
             outSetupMap = (Dictionary<string, PdeProbeBaseObj>)
                         bf.Deserialize(fs);
