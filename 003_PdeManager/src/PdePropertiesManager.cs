@@ -15,10 +15,10 @@ namespace PdeManager
         public PdePropertiesManager(string path, String fileList)
             : base(fileList)
         {
+            devicePropertyMap = new Dictionary<int, PdeDeviceProperties>();
             if (fileList.Length == 0)
                 return;
             this.propertyfileList = fileList.Split(new char[] { '|' });
-            devicePropertyMap = new Dictionary<int, PdeDeviceProperties>();
             foreach (String file in propertyfileList)
             {
                 DataBaseFileName = path + file;
@@ -60,6 +60,7 @@ namespace PdeManager
             {
                 System.Console.WriteLine("The Properties file could not be opened.");
                 System.Console.WriteLine(e.Message);
+                return;
             }
             PdeDeviceProperties currentDeviceProperties = (PdeDeviceProperties)bf.Deserialize(fs);
 
