@@ -34,6 +34,7 @@ namespace PdeManager
 
             	Console.WriteLine("The Properties file could not be opened.");
             	Console.WriteLine(e.Message);
+            	return;
         	}
         	infoManager=(PdeInfoMgr)bf.Deserialize(fs);
         	fs.Close();
@@ -99,7 +100,7 @@ namespace PdeManager
 	 */
 	public class PdePortConfigMgr:PdeDbMgrBase
 	{
-		private  Dictionary<string,PdePortConfigObj[]> PortConfigMap;
+		private  Dictionary<string,PdePortConfigObj[]> PortConfigMap=new Dictionary<string,PdePortConfigObj[]>();
 		// The constructor
 		public PdePortConfigMgr(string setupFile):base(setupFile)
 		{
