@@ -101,7 +101,7 @@ namespace EvriDex
             {
                 foreach (PdeNameValuePair pair in info)
                 {
-                    object value = pair.Pair != null ? pair.Pair : pair.Value;
+                    object value = pair.Value;
                     text.Append((pair.Name == null ? "" : pair.Name).PadRight(nameWidth));
                     text.Append(" : ");
                     text.Append(value == null ? "" : value.ToString());

@@ -35,7 +35,7 @@ namespace PdeUtilities
         public PdeNameValuePair(string name, object value)
         {
             this.name = name;
-            this.nvpValue = value;
+            this.objvalue = value;
         }
 
 
