@@ -153,7 +153,7 @@ namespace PdeDeviceLib
             // open input bin file for reading data
             try
             {
-                binReader = new BinaryReader(File.Open(binFile, FileMode.Open));
+                binReader = new BinaryReader(File.Open(binFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
             }
             catch (Exception e)
             {
@@ -175,11 +175,12 @@ namespace PdeDeviceLib
 
             do
             {
-                readCnt += binReader.Read(memImage, totalCnt, (binFileByteSize - readCnt));
+                int thisCnt = binReader.Read(memImage, readCnt, (binFileByteSize - readCnt));
+                readCnt += thisCnt;
 
-                totalCnt += readCnt;
+                totalCnt = readCnt;
 
-                if (readCnt == 0)
+                if (thisCnt == 0)
                 {
                     throw new PdeUtilities.PdeException("Unexpected end of file reached.");
                 }
