@@ -204,6 +204,21 @@ namespace PexDeviceEditor.Tests
 				Assert.Equal(new byte[] { 0x03, 0x00, 0x01, 0x00, 0xFE, 0xCA }, Slice(after, 28, 6));
 				editor.RefreshForm();
 				Assert.Equal("C=CAFE0001", List(editor)[4]);
+
+				// Read puts the EEPROM's value back in an expanded register row and its bit-field rows
+				DataGridView rows = Grid<PecEepromEditorRow>(editor);
+				PecEepromEditorRow devCap = rows.Rows.Cast<PecEepromEditorRow>().First(r => r.IsRegisterRow && r.Register.AbsoluteAddress == 0x6C);
+				devCap.ExpandTable(rows, (int)PecEepromEditorTableColumn.ExpandingCheck, devCap.Index);
+				devCap.Cells[(int)PecEepromEditorTableColumn.Value].Value = "FFFFFFFF";
+				editor.RegSelectorList.EditorForm.HandleReadButtonClicked(new DataGridViewCellEventArgs((int)PecEepromEditorTableColumn.ReadButton, devCap.Index));
+				Assert.Equal("8002".PadLeft(devCap.NumHexCharacters, '0'), devCap.Cells[(int)PecEepromEditorTableColumn.Value].Value);
+				Assert.False(devCap.Modified);
+				Assert.NotEmpty(devCap.BitFeildRowList);
+				foreach (PecEepromEditorRow field in devCap.BitFeildRowList)
+				{
+					Assert.Equal(field.BitFeild.GetValue().ToString("X").PadLeft(field.NumHexCharacters, '0'), field.Cells[(int)PecEepromEditorTableColumn.Value].Value);
+					Assert.False(field.Modified);
+				}
 			}
 			finally
 			{
@@ -222,6 +237,7 @@ namespace PexDeviceEditor.Tests
 			uint[] eeprom = (uint[])before.Clone();
 			eeprom[5] = 0x0BADCAFE;
 			WriteEeprom(vega, eeprom);
+			File.WriteAllBytes(vegaFile, new byte[0x800]);	// a longer file saved over
 			try
 			{
 				PecUserFormControl editor = Open(vega, DeviceOperations.EepromEditor, PdeDeviceAccessMode.REMOTE);
@@ -236,6 +252,7 @@ namespace PexDeviceEditor.Tests
 			{
 				WriteEeprom(vega, before);
 			}
+			Assert.Equal((VegaCrcIndex + 1) * 4, new FileInfo(vegaFile).Length);
 			PdeDeviceKey vegaFileKey = PecFormManager.Mgr.OpenDevice(PdeIDeviceAccessFactory.GetBinDeviceReader(vegaFile, TypeKey(0x8532), -1), TypeKey(0x8532));
 			PecDeviceEditorForm offline = (PecDeviceEditorForm)Open(vegaFileKey, DeviceOperations.EepromEditor, PdeDeviceAccessMode.OFFLINE);
 			for (uint i = 0; i < VegaCrcIndex; i++)
