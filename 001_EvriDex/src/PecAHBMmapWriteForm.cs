@@ -67,7 +67,7 @@ namespace EvriDex
             {
                 PdeNameValuePair offsetData = offsetDataList[i];
                 uint offset = uint.Parse(offsetData.Name, NumberStyles.HexNumber);
-                uint dat32 = (uint)(object)offsetData.Value;
+                uint dat32 = (uint)offsetData.Value;
                 deviceProxy.WriteMmapRegister(offset, dat32);
             }
         }

@@ -90,14 +90,11 @@ namespace PdeDeviceLib
             memImage = new byte[binFileByteSize];
 
             int readCnt = 0;
-            int totalCnt = 0;
 
             do
             {
                 int thisCnt = binReader.Read(memImage, readCnt, (binFileByteSize - readCnt));
                 readCnt += thisCnt;
-
-                totalCnt = readCnt;
 
                 if (thisCnt == 0)
                 {
