@@ -398,7 +398,7 @@ namespace EvriDex
                         }
                         else
                         {
-                            if (portIndex == 65 || portIndex == 64)
+                            if (portIndex == PdeUtilities.PdeCommons.DMA_PORT || portIndex == PdeUtilities.PdeCommons.NT_P2P_PORT)
                             {
                                 PdeDeviceLib.PdeDeviceProxy dmaProxy = PdeManager.PdeMgrFactory.GetFactory().DeviceManager.GetDmaDevice(this.deviceKey);
                                 dmaProxy.WriteMmapRegister(regRow.AbsoluteAddress & 0xFFF, regRow.Register.SharedRegister);
@@ -473,7 +473,7 @@ namespace EvriDex
                             break;
                         case PdeDeviceLib.PdeRegisterAccessMode.MEMORY_MAP:
                             uint val = 0;
-                            if ((regRow.Register.AbsoluteAddress / 4096) == 65 || (regRow.Register.AbsoluteAddress / 4096) == 64)
+                            if ((regRow.Register.AbsoluteAddress / PdeUtilities.PdeCommons.PORT_WIDTH) == PdeUtilities.PdeCommons.DMA_PORT || (regRow.Register.AbsoluteAddress / PdeUtilities.PdeCommons.PORT_WIDTH) == PdeUtilities.PdeCommons.NT_P2P_PORT)
                             {
                                 PdeDeviceLib.PdeDeviceProxy dmaProxy = PdeManager.PdeMgrFactory.GetFactory().DeviceManager.GetDmaDevice(this.deviceKey);
                                 val = dmaProxy.ReadMmapRegisterDirect(regRow.Register.AbsoluteAddress & 0xFFF);

@@ -74,7 +74,7 @@ namespace PdeDeviceLib
 
                     try
                     {
-                        if (currentPort.Number == 65)
+                        if (currentPort.Number == PdeCommons.DMA_PORT)
                         {
                             dmaProxy.BlockReadPortMmapRegisters(currentPort, ref buf);
                         }
@@ -128,7 +128,7 @@ namespace PdeDeviceLib
 
             foreach (PdeDevPort port in device.Ports)
             {
-                if ((device.Key.PciFunction == 1 || port.Number != 65) &&  
+                if ((device.Key.PciFunction == 1 || port.Number != PdeCommons.DMA_PORT) &&  
                     activePortNums.Contains(port.Number))
                 {
                     activePorts.Add(port);
@@ -157,7 +157,7 @@ namespace PdeDeviceLib
             // return if no active port or 
             // DMA port (0x41: 65) and it's not Function 1 since DMA is disabled for other function
             if (!activePortNums.Contains(currentPort.Number) || 
-                 (currentPort.Number == 65 && device.Key.PciFunction != 1))
+                 (currentPort.Number == PdeCommons.DMA_PORT && device.Key.PciFunction != 1))
             {
                 return;
             }
@@ -171,7 +171,7 @@ namespace PdeDeviceLib
                         buf = null;
 
                         // use DMA Proxy for DMA port
-                        if (currentPort.Number == 65)
+                        if (currentPort.Number == PdeCommons.DMA_PORT)
                         {
                             retVal = dmaProxy.BlockReadPortMmapRegisters(currentPort, ref buf);
                         }
@@ -185,7 +185,7 @@ namespace PdeDeviceLib
                         if (currentPort.Number == portMask)
                         {
                             // use DMA Proxy for DMA port
-                            if (currentPort.Number == 65)
+                            if (currentPort.Number == PdeCommons.DMA_PORT)
                             {
                                 retVal = dmaProxy.BlockReadPortMmapRegisters(currentPort, ref buf);
                             }

@@ -584,7 +584,7 @@ namespace PdeDeviceLib
             TextWriter tw = null;
             UInt32 relativeOffset = port.PortMemMapBase;
             UInt32 actualOffsetBase = port.PortMemMapBase;
-            if (port.Number == 65)
+            if (port.Number == PdeCommons.DMA_PORT)
             {
                 actualOffsetBase = 0;
             }
@@ -690,7 +690,7 @@ namespace PdeDeviceLib
             //first register Index at the port
             UInt32 relativeOffset = port.PortMemMapBase;
             bool bRetVal = true;
-            if (port.Number == 65)
+            if (port.Number == PdeCommons.DMA_PORT)
             {
                 relativeOffset = 0;
             }
