@@ -1,9 +1,9 @@
 /*
  * Stand-in for the device library pde_cam_mgr (pde_cam_mgr.dll on the remote host):
  * a simulated PCIe system held in memory.  Built as libpde_cam_mgr.so, which Mono
- * loads for [DllImport("pde_cam_mgr.dll")] in 005_TorraZo/src/PdeRemCmnApi.cs.  It
+ * loads for [DllImport("pde_cam_mgr.dll")] in TorraZo/src/PdeRemCmnApi.cs.  It
  * exports every function imported there, with the struct layouts of
- * 005_TorraZo/src/PdeRemLib.cs (a C# bool is a 4-byte int).  All state lives for the
+ * TorraZo/src/PdeRemLib.cs (a C# bool is a 4-byte int).  All state lives for the
  * life of the process: what a write changes, the next read returns.
  *
  * Simulated system (vendor 0x10B5; one PCI function per switch port), one tree:
