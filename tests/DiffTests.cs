@@ -123,6 +123,8 @@ namespace PexDeviceEditor.Tests
 			deneb.SyncDeviceFromEeprom();
 			List<PdeDevRegister> eeprom = deneb.Device.EeppromPdeDevRegisterList;
 			uint slot6 = eeprom[3].GetValue();
+			new PdeDevice(deneb.Device).EeppromPdeDevRegisterList[3].SetValue(0);  // a copy's EEPROM list is its own
+			Assert.Equal(slot6, eeprom[3].GetValue());
 			eeprom[3].SetValue(slot6 ^ 0x00080000);
 			string bin = Path.Combine(Path.GetTempPath(), "pde_diff_8624BB.bin");
 			File.Delete(bin);

@@ -103,7 +103,7 @@ namespace PdeDeviceLib
 
                 foreach (PdeDevRegister d in dev.EeppromPdeDevRegisterList)
                 {
-                    this.eeppromPdeDevRegisterList.Add(d);
+                    this.eeppromPdeDevRegisterList.Add(new PdeDevRegister(d));
                 }        
             }
 
@@ -189,7 +189,7 @@ namespace PdeDeviceLib
 
                 foreach (PdeDevRegister d in dev.EeppromPdeDevRegisterList)
                 {
-                    this.eeppromPdeDevRegisterList.Add(d);
+                    this.eeppromPdeDevRegisterList.Add(new PdeDevRegister(d));
                 }
             }
 
