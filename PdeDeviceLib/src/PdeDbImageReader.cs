@@ -43,6 +43,7 @@ namespace PdeDeviceLib
 
             fs = new FileStream(binFile, FileMode.Open);
             binFormatter = new BinaryFormatter();
+            binFormatter.Binder = new PdeProbeModeConfigReader.ProbeModeConfigBinder();
 
             dev = (PdeDevice)binFormatter.Deserialize(fs);
             if (dev != null)

@@ -77,6 +77,7 @@ namespace PdeDeviceLib
 
             this.fs = new FileStream(fileName, FileMode.Open);
             this.binFormatter = new BinaryFormatter();
+            this.binFormatter.Binder = new PdeProbeModeConfigReader.ProbeModeConfigBinder();
             data = (List<object>)(binFormatter.Deserialize(this.fs));
             handle = PdeDeviceAccessStatus.SUCESS;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization;
@@ -65,13 +66,13 @@ namespace PdeDeviceLib
             return null;
         }
 
-        private sealed class ProbeModeConfigBinder : SerializationBinder
+        internal sealed class ProbeModeConfigBinder : SerializationBinder
         {
             public override Type BindToType(string assemblyName, string typeName)
             {
                 Type t = Type.GetType(typeName + ", " + assemblyName, false);
                 if (t == null || !IsAllowed(t))
-                    throw new SerializationException("Type not permitted in probe mode config: " + typeName);
+                    throw new SerializationException("Type not permitted in a device file: " + typeName);
                 return t;
             }
 
@@ -81,7 +82,8 @@ namespace PdeDeviceLib
                     return IsAllowed(t.GetElementType());
                 if (t.IsGenericType)
                 {
-                    if (t.Namespace != "System.Collections.Generic" || t.Assembly != typeof(object).Assembly)
+                    if (t.Namespace != "System.Collections.Generic" ||
+                        (t.Assembly != typeof(object).Assembly && t.Assembly != typeof(SortedDictionary<,>).Assembly))
                         return false;
                     foreach (Type a in t.GetGenericArguments())
                         if (!IsAllowed(a))
@@ -89,8 +91,9 @@ namespace PdeDeviceLib
                     return true;
                 }
                 return t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(object) ||
-                    t == typeof(decimal) || t == typeof(DateTime) || t == typeof(TimeSpan) || t == typeof(Guid) ||
-                    t.Assembly == typeof(PdeProbeModeConfigReader).Assembly;
+                    t == typeof(decimal) || t == typeof(DateTime) || t == typeof(TimeSpan) || t == typeof(Guid) || t == typeof(ArrayList) ||
+                    t.Assembly == typeof(PdeProbeModeConfigReader).Assembly || t.Assembly == typeof(PdeCommons).Assembly ||
+                    t.Assembly == typeof(TorraZo.BRITETOR_DEVICE_KEY).Assembly;
             }
         }
     }
